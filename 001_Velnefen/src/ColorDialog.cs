@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using System.Resources;
+
+using IO=System.IO;
+
+using AdobeColorPicker;
+
+namespace Velnefen
+{
+    /// <summary>
+    /// Colour values move between channels either as RGB or as HSB.
+    /// </summary>
+    public enum ColorTransferMode { RGB, HSB };
+    public enum FloodModeType { Contiguous, Global };
+
+}

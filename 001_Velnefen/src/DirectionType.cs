@@ -1,0 +1,13 @@
+namespace Velnefen
+{
+    /// <summary>
+    /// One of four directions.
+    /// </summary>
+    public enum DirectionType
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

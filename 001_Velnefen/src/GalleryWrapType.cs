@@ -1,0 +1,14 @@
+using System.Drawing;
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using AdobeColorPicker;
+using Microsoft.Win32;
+
+namespace Velnefen
+{
+    /// <summary>
+    /// Chooses what fills the area past the image edge: a mirrored copy, a repeat, or a plain
+    /// colour.
+    /// </summary>
+    public enum GalleryWrapType { Reflection, Continuation, Color }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+
+namespace Velnefen
+{
+    /// <summary>
+    /// Pattern styles: dots, solid, or one of two stripe variants.
+    /// </summary>
+    public enum LichStyle
+    {
+        Dots,
+        Solid,
+        Stripes1,
+        Stripes2
+    }
+}

@@ -1,0 +1,20 @@
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+
+namespace Velnefen
+{
+	public class Smooth:EdgePreservingBlur
+	{
+		public override void Init(){
+			// effectType must be set before base.Init, which uses it.
+			effectType = EffectType.Smooth;
+			base.Init();
+		}
+		public override IFilter Clone(){
+			return new Smooth();
+		}
+		public Smooth() {
+			Init();
+		}
+	}
+}
