@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
+using RenleZa;
 
 namespace Velnefen
 {
@@ -394,7 +395,7 @@ namespace Velnefen
 
 		private void helpButton_Click(object sender, System.EventArgs e)
 		{
-			FormMain.ShowHelp(Velnefen.EffectType.AdvancedMultiply);
+			FormMain.ShowHelp(EffectType.AdvancedMultiply);
 		}
 
 		public Bitmap Image

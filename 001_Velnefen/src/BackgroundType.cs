@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using AdobeColorPicker;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// DaliStyle sits with the ordinary background sources.

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
 	// bitmaps
 	public class PosInfo

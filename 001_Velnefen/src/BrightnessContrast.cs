@@ -1,7 +1,7 @@
 using System.Drawing;
-using LanguageItem = Velnefen.LanguageItem;
+using LanguageItem = global::LanguageItem;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// 亮度与对比度

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// Pen and brush style pair. Colour, gap colour, hatch, gradient, pattern and texture settings

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using AdobeColorPicker;
 using RenleZa;
 using RenleZa.Controls;
+using EventHandler = System.EventHandler;
 namespace Velnefen
 {
 	public class ClipArtForm : Form

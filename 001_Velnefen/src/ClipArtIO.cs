@@ -18,7 +18,7 @@ namespace Velnefen {
 	   public ClipArtIO() {
 		  path = Application.StartupPath + @"\Resources\Clipart.xml";
 		  backup = Application.StartupPath + @"\Resources\Clipart.backup";
-		  format = SystemLayer.Fonts.GetStringFormat(StringAlignment.Center, StringAlignment.Center);
+		  format = RenleZa.Fonts.GetStringFormat(StringAlignment.Center, StringAlignment.Center);
 	   }
 	   public void DeleteFile() {
 		  try {

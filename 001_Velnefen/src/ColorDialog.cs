@@ -6,7 +6,7 @@ using IO=System.IO;
 
 using AdobeColorPicker;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Colour values move between channels either as RGB or as HSB.

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// Contour filter.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class Convolution : Correlation
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Cuts the image into square tiles and swirls each tile with Twist.

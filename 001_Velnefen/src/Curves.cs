@@ -5,10 +5,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using ColorSpace;
+using Velnefen;
 
 #endregion
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class Curves : Filter
 	{

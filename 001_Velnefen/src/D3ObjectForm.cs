@@ -7,6 +7,7 @@ using ColorSpace;
 using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
+using EventHandler = System.EventHandler;
 
 namespace Velnefen {
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-namespace Velnefen
+namespace RenleZa
 {
 	public class Deform
 	{

@@ -1,4 +1,4 @@
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// One of four directions.

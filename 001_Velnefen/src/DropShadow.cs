@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class DropShadow : Filter
 	{

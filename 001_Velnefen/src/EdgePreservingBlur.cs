@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// Edge-preserving blur. Each channel averages only those neighbours whose value lies within

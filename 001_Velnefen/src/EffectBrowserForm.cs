@@ -1,3 +1,4 @@
+using RenleZa;
 namespace Velnefen
 {
     public class EffectBrowserForm : System.Windows.Forms.Form

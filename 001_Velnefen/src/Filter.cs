@@ -2,8 +2,10 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using Velnefen;
+using PopArtLibrary;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public abstract class Filter : IFilter
 	{

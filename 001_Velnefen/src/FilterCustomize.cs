@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-namespace Velnefen
+namespace RenleZa
 {
   public class Correlation : Filter
   {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Fields are joined with SEPERATOR ('|' unless given to the constructor), while a point's

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Velnefen
+namespace RenleZa
 {
     public class FilterInfo
     {
@@ -1300,7 +1300,7 @@ namespace Velnefen
                 FontDialog fontDialog = new FontDialog();
                 // The dialog opens on the current font in point units, so emSize is taken and
                 // stored in points.
-                fontDialog.Font = SystemLayer.Fonts.GetFont(this.familyName, this.emSize, this.fontStyle, GraphicsUnit.Point);
+                fontDialog.Font = Fonts.GetFont(this.familyName, this.emSize, this.fontStyle, GraphicsUnit.Point);
                 if (fontDialog.ShowDialog() == DialogResult.OK)
                 {
                     this.familyName = fontDialog.Font.FontFamily.Name;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
 	//BrooklynBridge1
 	public class BrooklynBridge1 : Filter

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Base of all filter options: a translatable name and description, an optional unit and a hide

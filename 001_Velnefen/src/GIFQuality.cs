@@ -1,7 +1,7 @@
 using System.Drawing.Imaging;
 using System.Drawing;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// GIF preparation. Alpha is forced to fully opaque or fully transparent at a threshold, then

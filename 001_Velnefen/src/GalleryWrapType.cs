@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using AdobeColorPicker;
 using Microsoft.Win32;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Chooses what fills the area past the image edge: a mirrored copy, a repeat, or a plain

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// Gaussian blur filter

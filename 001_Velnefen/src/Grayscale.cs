@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace Velnefen {
+namespace RenleZa {
    public class Grayscale : Filter {
 	  /// <summary>
 	  /// Format8bppIndexed yields a new grayscale image; any other value produces 32bpp output

@@ -1,4 +1,4 @@
-namespace Velnefen {
+namespace RenleZa {
    public class GrayscaleRMY : Grayscale {
 	   public override IFilter Clone() {
 		  return new GrayscaleRMY();

@@ -1,4 +1,4 @@
-namespace Velnefen
+namespace RenleZa
 {
 	public class GrayscaleY : Grayscale
 	{

@@ -4,7 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Velnefen;
 
-namespace Velnefen
+namespace ColorSpace
 {	
 	/// <summary>
 	/// Plain holder for hue, saturation and lightness; no range checks or conversions are done

@@ -3,7 +3,7 @@ using System.IO;
 using System.Management;
 using System.Drawing;
 using System.Windows.Forms;
-using SwfDotNet.IO;
+using RenleZa;
 
 namespace Velnefen
 {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using ColorSpace;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class Hue: Filter
 	{

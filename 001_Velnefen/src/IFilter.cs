@@ -3,8 +3,9 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
+using Velnefen;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// IFilter interface

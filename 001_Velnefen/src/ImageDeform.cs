@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class ImageDeform: BasicDistort
 	{

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using ColorSpace;
 
-namespace Velnefen {
+namespace RenleZa {
     /// <summary>
     /// 輝度反転フィルタ。
     /// </summary>

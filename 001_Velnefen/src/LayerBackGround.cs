@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Checkerboard layer: Color1 fills the area, Color2 fills alternate squares of Int1 pixels.

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Double-precision point, unlike the float-based System.Drawing.PointF.

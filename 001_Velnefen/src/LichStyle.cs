@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Pattern styles: dots, solid, or one of two stripe variants.

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing.Drawing2D;
 
-namespace Velnefen
+namespace RenleZa
 {
     public class Multiply : Filter
     {

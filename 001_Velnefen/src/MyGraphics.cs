@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace Velnefen {
+namespace RenleZa {
 	public static class MyGraphics {
 		/// <summary>
 		/// The int and enum overloads below form a pair of matching lists. Indices must stay in

@@ -4,8 +4,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Reflection;
+using Velnefen;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// Hulpklasse met handige functies voor bitmaps.

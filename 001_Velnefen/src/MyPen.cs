@@ -8,7 +8,7 @@ using System.Drawing.Imaging;
 
 #endregion
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class MyPen
 	{

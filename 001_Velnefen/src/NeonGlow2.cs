@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using RenleZa;
 using GraphingLibrary;
 
-namespace Velnefen {
+namespace RenleZa {
 public class NeonGlow2 : Filter {
     /// <summary>
     /// Both grid dimensions are capped at MAX_SIZE; Width and Height setters silently ignore values

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
    public class NewImageForm : System.Windows.Forms.Form
    {

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class OrderedDithering : Filter
 	{

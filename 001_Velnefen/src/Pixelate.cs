@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using RenleZa;
 using FractalLibrary;
 
-namespace Velnefen
+namespace RenleZa
 {
 	/// <summary>
 	/// Summary description for Pixelate.

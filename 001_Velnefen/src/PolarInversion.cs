@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization.Formatters.Binary;
 using RenleZa;
-using LanguageSystem;
 
 namespace Velnefen
 {

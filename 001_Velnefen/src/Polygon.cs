@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml;
 
-namespace Velnefen
+namespace RenleZa
 {
 	// a series of lines and bezier curves in a closed polygon
 	public class Polygon

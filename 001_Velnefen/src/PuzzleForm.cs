@@ -9,6 +9,7 @@ using AdobeColorPicker;
 using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
+using EventHandler = System.EventHandler;
 
 namespace Velnefen
 {

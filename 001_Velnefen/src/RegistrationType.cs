@@ -1,4 +1,4 @@
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Licence modes. The offline variants pair with PAS and BATCH, and NONE is 0, the default.

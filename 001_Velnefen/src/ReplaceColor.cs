@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 
-namespace Velnefen
+namespace RenleZa
 {
     public class ReplaceColor : Filter
     {

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Turns the image about its centre by Angle degrees. Each output pixel is mapped back into the

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// 复古色

@@ -1,7 +1,7 @@
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class Smooth:EdgePreservingBlur
 	{

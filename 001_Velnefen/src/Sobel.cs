@@ -1,4 +1,4 @@
-namespace Velnefen
+namespace RenleZa
 {
     using System.Drawing;
     using System.Drawing.Imaging;

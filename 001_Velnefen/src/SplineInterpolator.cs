@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Velnefen {
+namespace RenleZa {
     /// <summary>
     /// Keeps sorted control points and maps x to y, either by straight segments or by a natural
     /// cubic spline whose second derivatives are cached in y2.

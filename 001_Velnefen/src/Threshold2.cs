@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>
     /// Threshold effect: blurs and posterizes the source, then recolours pixels whose luminance

@@ -3,7 +3,7 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 using System.Threading;
-namespace Velnefen
+namespace RenleZa
 {
 	public class ThresholdCarry:Filter
 	{

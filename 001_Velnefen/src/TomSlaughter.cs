@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Drawing2D = System.Drawing.Drawing2D;
-using SwfDotNet.IO;
 using RenleZa;
 
 namespace Velnefen

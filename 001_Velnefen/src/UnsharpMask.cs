@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using ColorSpace;
 
-namespace Velnefen {
+namespace RenleZa {
     public class UnsharpMask : Filter {		
 		public override void Init() {
 			if (effectType == EffectType.Glow || effectType == EffectType.NeonGlow) {

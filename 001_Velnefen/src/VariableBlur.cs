@@ -1,10 +1,9 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using SwfDotNet.IO;
 using RectangleF = System.Drawing.RectangleF;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class VariableBlur : Filter
 	{

@@ -7,8 +7,9 @@ using System.Collections.Generic;
 using RenleZa;
 using FractalLibrary;
 using GraphingLibrary;
+using PopArtLibrary;
 
-namespace Velnefen {
+namespace RenleZa {
 public class LayerInfo {
   public Bitmap bm;
   public string name;

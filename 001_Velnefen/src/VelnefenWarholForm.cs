@@ -199,7 +199,7 @@ namespace Velnefen {
                 );
                 g.FillRectangle(SystemBrushes.ControlDark, bounds);
                 g.FillRectangle(Brushes.White, rt);
-                CollageTemplate t = this.collageControl.collage.GetTemplate(index);
+                CollageMaker.CollageTemplate t = this.collageControl.collage.GetTemplate(index);
                 if (t != null) {
                     for (int i = 0; i < t.count; i++) {
                         // Cell rectangles are computed in template-local coordinates inside the

@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Imaging;
 using System.Drawing;
 
-namespace Velnefen
+namespace RenleZa
 {
     public class Twist : Filter
     {

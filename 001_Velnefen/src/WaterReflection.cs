@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
     public class WaterReflection : Filter
     {

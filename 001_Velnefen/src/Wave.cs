@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 
 #endregion
 
-namespace Velnefen
+namespace RenleZa
 {
 	public sealed class Wave : Filter
 	{

@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace Velnefen
+namespace RenleZa
 {
 	public class Waves:Filter
 	{

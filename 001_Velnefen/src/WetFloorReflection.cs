@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
 	// ******************************************************************
 	public class WetFloorReflection: Filter

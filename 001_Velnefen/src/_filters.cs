@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using RenleZa;
 
-namespace Velnefen
+namespace RenleZa
 {
     /// <summary>Dodge or burn effect.</summary>
     public class DodgeBurn:Filter

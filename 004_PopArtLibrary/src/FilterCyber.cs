@@ -1,16 +1,13 @@
 using System;
 using System.Drawing;
 using FV = RenleZa;
+using RenleZa;
 
 namespace PopArtLibrary {
     /// <summary>
     /// Triangle, squares, hexagon implementation
     /// </summary>
     public partial class Tessellation : FV.Filter {
-
-        string[] preset1;
-        string[] preset2;
-        string[] preset3;
 
         /// <summary>
         /// preset1 serves triangles, preset2 hexagons, preset3 squares.

@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 
 using RenleZa;
-using RenleZa.SIMD;
 
 namespace PopArtLibrary
 {

@@ -1,7 +1,6 @@
 using System.Drawing;
 
 using RenleZa;
-using RenleZa.SIMD;
 
 namespace PopArtLibrary
 {

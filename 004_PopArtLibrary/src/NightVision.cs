@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
 using RenleZa;
-using PriberoSystem;
 
 namespace PopArtLibrary
 {

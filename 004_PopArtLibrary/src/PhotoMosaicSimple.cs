@@ -3,7 +3,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 
 using RenleZa;
-using RenleZa.SIMD;
 
 namespace PopArtLibrary
 {

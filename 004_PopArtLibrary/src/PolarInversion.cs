@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using RenleZa;
-using Scales = RenleZa.FABScales;
 
 namespace PopArtLibrary
 {

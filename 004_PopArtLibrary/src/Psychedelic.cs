@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using RenleZa;
-using RenleZa.SIMD;
 
 namespace PopArtLibrary
 {

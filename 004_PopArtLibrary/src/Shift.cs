@@ -1,6 +1,5 @@
 using System.Drawing;
 using RenleZa;
-using Scales = RenleZa.FABScales;
 
 namespace PopArtLibrary
 {

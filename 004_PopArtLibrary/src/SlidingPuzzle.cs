@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using RenleZa;
-using PriberoSystem;
 
 namespace PopArtLibrary
 {

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using RenleZa;
-using RenleZa.SIMD;
 
 namespace PopArtLibrary
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using RenleZa;
-using PriberoSystem;
 
 namespace PopArtLibrary
 {

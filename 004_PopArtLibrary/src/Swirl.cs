@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using RenleZa;
-using Scales = RenleZa.FABScales;
 
 namespace PopArtLibrary
 {

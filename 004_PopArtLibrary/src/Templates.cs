@@ -84,7 +84,7 @@ namespace PopArtLibrary
 
         public void AddTemplateItem(int i, int j)
         {
-            AddTemplateItem(i, j, RenleZa.ShapeType.None);
+            AddTemplateItem(i, j, ShapeType.None);
         }
 
         public void AddTemplateItem(int i, int j, ShapeType shapeType)

@@ -1,3 +1,4 @@
+using RenleZa;
 namespace PopArtLibrary
 {
     using System;

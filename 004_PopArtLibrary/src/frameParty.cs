@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 
 
 using RenleZa;
-using Scales = RenleZa.FABScales;
 
 namespace PopArtLibrary
 {

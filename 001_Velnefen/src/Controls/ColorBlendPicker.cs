@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Drawing.Drawing2D;
 using System.Resources;
+using RenleZa;
 
 namespace Velnefen.Controls
 {
@@ -37,7 +38,7 @@ namespace Velnefen.Controls
 		public float[] positions=new float[ColorBlendPicker.MAX_COUNT];
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Label lblPosition;
-		private System.Drawing.Font font6=SystemLayer.Fonts.GetMicrosoftSansSerifFont(6.75f);
+		private System.Drawing.Font font6=Fonts.GetMicrosoftSansSerifFont(6.75f);
 		/// <summary>
 		/// Index of the stop being dragged, or -1 when no drag is active; set on mouse down and
 		/// reset on mouse up.

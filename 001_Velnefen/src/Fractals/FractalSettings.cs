@@ -1,6 +1,6 @@
 using System;
 
-namespace Fractals
+namespace FractalLibrary
 {
     /// <summary>
     /// Marked serializable so a whole settings object can be stored and restored. Every field

@@ -1,4 +1,4 @@
-namespace Fractals
+namespace FractalLibrary
 {
     /// <summary>
     /// The 3D colour modes pair with gradient colouring and with hue colouring.

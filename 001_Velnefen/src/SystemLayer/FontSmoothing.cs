@@ -1,4 +1,4 @@
-namespace SystemLayer
+namespace RenleZa
 {
     /// <summary>
     /// The values are ints starting at zero, so Sharp is 0 and Smooth is 1.

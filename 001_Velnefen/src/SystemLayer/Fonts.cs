@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 using Velnefen;
 
-namespace SystemLayer
+namespace RenleZa
 {
 	public class Fonts
 	{

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Resources;
 using System.IO;
 
-namespace Ultimate
+namespace RenleZa
 {
     /// <summary>
     /// Every member takes its number implicitly from its position, counting up from zero. Adding,
