@@ -16,6 +16,26 @@ namespace RenleZa
         Transparent,
         Gradient,
         Image,
-        DaliStyle
+        DaliStyle,
+        Shape,
+        MCGradient,
+        MCShape,
+        MultiShape,
+        Solid,
+        MultiColor,
+        SingleColor,
+        Sunlight,
+        Profile,
+        Texture,
+        TextureBrush,
+        Monochrome,
+        VectorMain,
+        VectorMain2,
+        VectorMixed,
+        CURRENT_IMAGE = CurrentImage,
+        COLOR = Color,
+        TRANSPARENT = Transparent,
+        GRADIENT = Gradient,
+        TEXTURE = Texture
     }
 }

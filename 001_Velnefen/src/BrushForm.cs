@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using IFilter = RenleZa.IFilter;
+using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -129,12 +130,6 @@ namespace Velnefen
         #endregion
         #region DLL import
 
-        [DllImport("gdi32.dll")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
-        [DllImport("gdi32.dll")]
-        public static extern int GetPixel(IntPtr hdc, int x, int y);
 
         #endregion
 

@@ -6,6 +6,7 @@ using AdobeColorPicker;
 using RenleZa;
 using RenleZa.Controls;
 using EventHandler = System.EventHandler;
+using static RenleZa.Gdi32;
 namespace Velnefen
 {
 	public class ClipArtForm : Form
@@ -41,12 +42,6 @@ namespace Velnefen
 				MyMsgBox.ErrorBoxDev(this, ex);
 			}
 		}
-		[System.Runtime.InteropServices.DllImport("gdi32.dll", EntryPoint = "CreateDC")]
-		public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-		[System.Runtime.InteropServices.DllImport("gdi32.dll", EntryPoint = "DeleteDC")]
-		public static extern bool DeleteDC(IntPtr hdc);
-		[System.Runtime.InteropServices.DllImport("gdi32.dll", EntryPoint = "GetPixel")]
-		public static extern int GetPixel(IntPtr hdc, int x, int y);
 		protected override void Dispose(bool disposing)
 		{
 			base.Dispose(disposing);

@@ -10,6 +10,7 @@ using ColorSpace;
 using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
+using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -79,8 +80,6 @@ namespace Velnefen
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		[DllImport("gdi32.dll")]
-		public static extern IntPtr CreateDC(
 			string strDriver,
 			/* 'driver name (usually "DISPLAY" */
 			string strDevice,
@@ -90,12 +89,8 @@ namespace Velnefen
 			IntPtr pData
 			/* 'optional printer data - (use DeviceMode, as defined in the Win32API documentation */
 		);
-		[DllImport("gdi32.dll")]
-		public static extern bool DeleteDC(
 			IntPtr hdc
 		);
-		[DllImport("gdi32.dll")]
-		public static extern int GetPixel(
 			IntPtr hdc,
 			int x,
 			int y

@@ -11,7 +11,7 @@ namespace RenleZa
     /// <summary>
     /// Colour values move between channels either as RGB or as HSB.
     /// </summary>
-    public enum ColorTransferMode { RGB, HSB };
-    public enum FloodModeType { Contiguous, Global };
+    public enum ColorTransferMode { RGB, HSB, rgb = RGB, hsb = HSB };
+    public enum FloodModeType { Contiguous, Global, localColor, AnyColor, COLOR, PixelColor, FourDirections, NoAntiAliasing };
 
 }

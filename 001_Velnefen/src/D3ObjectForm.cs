@@ -8,6 +8,7 @@ using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
 using EventHandler = System.EventHandler;
+using static RenleZa.Gdi32;
 
 namespace Velnefen {
     /// <summary>
@@ -17,12 +18,6 @@ namespace Velnefen {
     public class D3ObjectForm : Form {
 
         // GDI functions used to read screen pixels
-        [DllImport("gdi32.dll")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
-        [DllImport("gdi32.dll")]
-        public static extern int GetPixel(IntPtr hdc, int x, int y);
 
         private FormMain formMain;
         private ColorPickerForm colorPickerForm = new ColorPickerForm(Color.Black, ToolTipForm.staticVariables);

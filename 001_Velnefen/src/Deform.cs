@@ -119,5 +119,86 @@ namespace RenleZa
 
 			return bmpBuffer;
 		}
+			public static Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offset, bool transparent) {
+			return OffsetFilterAntiAlias(srcImg, offset, InterpolationMode.Bicubic, transparent);
+		}
+
+		/// <summary>
+		/// offset[x, y, 0] and offset[x, y, 1] give the source position of each pixel; the source
+		/// is read there bilinear, nearest or (any other mode) bicubic.
+		/// </summary>
+		public static unsafe Bitmap OffsetFilterAntiAlias(Bitmap srcImg, double[,,] offset, InterpolationMode mode, bool transparent) {
+			int srcWidth = srcImg.Width;
+			int srcHeight = srcImg.Height;
+			Bitmap bmpBuffer = transparent ? MyImage.NewImage(srcImg) : (Bitmap)srcImg.Clone();
+			BitmapData dstData = bmpBuffer.LockBits(new Rectangle(0, 0, srcWidth, srcHeight), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, srcWidth, srcHeight), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			byte* ptrSrc = (byte*)srcData.Scan0.ToPointer();
+			int w = Math.Min(srcWidth, offset.GetLength(0)), h = Math.Min(srcHeight, offset.GetLength(1));
+			for (int y = 0; y < h; y++) {
+				byte* ptrDst = (byte*)dstData.Scan0.ToPointer() + y * dstData.Stride;
+				for (int x = 0; x < w; x++, ptrDst += 4) {
+					double sx = offset[x, y, 0], sy = offset[x, y, 1];
+					if (mode == InterpolationMode.Bilinear || mode == InterpolationMode.HighQualityBilinear)
+						Filter.ClampBilinear(srcWidth, srcHeight, sx, sy, ptrDst, ptrSrc, srcData.Stride);
+					else if (mode == InterpolationMode.NearestNeighbor) {
+						int ix = Math.Max(0, Math.Min(srcWidth - 1, (int)Math.Round(sx)));
+						int iy = Math.Max(0, Math.Min(srcHeight - 1, (int)Math.Round(sy)));
+						*(int*)ptrDst = *(int*)(ptrSrc + iy * srcData.Stride + ix * 4);
+					}
+					else
+						Filter.ClampBicubic(srcWidth, srcHeight, sx, sy, ptrDst, ptrSrc, srcData.Stride);
+				}
+			}
+			bmpBuffer.UnlockBits(dstData);
+			srcImg.UnlockBits(srcData);
+			return bmpBuffer;
+		}
+
+		/// <summary>
+		/// The map value at (x, y), read bilinear from the four entries around it; positions
+		/// outside the map are moved onto its edge.
+		/// </summary>
+		public static double[] ClampBilinear(double x, double y, double[,,] map, int width, int height) {
+			x = Math.Max(0, Math.Min(width - 1, x));
+			y = Math.Max(0, Math.Min(height - 1, y));
+			int x0 = (int)x, y0 = (int)y;
+			int x1 = Math.Min(width - 1, x0 + 1), y1 = Math.Min(height - 1, y0 + 1);
+			double fx = x - x0, fy = y - y0;
+			int depth = map.GetLength(2);
+			double[] result = new double[depth];
+			for (int i = 0; i < depth; i++) {
+				double top = map[x0, y0, i] * (1 - fx) + map[x1, y0, i] * fx;
+				double bottom = map[x0, y1, i] * (1 - fx) + map[x1, y1, i] * fx;
+				result[i] = top * (1 - fy) + bottom * fy;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Stores the patch map mapc (source positions of the patch at X, Y) into map and returns
+		/// the patch drawn from orgImg at those positions. srcImg gives the patch size.
+		/// </summary>
+		public static unsafe Bitmap UpdateMapAndDeform(Bitmap srcImg, Bitmap orgImg, double[,,] map, int X, int Y, double[,,] mapc) {
+			int w = Math.Min(srcImg.Width, mapc.GetLength(0)), h = Math.Min(srcImg.Height, mapc.GetLength(1));
+			for (int x = 0; x < w; x++)
+				for (int y = 0; y < h; y++)
+					if (X + x < map.GetLength(0) && Y + y < map.GetLength(1)) {
+						map[X + x, Y + y, 0] = mapc[x, y, 0];
+						map[X + x, Y + y, 1] = mapc[x, y, 1];
+					}
+			Bitmap dstImg = (Bitmap)srcImg.Clone();
+			BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, dstImg.Width, dstImg.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			BitmapData orgData = orgImg.LockBits(new Rectangle(0, 0, orgImg.Width, orgImg.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			byte* ptrOrg = (byte*)orgData.Scan0.ToPointer();
+			for (int y = 0; y < h; y++) {
+				byte* ptrDst = (byte*)dstData.Scan0.ToPointer() + y * dstData.Stride;
+				for (int x = 0; x < w; x++, ptrDst += 4)
+					Filter.ClampBilinear(orgImg.Width, orgImg.Height, mapc[x, y, 0], mapc[x, y, 1], ptrDst, ptrOrg, orgData.Stride);
+			}
+			dstImg.UnlockBits(dstData);
+			orgImg.UnlockBits(orgData);
+			return dstImg;
+		}
 	}
 }

@@ -8,6 +8,10 @@ namespace RenleZa
         Up,
         Down,
         Left,
-        Right
+        Right,
+        Horizontal,
+        Vertical,
+        Landscape,
+        Portrait
     }
 }

@@ -853,7 +853,7 @@ namespace Velnefen {
                     lm.node.Angle = 0;
                 }
                 lm.node.UpdateSelection(new RectangleF(x, y, rotatedBm.Width, rotatedBm.Height), false);
-                lm.node.shapeType = ShapeType.RECTANGLE;
+                lm.node.shapeType = ShapeType.Rectangle;
                 lm.layer.floatingImg = rotatedBm;
                 lm.node.selected = true;
                 return true;
@@ -1205,7 +1205,7 @@ namespace Velnefen {
                         // selection tabs are hidden.
                         if (node.selection0.Width * node.selection0.Height != 0f) {
                             node.UpdateSelection(false);
-                            node.shapeType = ShapeType.RECTANGLE;
+                            node.shapeType = ShapeType.Rectangle;
                             SetLayer();
                             form.Selection(node.shapeType, true);
                         } else {
@@ -1402,7 +1402,7 @@ namespace Velnefen {
                     node.selection0 = lm.GroupGetBounds(lm.nodeIndex, -1, true);
                     if (node.selection0.Width * node.selection0.Height != 0f) {
                         node.UpdateSelection(false);
-                        node.shapeType = ShapeType.RECTANGLE;
+                        node.shapeType = ShapeType.Rectangle;
                         SetLayer();
                         form.Selection(node.shapeType);
                     }
@@ -1796,15 +1796,15 @@ namespace Velnefen {
                     return retValue;
                 }
                 Region region;
-                if (aNode.shapeType == ShapeType.TEXT && layer.textTool != null) {
+                if (aNode.shapeType == ShapeType.Text && layer.textTool != null) {
                     path = layer.textTool.GetGraphicsPath(rectangleF);
                     region = new Region(path);
-                } else if (aNode.shapeType == ShapeType.MAGIC_WAND) {
+                } else if (aNode.shapeType == ShapeType.MagicWand) {
                     path = (GraphicsPath) aNode.orgMagicWand0.Clone();
                     LayerNode.FitGraphicsPath(path, rectangleF);
                     region = new Region(path);
                 } else {
-                    if (aNode.shapeType == ShapeType.LASSO) {
+                    if (aNode.shapeType == ShapeType.Lasso) {
                         ptF = new PointF[aNode.lasso0.Count];
                         for (int pointIndex = 0; pointIndex < aNode.lasso0.Count; pointIndex++) {
                             // Lasso points are made relative to the selection's top-left only when
@@ -1836,7 +1836,7 @@ namespace Velnefen {
                     }
                     if (path == null) {
                         if (ptF == null) {
-                            if (aNode.shapeType == ShapeType.ELLIPSE) {
+                            if (aNode.shapeType == ShapeType.Ellipse) {
                                 path = new GraphicsPath();
                                 path.AddEllipse(rectangleF);
                             }
@@ -1989,12 +1989,12 @@ namespace Velnefen {
                 // Antialiasing is turned off for axis-aligned straight-edged shapes, so their
                 // edges stay pixel-exact. Any rotation that is not a multiple of 90 degrees, or a
                 // curved shape, forces it back on.
-                if (Antialias && !aNode.IsPaintBucket && (!(aNode.shapeType == ShapeType.RECTANGLE || aNode.shapeType == ShapeType.LINE || aNode.shapeType == ShapeType.PENCIL || aNode.shapeType == ShapeType.BRUSH || aNode.shapeType == ShapeType.LASSO && snapToGrid) || aNode.Angle % 90 != 0 || aNode.Curve)) {
+                if (Antialias && !aNode.IsPaintBucket && (!(aNode.shapeType == ShapeType.Rectangle || aNode.shapeType == ShapeType.LINE || aNode.shapeType == ShapeType.PENCIL || aNode.shapeType == ShapeType.BRUSH || aNode.shapeType == ShapeType.Lasso && snapToGrid) || aNode.Angle % 90 != 0 || aNode.Curve)) {
                     graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 } else {
                     graphics.SmoothingMode = SmoothingMode.None;
                 }
-                if (aNode.shapeType == ShapeType.TEXT) {
+                if (aNode.shapeType == ShapeType.Text) {
                     graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                 }
                 // The texture brush tiles from the origin, and srcImgCopy is full image size, so
@@ -2026,7 +2026,7 @@ namespace Velnefen {
                 return Apply(clearImage, srcImg, aNode, true, Antialias, false, false);
             }
             // An unrotated or half-turned rectangle takes the direct crop path.
-            if (aNode.shapeType == ShapeType.RECTANGLE && aNode.Angle % 180 == 0) {
+            if (aNode.shapeType == ShapeType.Rectangle && aNode.Angle % 180 == 0) {
                 return aNode.CloneToSelection(srcImg);
             }
             GraphicsPath graphicsPath = aNode.GetGraphicsPath();
@@ -2036,12 +2036,12 @@ namespace Velnefen {
             TextureBrush textureBrush = new TextureBrush(srcImg);
             Bitmap retValue = RenleZa.MyImage.NewImage(srcImg, color);
             Graphics graphics = Graphics.FromImage(retValue);
-            if (Antialias && (!(aNode.shapeType == ShapeType.RECTANGLE || aNode.shapeType == ShapeType.LINE || aNode.shapeType == ShapeType.PENCIL || aNode.shapeType == ShapeType.BRUSH || aNode.shapeType == ShapeType.LASSO && snapToGrid) || aNode.Angle % 90 != 0 || aNode.Curve)) {
+            if (Antialias && (!(aNode.shapeType == ShapeType.Rectangle || aNode.shapeType == ShapeType.LINE || aNode.shapeType == ShapeType.PENCIL || aNode.shapeType == ShapeType.BRUSH || aNode.shapeType == ShapeType.Lasso && snapToGrid) || aNode.Angle % 90 != 0 || aNode.Curve)) {
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
             } else {
                 graphics.SmoothingMode = SmoothingMode.None;
             }
-            if (aNode.shapeType == ShapeType.TEXT) {
+            if (aNode.shapeType == ShapeType.Text) {
                 graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
             }
             graphics.FillPath(textureBrush, graphicsPath);

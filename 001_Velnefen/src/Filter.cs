@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Windows.Forms;
+using System.Xml;
 using Velnefen;
 using PopArtLibrary;
 
@@ -9,6 +12,12 @@ namespace RenleZa
 {
 	public abstract class Filter : IFilter
 	{
+		// byte offsets of the channels in a Format32bppArgb pixel
+		public const int R = 2, G = 1, B = 0, A = 3;
+		// descriptions shared by the parameters of several effects
+		protected const LanguageItem msgScale = LanguageItem.Scale, msgInverseColor = LanguageItem.Invert, msgSeparateColor = LanguageItem.borderColor,
+			msgBackground = LanguageItem.Background, msgComplementColor0 = LanguageItem.complementColor, msgVariety = LanguageItem.variety,
+			msgPreset = LanguageItem.preset, msgAngularEffect = LanguageItem.angular;
 		protected EffectType   effectType = EffectType.Effect;//special effect
 		public  FilterInfo     info = new FilterInfo(EffectType.Effect,false,false,
 			                          new ColorParameter(LanguageItem.Null,Color.Black,LanguageItem.Color,true),
@@ -20,8 +29,12 @@ namespace RenleZa
 		protected int          opacity = 100;//opacity, 0-100
 
 		protected FilterIO     filterIO = new FilterIO();
-		protected bool         isPreview;
-		protected bool         isSelection;
+		public bool            isPreview;
+		public bool            isSelection;
+		public bool            exportLayers;//the effect adds its parts as layers (layerInfo)
+		public List<LayerInfo> layerInfo = new List<LayerInfo>();
+		public bool            isOnline;
+		public string          serverPath = "";
 		protected Random       rand = new Random();
 
 		private Bitmap[]        mask = new Bitmap[37];
@@ -62,6 +75,76 @@ namespace RenleZa
 		public virtual void Open(string file)
 		{
 			info.Open(file,true);
+			AfterOpen();
+		}
+		/// <summary>
+		/// Called after Open has read the parameters, for effects that keep state beside info.
+		/// </summary>
+		public virtual void AfterOpen()
+		{
+		}
+		/// <summary>
+		/// A preset in the effect's own text form; by default the text of Save.
+		/// </summary>
+		public virtual void OpenCSV(string file)
+		{
+			Open(file);
+		}
+		public virtual void OpenCSV(int index)
+		{
+			Open(index);
+		}
+		/// <summary>
+		/// Writes (save) or reads the effect's own data beside its parameters in an XML document.
+		/// </summary>
+		public virtual void SetXML(bool save,XmlDocument xmlDoc,XmlElement xmlElement)
+		{
+		}
+		public virtual void RandomColors()
+		{
+			for(int i=0;i<info.colorPar.Length;i++)
+			{
+				if(info.colorPar[i] != null && !info.colorPar[i].Hide)
+					info.colorPar[i].Value = ColorSpace.PMS.RandomColor(rand);
+			}
+		}
+		public virtual void SetClipArtItems(List<ClipArtItem> clipArtItems,int index)
+		{
+		}
+		public virtual EffectBrushType GetEffectBrushType()
+		{
+			return EffectBrushType.Normal;
+		}
+		public virtual void ExportLayers(bool exportLayers)
+		{
+			this.exportLayers = exportLayers;
+		}
+		/// <summary>
+		/// The layers the last Apply made when exportLayers was set.
+		/// </summary>
+		public virtual List<LayerInfo> GetLayerInfo(int language)
+		{
+			return layerInfo;
+		}
+		public virtual void IsOnline(bool isOnline)
+		{
+			this.isOnline = isOnline;
+		}
+		public virtual void ServerPath(string serverPath)
+		{
+			this.serverPath = serverPath;
+		}
+		/// <summary>
+		/// A data file path (relative, starting with a backslash) under the server path when online,
+		/// else under the program folder.
+		/// </summary>
+		protected string FullPath(string file)
+		{
+			return (isOnline ? serverPath : Application.StartupPath) + file;
+		}
+		protected IFilter Clone(IFilter copy)
+		{
+			return info.Clone(copy);
 		}
 		public virtual void Open(int index)
 		{
@@ -796,6 +879,59 @@ namespace RenleZa
 		}
 		#endregion
 		#region 私有函数
+		protected static void DisposeImage(ref Bitmap bitmap)
+		{
+			if(bitmap != null)
+			{
+				bitmap.Dispose();
+				bitmap = null;
+			}
+		}
+		protected static BitmapData LockBits(Bitmap bitmap,int width,int height)
+		{
+			return LockBits(bitmap,width,height,ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
+		}
+		protected static BitmapData LockBits(Bitmap bitmap,int width,int height,ImageLockMode mode)
+		{
+			return LockBits(bitmap,width,height,mode,PixelFormat.Format32bppArgb);
+		}
+		protected static BitmapData LockBits(Bitmap bitmap,int width,int height,ImageLockMode mode,PixelFormat format)
+		{
+			return bitmap.LockBits(new Rectangle(0,0,width,height),mode,format);
+		}
+		protected static void UnlockBits(Bitmap bitmap,BitmapData data)
+		{
+			bitmap.UnlockBits(data);
+		}
+		/// <summary>
+		/// Applies an effect at an angle: the image is turned by angle degrees on a canvas large
+		/// enough to hold it, the effect is applied, and the result is turned back and cut to the
+		/// source size.
+		/// </summary>
+		protected Bitmap RotateEffect(Func<Bitmap,Bitmap> effect,Bitmap srcImg,int angle)
+		{
+			if(angle%360 == 0)
+				return effect(srcImg);
+			int w = srcImg.Width,h = srcImg.Height;
+			int d = (int)Math.Ceiling(Math.Sqrt((double)w*w+(double)h*h));
+			Bitmap rotImg = new Bitmap(d,d,PixelFormat.Format32bppArgb);
+			Graphics g = Graphics.FromImage(rotImg);
+			g.TranslateTransform(d/2f,d/2f);
+			g.RotateTransform(angle);
+			g.DrawImage(srcImg,-w/2f,-h/2f,w,h);
+			g.Dispose();
+			Bitmap effImg = effect(rotImg);
+			Bitmap dstImg = new Bitmap(w,h,PixelFormat.Format32bppArgb);
+			g = Graphics.FromImage(dstImg);
+			g.TranslateTransform(w/2f,h/2f);
+			g.RotateTransform(-angle);
+			g.DrawImage(effImg,-d/2f,-d/2f,d,d);
+			g.Dispose();
+			if(effImg != rotImg)
+				DisposeImage(ref effImg);
+			DisposeImage(ref rotImg);
+			return dstImg;
+		}
 		protected void DrawFrame(Graphics g,Color color,int w,int h,int dw,int dh)
 		{
 			SolidBrush brush = new SolidBrush(info.Color1);

@@ -339,7 +339,7 @@ namespace RenleZa
 			return SaveColor6(color1, color2, color3, color4, color5, color6) + SEPERATOR + SaveColor1(color7);
 		}
 		
-		public Color StringToColor(String color) {
+		public static Color StringToColor(String color) {
 			// "0" and "255" return the named Black and White colours, not FromArgb values. Named
 			// colours do not compare equal to unnamed ones with the same channels.
 			if (color=="0") {

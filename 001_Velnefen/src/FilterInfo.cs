@@ -15,10 +15,22 @@ namespace RenleZa
         // common parameters
         int opacity = 100;
         public FontStyle fontStyle = FontStyle.Regular;
-        public IntParameter[] intPar = new IntParameter[6];
-        public BoolParameter[] boolPar = new BoolParameter[5];
-        public ColorParameter[] colorPar = new ColorParameter[6];
-        public Color[,] colors;
+        public IntParameter[] intPar = new IntParameter[7];
+        public BoolParameter[] boolPar = new BoolParameter[7];
+        public ColorParameter[] colorPar = new ColorParameter[7];
+        public Color[,] colors1;
+        public Color[,] colors2;
+        public int[,] ints1;
+        public int[,] ints2;
+        public PointF[,] points;
+        public FilterParameter[] filterPar = new FilterParameter[5];
+        public Filter filter1;
+
+        // how the preview dialog shows and exports the effect
+        bool fill20;
+        public bool ExportAsLayers;
+        public bool ExportAsSVG;
+        public bool Maximized;
         public ListParameter[] listPar = new ListParameter[3];
         public StringParameter[] stringPar = new StringParameter[1];
 
@@ -145,20 +157,60 @@ namespace RenleZa
 
             // The grid is filled with white before Init so the first snapshot records it. colors
             // is always null at this point in a constructor.
-            if (this.colors == null)
+            if (this.colors1 == null)
             {
-                this.colors = new Color[maxSize, maxSize];
+                this.colors1 = new Color[maxSize, maxSize];
                 for (int x = 0; x < maxSize; x++)
                 {
                     for (int y = 0; y < maxSize; y++)
                     {
-                        this.colors[x, y] = Color.White;
+                        this.colors1[x, y] = Color.White;
                     }
                 }
             }
 
 
             Init(effectType, isFast, previewSingle, int1, int2, int3, int4, int5, bool1, bool2, bool3, bool4, bool5, color1, color2, color3, color4, color5, null);
+        }
+
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, int3, int4);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, BoolParameter bool1, BoolParameter bool2, ColorParameter color1, ColorParameter color2)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, bool1, bool2, color1, color2);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, BoolParameter bool1, BoolParameter bool2, ColorParameter color1, ColorParameter color2)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, bool1, bool2, color1, color2);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, int3, int4, bool1, bool2, bool3, null, color1, color2, color3, color4, color5);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5, IntParameter int6,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5, ColorParameter color6,
+            ListParameter list1, ListParameter list2, ListParameter list3)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, int3, int4, int5, int6, bool1, bool2, bool3, bool4, bool5, null, color1, color2, color3, color4, color5, color6, list1, list2, list3);
+        }
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5, IntParameter int6,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5, BoolParameter bool6,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5, ColorParameter color6,
+            ListParameter list1, ListParameter list2, ListParameter list3)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, int3, int4, int5, int6, bool1, bool2, bool3, bool4, bool5, bool6, color1, color2, color3, color4, color5, color6, list1, list2, list3);
         }
 
         /// <summary>
@@ -266,6 +318,11 @@ namespace RenleZa
             get { return GetInt(5); }
             set { SetInt(5, value); }
         }
+        public int Int7
+        {
+            get { return GetInt(6); }
+            set { SetInt(6, value); }
+        }
 
         public bool Bool1
         {
@@ -291,6 +348,16 @@ namespace RenleZa
         {
             get { return GetBool(4); }
             set { SetBool(4, value); }
+        }
+        public bool Bool6
+        {
+            get { return GetBool(5); }
+            set { SetBool(5, value); }
+        }
+        public bool Bool7
+        {
+            get { return GetBool(6); }
+            set { SetBool(6, value); }
         }
 
         public Color Color1
@@ -323,6 +390,11 @@ namespace RenleZa
             get { return GetColor(5); }
             set { SetColor(5, value); }
         }
+        public Color Color7
+        {
+            get { return GetColor(6); }
+            set { SetColor(6, value); }
+        }
 
         public int List1
         {
@@ -354,6 +426,227 @@ namespace RenleZa
                 }
             }
         }
+        public string FamilyName
+        {
+            get { return this.familyName; }
+            set { this.familyName = value; }
+        }
+
+        #region Initialize
+        /// <summary>
+        /// Initialize sets up an info that already exists: every int, bool, colour and list slot
+        /// is replaced by the given parameters (missing ones become empty), and the history starts
+        /// again, so DefaultValues returns to these values. Points, strings and filterPar are kept.
+        /// </summary>
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter[] ints, BoolParameter[] bools, ColorParameter[] colors, params ListParameter[] lists)
+        {
+            this.effectType = effectType;
+            this.isFast = isFast;
+            this.previewSingle = previewSingle;
+            this.fill20 = fill20;
+            this.intPar = new IntParameter[7];
+            this.boolPar = new BoolParameter[7];
+            this.colorPar = new ColorParameter[7];
+            this.listPar = new ListParameter[3];
+            if (ints != null) Array.Copy(ints, this.intPar, Math.Min(ints.Length, this.intPar.Length));
+            if (bools != null) Array.Copy(bools, this.boolPar, Math.Min(bools.Length, this.boolPar.Length));
+            if (colors != null) Array.Copy(colors, this.colorPar, Math.Min(colors.Length, this.colorPar.Length));
+            if (lists != null) Array.Copy(lists, this.listPar, Math.Min(lists.Length, this.listPar.Length));
+            ResetHistory();
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, null, null, null);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter[] ints)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, ints, null, null);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter[] ints, BoolParameter[] bools)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, ints, bools, null);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter[] ints, ColorParameter[] colors)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, ints, null, colors);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, BoolParameter[] bools, ColorParameter[] colors)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, null, bools, colors);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, ListParameter[] lists)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, null, null, null, lists);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1 });
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2 });
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2, int3, int4 });
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, BoolParameter bool1, BoolParameter bool2, ColorParameter color1, ColorParameter color2)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1 }, new BoolParameter[] { bool1, bool2 }, new ColorParameter[] { color1, color2 });
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, BoolParameter bool1, BoolParameter bool2, ColorParameter color1, ColorParameter color2)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, bool1, bool2, color1, color2, null);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, BoolParameter bool1, BoolParameter bool2, ColorParameter color1, ColorParameter color2, ListParameter list1)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2 }, new BoolParameter[] { bool1, bool2 }, new ColorParameter[] { color1, color2 }, list1);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5, BoolParameter bool6,
+            ColorParameter color1, ColorParameter color2, PointF[,] points)
+        {
+            this.points = points;
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2 }, new BoolParameter[] { bool1, bool2, bool3, bool4, bool5, bool6 }, new ColorParameter[] { color1, color2 });
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, int3, int4, bool1, bool2, bool3, bool4, color1, color2, color3, color4, color5, null, null);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5, ColorParameter color6, ColorParameter color7)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2, int3, int4 }, new BoolParameter[] { bool1, bool2, bool3, bool4 },
+                new ColorParameter[] { color1, color2, color3, color4, color5, color6, color7 });
+        }
+        /// <summary>
+        /// The colour grid colors1 is made maxSize by maxSize and filled with white before the
+        /// first snapshot, as the 001 constructor with maxSize does.
+        /// </summary>
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5,
+            ListParameter list1, ListParameter list2, int maxSize)
+        {
+            SetColors(ref this.colors1, maxSize);
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2, int3, int4, int5 }, new BoolParameter[] { bool1, bool2, bool3, bool4, bool5 },
+                new ColorParameter[] { color1, color2, color3, color4, color5 }, list1, list2);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5, IntParameter int6,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5, ColorParameter color6,
+            ListParameter list1, ListParameter list2, ListParameter list3)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, int1, int2, int3, int4, int5, int6, bool1, bool2, bool3, bool4, bool5, null, color1, color2, color3, color4, color5, color6, list1, list2, list3);
+        }
+        public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5, IntParameter int6,
+            BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5, BoolParameter bool6,
+            ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5, ColorParameter color6,
+            ListParameter list1, ListParameter list2, ListParameter list3)
+        {
+            Initialize(effectType, isFast, previewSingle, fill20, new IntParameter[] { int1, int2, int3, int4, int5, int6 }, new BoolParameter[] { bool1, bool2, bool3, bool4, bool5, bool6 },
+                new ColorParameter[] { color1, color2, color3, color4, color5, color6 }, list1, list2, list3);
+        }
+
+        public void InitializeString(StringParameter string1, string familyName, float emSize, FontStyle fontStyle)
+        {
+            this.stringPar[0] = string1;
+            this.familyName = familyName;
+            this.emSize = emSize;
+            this.fontStyle = fontStyle;
+            ResetHistory();
+        }
+
+        void ResetHistory()
+        {
+            this.history = new FIHistory[this.history.Length];
+            this.hisIndex = -1;
+            AddToHistory();
+        }
+        #endregion
+
+        #region Grids
+        /// <summary>
+        /// Grids of per-cell values (one per tile or panel), indexed [x, y]. A grid is made size by
+        /// size when missing or smaller; new colour cells are white.
+        /// </summary>
+        public void SetColors(ref Color[,] colors, int size)
+        {
+            if (colors != null && colors.GetLength(0) >= size && colors.GetLength(1) >= size)
+            {
+                return;
+            }
+            colors = new Color[size, size];
+            for (int x = 0; x < size; x++)
+            {
+                for (int y = 0; y < size; y++)
+                {
+                    colors[x, y] = Color.White;
+                }
+            }
+        }
+        public void SetInts(ref int[,] ints, int size)
+        {
+            if (ints == null || ints.GetLength(0) < size || ints.GetLength(1) < size)
+            {
+                ints = new int[size, size];
+            }
+        }
+        public Color GetColor1(int x, int y)
+        {
+            return this.colors1[x, y];
+        }
+        public void SetColor1(Color color, int x, int y)
+        {
+            this.colors1[x, y] = color;
+        }
+        public Color GetColor2(int x, int y)
+        {
+            return this.colors2[x, y];
+        }
+        public void SetColor2(Color color, int x, int y)
+        {
+            this.colors2[x, y] = color;
+        }
+        public int GetInt1(int x, int y)
+        {
+            return this.ints1[x, y];
+        }
+        public void SetInt1(int value, int x, int y)
+        {
+            this.ints1[x, y] = value;
+        }
+        public int GetInt2(int x, int y)
+        {
+            return this.ints2[x, y];
+        }
+        public void SetInt2(int value, int x, int y)
+        {
+            this.ints2[x, y] = value;
+        }
+        /// <summary>
+        /// Gives every cell of colors1 a random PMS colour; the flag is passed on to
+        /// PMS.RandomColor.
+        /// </summary>
+        public void RandomColors(Random rand, bool flag)
+        {
+            if (this.colors1 == null)
+            {
+                return;
+            }
+            for (int x = 0; x < this.colors1.GetLength(0); x++)
+            {
+                for (int y = 0; y < this.colors1.GetLength(1); y++)
+                {
+                    this.colors1[x, y] = ColorSpace.PMS.RandomColor(rand, flag);
+                }
+            }
+        }
+        #endregion
+
         public void Init(EffectType effectType, bool isFast, bool previewSingle,
             IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5,
             BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5,
@@ -440,12 +733,12 @@ namespace RenleZa
             // grid that Open enlarged.
             if (his.colors != null)
             {
-                this.colors = new Color[his.colors.GetLength(0), his.colors.GetLength(1)];
-                for (int x = 0; x < this.colors.GetLength(0); x++)
+                this.colors1 = new Color[his.colors.GetLength(0), his.colors.GetLength(1)];
+                for (int x = 0; x < this.colors1.GetLength(0); x++)
                 {
-                    for (int y = 0; y < this.colors.GetLength(1); y++)
+                    for (int y = 0; y < this.colors1.GetLength(1); y++)
                     {
-                        this.colors[x, y] = his.colors[x, y];
+                        this.colors1[x, y] = his.colors[x, y];
                     }
                 }
             }
@@ -757,14 +1050,14 @@ namespace RenleZa
                 // need a leading separator.
                 str += this.filterIO.SEPERATOR + this.filterIO.SaveFloat1(this.emSize, 1);
                 str += this.filterIO.SEPERATOR + ((int)this.fontStyle);
-                if (this.colors != null)
+                if (this.colors1 != null)
                 {
-                    str += this.filterIO.SEPERATOR + this.filterIO.SaveInt2(this.colors.GetLength(0), this.colors.GetLength(1));
-                    for (int x = 0; x < this.colors.GetLength(0); x++)
+                    str += this.filterIO.SEPERATOR + this.filterIO.SaveInt2(this.colors1.GetLength(0), this.colors1.GetLength(1));
+                    for (int x = 0; x < this.colors1.GetLength(0); x++)
                     {
-                        for (int y = 0; y < this.colors.GetLength(1); y++)
+                        for (int y = 0; y < this.colors1.GetLength(1); y++)
                         {
-                            str += this.filterIO.SEPERATOR + this.filterIO.SaveColor1(this.colors[x, y]);
+                            str += this.filterIO.SEPERATOR + this.filterIO.SaveColor1(this.colors1[x, y]);
                         }
                     }
                 }
@@ -774,6 +1067,11 @@ namespace RenleZa
                 MyMessageBox.ErrorBoxDev(ex);
             }
             return str;
+        }
+
+        public int Open(string file)
+        {
+            return Open(file, true);
         }
 
         public int Open(string file, bool addToHistory)
@@ -799,7 +1097,7 @@ namespace RenleZa
                 {
                     if (this.colorPar[i] != null && index < stack.Length)
                     {
-                        this.colorPar[i].Value = this.filterIO.StringToColor(stack[index++]);
+                        this.colorPar[i].Value = FilterIO.StringToColor(stack[index++]);
                     }
                 }
                 for (int i = 0; i < this.listPar.Length; i++)
@@ -814,10 +1112,10 @@ namespace RenleZa
                 // so a decimal comma in the user's locale must not change parsing.
                 this.emSize = float.Parse(stack[index++], System.Globalization.NumberFormatInfo.InvariantInfo);
                 this.fontStyle = (FontStyle)int.Parse(stack[index++]);
-                if (this.colors != null)
+                if (this.colors1 != null)
                 {
-                    int width = this.colors.GetLength(0);
-                    int height = this.colors.GetLength(1);
+                    int width = this.colors1.GetLength(0);
+                    int height = this.colors1.GetLength(1);
                     int newWidth = width;
                     int newHeight = height;
 
@@ -831,22 +1129,22 @@ namespace RenleZa
                         // fills its top-left part and the remaining cells stay white.
                         if (newWidth > width || newHeight > height)
                         {
-                            this.colors = new Color[Math.Max(width, newWidth), Math.Max(height, newHeight)];
+                            this.colors1 = new Color[Math.Max(width, newWidth), Math.Max(height, newHeight)];
                         }
                     }
                     catch (Exception ex)
                     {
                         MyMessageBox.ErrorBoxDev(ex);
                     }
-                    width = this.colors.GetLength(0);
-                    height = this.colors.GetLength(1);
+                    width = this.colors1.GetLength(0);
+                    height = this.colors1.GetLength(1);
                     // Every cell is set to white first, so cells not covered by the loaded grid,
                     // or whose value fails to parse, end up white rather than keeping old colours.
                     for (int x = 0; x < width; x++)
                     {
                         for (int y = 0; y < height; y++)
                         {
-                            this.colors[x, y] = Color.White;
+                            this.colors1[x, y] = Color.White;
                         }
                     }
                     for (int x = 0; x < newWidth; x++)
@@ -857,7 +1155,7 @@ namespace RenleZa
                             // value, so a truncated grid still loads the cells before the break.
                             try
                             {
-                                this.colors[x, y] = this.filterIO.StringToColor(stack[index++]);
+                                this.colors1[x, y] = FilterIO.StringToColor(stack[index++]);
                             }
                             catch
                             {
@@ -1000,6 +1298,73 @@ namespace RenleZa
             return text;
         }
 
+        public string TextInt1(int language, int intIndex)
+        {
+            return Text(language, intIndex);
+        }
+        public string TextInt2(int language, int intIndex1, int intIndex2)
+        {
+            return Text(language, intIndex1, intIndex2);
+        }
+        public string TextInt12(int language)
+        {
+            return Text12(language);
+        }
+        public string TextInt123(int language)
+        {
+            return Text123(language);
+        }
+        public string TextInt1Bool1(int language, int intIndex, int boolIndex)
+        {
+            return TextIntBool(language, intIndex, boolIndex);
+        }
+        public string TextInt1Bool2(int language, int intIndex, int boolIndex1, int boolIndex2)
+        {
+            return TextIntBool(language, intIndex, boolIndex1, boolIndex2);
+        }
+        public string TextInt2Bool1(int language, int intIndex1, int intIndex2, int boolIndex)
+        {
+            return Text(language, intIndex1, intIndex2) + BoolText(language, boolIndex, ", ");
+        }
+        /// <summary>
+        /// Text of one bool parameter (1-based), or the effect name when it does not exist.
+        /// </summary>
+        public string TextBool1(int language, int boolIndex)
+        {
+            string text = BoolText(language, boolIndex, "");
+            return text == "" ? LP.Name(language, this.effectType) : text;
+        }
+        string BoolText(int language, int boolIndex, string separator)
+        {
+            boolIndex--;
+            if (boolIndex >= 0 && boolIndex < this.boolPar.Length && this.boolPar[boolIndex] != null)
+            {
+                return separator + this.boolPar[boolIndex].Name(language) + " = " + (this.boolPar[boolIndex].Value ? "1" : "0");
+            }
+            return "";
+        }
+        public string TextList1(int language)
+        {
+            return TextList1(language, List1);
+        }
+        /// <summary>
+        /// Text of the first list parameter at the given entry, or the effect name without a list.
+        /// </summary>
+        public string TextList1(int language, int index)
+        {
+            return this.listPar[0] != null ? this.listPar[0].Text(language, index) : LP.Name(language, this.effectType);
+        }
+        public string TextList12(int language)
+        {
+            return this.listPar[1] != null ? TextList1(language) + ", " + this.listPar[1].Text(language) : TextList1(language);
+        }
+        public string TextList1Bool1(int language, int listIndex, int boolIndex)
+        {
+            listIndex--;
+            string text = (listIndex >= 0 && listIndex < this.listPar.Length && this.listPar[listIndex] != null) ? this.listPar[listIndex].Text(language) : LP.Name(language, this.effectType);
+            return text + BoolText(language, boolIndex, ", ");
+        }
+
         public string Text12(int language)
         {
             if (this.intPar[0] != null && this.intPar[1] != null)
@@ -1078,6 +1443,35 @@ namespace RenleZa
             }
         }
 
+        /// <summary>
+        /// With setVisible false the trackbar keeps the visibility it had.
+        /// </summary>
+        public void InitIntParameter(int index, int language, MyTrackbar trackBar, bool setName, bool setVisible)
+        {
+            bool visible = trackBar.Visible;
+            InitIntParameter(index, language, trackBar, setName);
+            if (!setVisible)
+            {
+                trackBar.Visible = visible;
+            }
+        }
+        /// <summary>
+        /// The name and unit go to the label (when there is one) instead of the trackbar.
+        /// </summary>
+        public void InitIntParameter(int index, int language, MyTrackbar trackBar, Label label)
+        {
+            InitIntParameter(index, language, trackBar, false);
+            if (label != null)
+            {
+                IntParameter par = (index > 0 && index <= this.intPar.Length) ? this.intPar[index - 1] : null;
+                label.Visible = trackBar.Visible;
+                if (par != null)
+                {
+                    label.Text = par.NameUnit(language);
+                }
+            }
+        }
+
         public void InitBoolParameter(int index, int language, CheckBox checkBox)
         {
             index--;
@@ -1130,6 +1524,13 @@ namespace RenleZa
                     for (int i = 0; i < par.Maximum; i++)
                     {
                         cmbList.Items.Add(par.StringItems[i]);
+                    }
+                }
+                else if (par.EffectItems != null)
+                {
+                    for (int i = 0; i < par.Maximum; i++)
+                    {
+                        cmbList.Items.Add(LP.Name(language, par.EffectItems[i]));
                     }
                 }
                 else
@@ -1318,7 +1719,7 @@ namespace RenleZa
         }
 
         /// <summary>
-        /// Copies only the top-left size by size square; colors and this.colors must both be at
+        /// Copies only the top-left size by size square; colors and this.colors1 must both be at
         /// least that large, or the exception is reported and the preview is not refreshed.
         /// </summary>
         public void SetColors(Form form, Preview preview, bool updating, Color[,] colors, int size)
@@ -1333,7 +1734,7 @@ namespace RenleZa
                 {
                     for (int y = 0; y < size; y++)
                     {
-                        this.colors[x, y] = colors[x, y];
+                        this.colors1[x, y] = colors[x, y];
                     }
                 }
                 preview.RefreshFilter(true);
@@ -1352,11 +1753,11 @@ namespace RenleZa
             }
             try
             {
-                for (int x = 0; x < this.colors.GetLength(0); x++)
+                for (int x = 0; x < this.colors1.GetLength(0); x++)
                 {
-                    for (int y = 0; y < this.colors.GetLength(1); y++)
+                    for (int y = 0; y < this.colors1.GetLength(1); y++)
                     {
-                        this.colors[x, y] = color;
+                        this.colors1[x, y] = color;
                     }
                 }
                 preview.RefreshFilter(true);

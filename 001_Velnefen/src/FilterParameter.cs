@@ -16,6 +16,12 @@ namespace RenleZa
 
         public FilterParameter() { }
 
+        public FilterParameter(LanguageItem name, LanguageItem desc)
+        {
+            this.name = name;
+            this.desc = desc;
+        }
+
         public FilterParameter(LanguageItem name, LanguageItem desc, bool hide)
         {
             this.name = name;
@@ -39,6 +45,11 @@ namespace RenleZa
         public string Name(int language)
         {
             return LP.Text(language, name);
+        }
+
+        public string GetName(int language)
+        {
+            return Name(language);
         }
 
         public string Unit
@@ -103,13 +114,29 @@ namespace RenleZa
             }
         }
 
-        public IntParameter(LanguageItem desc, int value, int minimum, int maximum, LanguageItem name, string unit)
-            : base(name, desc, unit, false)
+        public IntParameter(LanguageItem desc, LanguageItem name, bool hide)
+            : this(desc, name)
+        {
+            this.hide = hide;
+        }
+
+        public IntParameter(LanguageItem desc, int value, int min, int max)
+            : this(desc, value, min, max, desc, "")
+        {
+        }
+
+        public IntParameter(LanguageItem desc, int value, int min, int max, LanguageItem paramDescription)
+            : this(desc, value, min, max, paramDescription, "")
+        {
+        }
+
+        public IntParameter(LanguageItem desc, int value, int min, int max, LanguageItem paramDescription, string unit)
+            : base(paramDescription, desc, unit, false)
         {
             // Bounds are set before Value so the setter clamps against these bounds, not the
             // previous ones.
-            Minimum = minimum;
-            Maximum = maximum;
+            Minimum = min;
+            Maximum = max;
             Value = value;
         }
 
@@ -127,6 +154,21 @@ namespace RenleZa
             Minimum = minimum;
             Maximum = maximum;
             Value = value;
+            IsGradient = true;
+            Color1 = color1;
+            Color2 = color2;
+        }
+
+        /// <summary>
+        /// A hidden placeholder that fills an int slot no control shows.
+        /// </summary>
+        public static IntParameter Dummy()
+        {
+            return new IntParameter(LanguageItem.Null, 0, 0, 100, LanguageItem.Null, "", true);
+        }
+
+        public void SetGradient(Color color1, Color color2)
+        {
             IsGradient = true;
             Color1 = color1;
             Color2 = color2;
@@ -181,6 +223,11 @@ namespace RenleZa
             Value = value;
         }
 
+        public BoolParameter(LanguageItem desc, bool value)
+            : this(desc, value, desc)
+        {
+        }
+
         public BoolParameter(LanguageItem desc, bool value, LanguageItem name)
             : base(name, desc, false)
         {
@@ -221,6 +268,12 @@ namespace RenleZa
         {
             Value = value;
             SetDescription();
+        }
+
+        public ColorParameter(LanguageItem desc, Color value) :
+            base(desc, desc, false)
+        {
+            Value = value;
         }
 
         public ColorParameter(LanguageItem desc, Color value, LanguageItem name) :
@@ -273,7 +326,32 @@ namespace RenleZa
             Value = value;
         }
 
-        public ListParameter(LanguageItem desc, int value, LanguageItem name, string unit, LanguageItem[] items)
+        public ListParameter(LanguageItem desc, int value, int minimum, int maximum, LanguageItem name)
+            : this(desc, value, minimum, maximum, name, "")
+        {
+        }
+
+        public ListParameter(LanguageItem desc, int value, int minimum, int maximum, LanguageItem name, string unit, bool hide)
+            : this(desc, value, minimum, maximum, name, unit)
+        {
+            this.hide = hide;
+        }
+
+        public ListParameter(LanguageItem desc, int value, LanguageItem name, string unit, bool hide, params LanguageItem[] items)
+            : this(desc, value, name, unit, items)
+        {
+            this.hide = hide;
+        }
+
+        public ListParameter(LanguageItem desc, int value, LanguageItem name, string unit, EffectType[] effectItems)
+            : base(name, desc, unit, false)
+        {
+            this.EffectItems = effectItems;
+            Maximum = effectItems == null ? 0 : effectItems.Length;
+            Value = value;
+        }
+
+        public ListParameter(LanguageItem desc, int value, LanguageItem name, string unit, params LanguageItem[] items)
             : base(name, desc, unit, false)
         {
             this.Items = items;
@@ -295,8 +373,19 @@ namespace RenleZa
 
         public ListParameter Clone()
         {
+            ListParameter p = CloneItems();
+            p.hide = hide;
+            return p;
+        }
+
+        ListParameter CloneItems()
+        {
             // The arrays are copied so the clone doesn't share them with this object.
             // LanguageItems take precedence over StringItems.
+            if (EffectItems != null)
+            {
+                return new ListParameter(desc, Value, name, unit, (EffectType[])EffectItems.Clone());
+            }
             if (Items != null)
             {
                 LanguageItem[] items = new LanguageItem[Items.Length];
@@ -341,6 +430,9 @@ namespace RenleZa
             if (Items != null && index >= 0 && index < Items.Length)
             {
                 text = text + " = " + LP.Text(language, Items[index]);
+            } else if (EffectItems != null && index >= 0 && index < EffectItems.Length)
+            {
+                text = text + " = " + LP.Name(language, EffectItems[index]);
             } else if (StringItems != null && index >= 0 && index < StringItems.Length)
             {
                 text = text + " = " + StringItems[index];
@@ -362,6 +454,7 @@ namespace RenleZa
         public int Maximum;
         public LanguageItem[] Items;
         public string[] StringItems;
+        public EffectType[] EffectItems;
         private int value;
         #endregion
     }
@@ -397,9 +490,9 @@ namespace RenleZa
     /// </summary>
     public class FIHistory
     {
-        public IntParameter[] intPar = new IntParameter[6];
-        public BoolParameter[] boolPar = new BoolParameter[5];
-        public ColorParameter[] colorPar = new ColorParameter[6];
+        public IntParameter[] intPar = new IntParameter[7];
+        public BoolParameter[] boolPar = new BoolParameter[7];
+        public ColorParameter[] colorPar = new ColorParameter[7];
         public ListParameter[] listPar = new ListParameter[3];
         public StringParameter[] stringPar = new StringParameter[1];
 
@@ -411,7 +504,7 @@ namespace RenleZa
 
         public FIHistory(FilterInfo info)
         {
-            // Slot counts are fixed at 6, 5, 6, 3 and 1. The info arrays are read at the same
+            // Slot counts are fixed at 7, 7, 7, 3 and 1. The info arrays are read at the same
             // indexes and must be at least that long. Empty slots stay null.
             for (int i = 0; i < intPar.Length; i++) if (info.intPar[i] != null) intPar[i] = info.intPar[i].Clone();
             for (int i = 0; i < boolPar.Length; i++) if (info.boolPar[i] != null) boolPar[i] = info.boolPar[i].Clone();
@@ -422,12 +515,12 @@ namespace RenleZa
             emSize = info.emSize;
             fontStyle = info.fontStyle;
             // The colour grid is copied element by element. Without a grid, colors stays null.
-            if (info.colors != null)
+            if (info.colors1 != null)
             {
-                colors = new Color[info.colors.GetLength(0), info.colors.GetLength(1)];
+                colors = new Color[info.colors1.GetLength(0), info.colors1.GetLength(1)];
                 for (int x = 0; x < colors.GetLength(0); x++)
                     for (int y = 0; y < colors.GetLength(1); y++)
-                        colors[x, y] = info.colors[x, y];
+                        colors[x, y] = info.colors1[x, y];
             }
         }
     }

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using static RenleZa.Gdi32;
 
 namespace Velnefen {
 	public class GalateaForm: Form {
@@ -44,15 +45,9 @@ namespace Velnefen {
 		private System.Windows.Forms.Button btnOKExportAsLayers;
 		public System.Windows.Forms.CheckBox chkDaliStyle;
 
-		[DllImport("gdi32.dll")]
-		public static extern IntPtr CreateDC(string strDriver, string
 			strDevice, string strOutput, IntPtr pData);
 
-		[DllImport("gdi32.dll")]
-		public static extern bool DeleteDC(IntPtr hdc);
 
-		[DllImport("gdi32.dll")]
-		public static extern int GetPixel(IntPtr hdc, int x, int y);
 
 		public GalateaForm() {
 			//

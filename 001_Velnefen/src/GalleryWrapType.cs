@@ -10,5 +10,5 @@ namespace RenleZa
     /// Chooses what fills the area past the image edge: a mirrored copy, a repeat, or a plain
     /// colour.
     /// </summary>
-    public enum GalleryWrapType { Reflection, Continuation, Color }
+    public enum GalleryWrapType { Duplicate, MirrorDuplicate, Stretch, Color, Reflection = MirrorDuplicate, Continuation = Duplicate }
 }

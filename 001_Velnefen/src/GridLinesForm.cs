@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using static RenleZa.Gdi32;
 
 namespace Velnefen {
     public class GridLinesForm : Form {
@@ -17,12 +18,6 @@ namespace Velnefen {
         bool pickColor3 = false;
         bool pickColor4 = false;
 
-        [DllImport("gdi32.dll", EntryPoint = "CreateDC")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-        [DllImport("gdi32.dll", EntryPoint = "DeleteDC")]
-        public static extern bool DeleteDC(IntPtr hdc);
-        [DllImport("gdi32.dll", EntryPoint = "GetPixel")]
-        public static extern int GetPixel(IntPtr hdc, int x, int y);
 
 
         private GridLines filter;

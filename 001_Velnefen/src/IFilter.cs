@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -102,5 +103,15 @@ namespace RenleZa
         void SetBrushIndex(int index);
         bool GetBrushInvert();
         void SetBrushInvert(bool invert);
+
+        /// <summary>
+        /// Layer export, clip art, the effect brush and the online data path.
+        /// </summary>
+        void ExportLayers(bool exportLayers);
+        List<LayerInfo> GetLayerInfo(int language);
+        void SetClipArtItems(List<ClipArtItem> clipArtItems, int index);
+        EffectBrushType GetEffectBrushType();
+        void IsOnline(bool isOnline);
+        void ServerPath(string serverPath);
     }
 }

@@ -363,7 +363,7 @@ namespace Velnefen
                 }
                 if (solidColor != null)
                 {
-                    solidColor.opacity = value;
+                    solidColor.Opacity = value;
                 }
                 if (gridLines != null)
                 {
@@ -381,7 +381,7 @@ namespace Velnefen
                 // just to set its opacity.
                 if (_brushPen != null)
                 {
-                    brushPen.Opacity = value;
+                    brushPen.opacity = value;
                 }
             }
             catch (Exception e)
@@ -1261,7 +1261,7 @@ namespace Velnefen
                         {
                             tileMap2[n] = new TileMap2(rasterImg, virtualRect, aScale);
                         }
-                        bool drawOK = tileMap2[n].Draw(g, rasterImg, virtualRect, aScale, useOpacity, opactity, attr, tileMap2, n, doc.form.OutOfMemory);
+                        bool drawOK = tileMap2[n].Draw(g, rasterImg, virtualRect, aScale, useOpacity, opactity, attr, tileMap2, n, doc);
                         if (drawOK == false)
                         {
                             useDefaultMethod = true;

@@ -19,6 +19,12 @@ namespace RenleZa
         BiLinear,
         Radial,
         Square,
-        Polygon
+        Polygon,
+        Horizontal,
+        Axial,
+        Continuous,
+        NONE,
+        Bilinear = BiLinear,
+        EHORIZONTAL = Horizontal
     }
 }

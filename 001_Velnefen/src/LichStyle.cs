@@ -10,6 +10,8 @@ namespace RenleZa
         Dots,
         Solid,
         Stripes1,
-        Stripes2
+        Stripes2,
+        Vertical,
+        None
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using AdobeColorPicker;
 using RenleZa;
 using PopArtLibrary;
+using static RenleZa.Gdi32;
 
 namespace Velnefen {
     public class MCEscherForm : Form {
@@ -14,12 +15,6 @@ namespace Velnefen {
         IFilter filter;
         FilterInfo info;
 
-        [DllImport("gdi32.dll")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
-        [DllImport("gdi32.dll")]
-        public static extern int GetPixel(IntPtr hdc, int x, int y);
 
         Cursor cursorColorPick;
         bool pickColor1, pickColor2, pickColor3, pickColor4;

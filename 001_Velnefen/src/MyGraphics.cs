@@ -395,5 +395,72 @@ namespace RenleZa {
 			}
 		}
 
+			/// <summary>
+		/// Alpha 0..255 of an opacity 0..100.
+		/// </summary>
+		public static int GetAlpha(int opacity) {
+			return Math.Max(0, Math.Min(255, opacity * 255 / 100));
+		}
+
+		/// <summary>
+		/// Image attributes that draw an image at the given opacity (0..100).
+		/// </summary>
+		public static ImageAttributes GetImageAttributes(int opacity) {
+			ColorMatrix cm = new ColorMatrix();
+			cm.Matrix33 = Math.Max(0, Math.Min(100, opacity)) / 100f;
+			ImageAttributes ia = new ImageAttributes();
+			ia.SetColorMatrix(cm, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+			return ia;
+		}
+
+		public static GraphicsPath GetNormalizedGraphicsPath(string text, Font font, StringFormat format) {
+			return GetNormalizedGraphicsPath(text, font, format, 0);
+		}
+
+		/// <summary>
+		/// The outline of the text, moved so that its bounds start at (0,0). A layout width above
+		/// 0 wraps the text at that width.
+		/// </summary>
+		public static GraphicsPath GetNormalizedGraphicsPath(string text, Font font, StringFormat format, int layoutWidth) {
+			GraphicsPath gp = new GraphicsPath();
+			if (layoutWidth > 0)
+				gp.AddString(text, font.FontFamily, (int)font.Style, font.Size, new RectangleF(0, 0, layoutWidth, float.MaxValue / 4), format);
+			else
+				gp.AddString(text, font.FontFamily, (int)font.Style, font.Size, new PointF(0, 0), format);
+			RectangleF bounds = gp.GetBounds();
+			using (Matrix m = new Matrix()) {
+				m.Translate(-bounds.X, -bounds.Y);
+				gp.Transform(m);
+			}
+			return gp;
+		}
+
+		/// <summary>
+		/// Mean red, green and blue of the whole image (0..2) and of its border pixels (3..5).
+		/// </summary>
+		public static unsafe double[] Mean(Bitmap bmp) {
+			double[] mean = new double[6];
+			long count = 0, borderCount = 0;
+			int width = bmp.Width, height = bmp.Height;
+			BitmapData data = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			for (int y = 0; y < height; y++) {
+				byte* p = (byte*)data.Scan0.ToPointer() + y * data.Stride;
+				for (int x = 0; x < width; x++, p += 4) {
+					int o = (x == 0 || y == 0 || x == width - 1 || y == height - 1) ? 3 : -1;
+					for (int c = 0; c < 3; c++) {
+						mean[c] += p[2 - c];
+						if (o > 0) mean[o + c] += p[2 - c];
+					}
+					count++;
+					if (o > 0) borderCount++;
+				}
+			}
+			bmp.UnlockBits(data);
+			for (int c = 0; c < 3; c++) {
+				mean[c] /= Math.Max(1, count);
+				mean[3 + c] /= Math.Max(1, borderCount);
+			}
+			return mean;
+		}
 	}
 }

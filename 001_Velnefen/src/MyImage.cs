@@ -817,5 +817,179 @@ namespace RenleZa
 			return rect;
 		}
 
+			/* ------------------------------------------------------------------ */
+
+		/// <summary>
+		/// A transparent square image of the given size, for small previews.
+		/// </summary>
+		public static Bitmap TempImage(int size)
+		{
+			return NewImage(size, size, 96f, 96f);
+		}
+
+		public static Bitmap Clone(Bitmap srcImg, Rectangle rect)
+		{
+			Bitmap bm = NewImage(srcImg, rect.Width, rect.Height);
+			using (Graphics g = Graphics.FromImage(bm))
+			{
+				g.DrawImage(srcImg, new Rectangle(0, 0, rect.Width, rect.Height), rect, GraphicsUnit.Pixel);
+			}
+			return bm;
+		}
+
+		public static Bitmap Clone(Bitmap srcImg, RectangleF rect)
+		{
+			return Clone(srcImg, Rectangle.Round(rect));
+		}
+
+		/// <summary>
+		/// A copy with one extra pixel on each side that repeats the edge colours.
+		/// </summary>
+		public static Bitmap CloneWithEdge1(Bitmap srcImg)
+		{
+			return CloneMetAntialiasRandje(srcImg);
+		}
+
+		/// <summary>
+		/// Replaces the image by a copy with a transparent one-pixel border, so that its edges are
+		/// smoothed when it is drawn turned.
+		/// </summary>
+		public static void CloneWithEdge2(ref Bitmap srcImg)
+		{
+			Bitmap bm = NewImage(srcImg, srcImg.Width + 2, srcImg.Height + 2);
+			using (Graphics g = Graphics.FromImage(bm))
+			{
+				g.DrawImage(srcImg, new Rectangle(1, 1, srcImg.Width, srcImg.Height), 0, 0, srcImg.Width, srcImg.Height, GraphicsUnit.Pixel);
+			}
+			srcImg.Dispose();
+			srcImg = bm;
+		}
+
+		/* ------------------------------------------------------------------ */
+
+		public static void MakeTransparent(Bitmap srcImg)
+		{
+			Clear(srcImg, TransparentColor);
+		}
+
+		public static void MakeTransparent(Bitmap srcImg, Rectangle rect)
+		{
+			rect.Intersect(new Rectangle(0, 0, srcImg.Width, srcImg.Height));
+			if (rect.Width > 0 && rect.Height > 0)
+				Clear(srcImg, rect, TransparentColor);
+		}
+
+		public static void MakeTransparent(Bitmap srcImg, RectangleF rect)
+		{
+			MakeTransparent(srcImg, Rectangle.Round(rect));
+		}
+
+		/// <summary>
+		/// Pixels with the red, green and blue of color become transparent.
+		/// </summary>
+		public static unsafe void MakeTransparent(Bitmap srcImg, Color color)
+		{
+			BitmapData data = srcImg.LockBits(new Rectangle(0, 0, srcImg.Width, srcImg.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			for (int y = 0; y < srcImg.Height; y++)
+			{
+				byte* p = (byte*)data.Scan0.ToPointer() + y * data.Stride;
+				for (int x = 0; x < srcImg.Width; x++, p += 4)
+				{
+					if (p[2] == color.R && p[1] == color.G && p[0] == color.B)
+						p[3] = 0;
+				}
+			}
+			srcImg.UnlockBits(data);
+		}
+
+		/// <summary>
+		/// Turns the mask into a picture of colorImg: each mask pixel takes the colour of colorImg
+		/// and keeps as much of its own opacity as it is dark, so black shows colorImg and white
+		/// becomes transparent. Both images have the same size.
+		/// </summary>
+		public static unsafe void MakeTransparent(Bitmap colorImg, Bitmap mask)
+		{
+			int width = Math.Min(colorImg.Width, mask.Width);
+			int height = Math.Min(colorImg.Height, mask.Height);
+			BitmapData cData = colorImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			BitmapData mData = mask.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			for (int y = 0; y < height; y++)
+			{
+				byte* c = (byte*)cData.Scan0.ToPointer() + y * cData.Stride;
+				byte* m = (byte*)mData.Scan0.ToPointer() + y * mData.Stride;
+				for (int x = 0; x < width; x++, c += 4, m += 4)
+				{
+					int gray = (m[0] + m[1] + m[2]) / 3;
+					m[3] = (byte)(m[3] * (255 - gray) * c[3] / (255 * 255));
+					m[0] = c[0];
+					m[1] = c[1];
+					m[2] = c[2];
+				}
+			}
+			colorImg.UnlockBits(cData);
+			mask.UnlockBits(mData);
+		}
+
+		/// <summary>
+		/// Gives dstImg the alpha of srcImg; both have the same size.
+		/// </summary>
+		public static unsafe void CopyAlpha(Bitmap srcImg, Bitmap dstImg)
+		{
+			int width = Math.Min(srcImg.Width, dstImg.Width);
+			int height = Math.Min(srcImg.Height, dstImg.Height);
+			BitmapData sData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			BitmapData dData = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			for (int y = 0; y < height; y++)
+			{
+				byte* s = (byte*)sData.Scan0.ToPointer() + y * sData.Stride;
+				byte* d = (byte*)dData.Scan0.ToPointer() + y * dData.Stride;
+				for (int x = 0; x < width; x++, s += 4, d += 4)
+					d[3] = s[3];
+			}
+			srcImg.UnlockBits(sData);
+			dstImg.UnlockBits(dData);
+		}
+
+		/* ------------------------------------------------------------------ */
+
+		public static void Save(StaticVariables staticVariables, Bitmap bm, string name, string format, int quality, int threshold, int dithering)
+		{
+			Save(null, 0, bm, name, format, quality, threshold, dithering);
+		}
+
+		/// <summary>
+		/// Asks the JPG quality (1..100) in the preview dialog; false when the dialog is cancelled.
+		/// </summary>
+		public static bool JPGQuality(IWin32Window owner, ref PreviewForm1 form, StaticVariables staticVariables, Bitmap bm, ref int quality)
+		{
+			if (form == null)
+				form = new PreviewForm1(staticVariables, null, null);
+			JPGQuality filter = new JPGQuality();
+			filter.info.Int1 = quality;
+			form.Filter = filter;
+			form.Image = bm;
+			if (form.ShowDialog() != DialogResult.OK)
+				return false;
+			quality = filter.info.Int1;
+			return true;
+		}
+
+		/// <summary>
+		/// Asks the GIF transparency threshold and dithering level in the preview dialog; false
+		/// when the dialog is cancelled.
+		/// </summary>
+		public static bool GIFQuality(IWin32Window owner, ref PreviewForm2 form, StaticVariables staticVariables, Bitmap bm, ref int threshold, ref int dithering)
+		{
+			if (form == null)
+				form = new PreviewForm2(staticVariables, null, null);
+			GIFQuality filter = new GIFQuality(threshold, dithering);
+			form.Filter = filter;
+			form.Image = bm;
+			if (form.ShowDialog() != DialogResult.OK)
+				return false;
+			threshold = filter.info.Int1;
+			dithering = filter.info.Int2;
+			return true;
+		}
 	}
 }

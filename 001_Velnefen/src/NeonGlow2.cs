@@ -48,7 +48,7 @@ public class NeonGlow2 : Filter {
         int index = 0;
         for (int i1=0; i1<MAX_SIZE; i1++)
         for (int i2=0; i2<MAX_SIZE; i2++) {
-            colors[i1,i2] = filterIO.StringToColor(values[index++]);
+            colors[i1,i2] = FilterIO.StringToColor(values[index++]);
         }
         Width = int.Parse(values[index++]);
         Height = int.Parse(values[index++]);

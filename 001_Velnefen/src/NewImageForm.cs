@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using RenleZa;
+using Velnefen;
 
 namespace RenleZa
 {
@@ -64,6 +65,8 @@ namespace RenleZa
       private int language = -1;
 
       private FormMain formMain;
+      private HelpDelegate helpDelegate;
+      private StaticVariables staticVariables = ToolTipForm.staticVariables;
 
       private string[] aNames = new string[] {"A0  84.1 × 118.9 cm", "A1  59.4 × 84.1 cm", "A2  42.0 × 59.4 cm",
                                               "A3  29.7 × 42.0 cm", "A4  21.0 × 29.7 cm", "A5  14.8 × 21.0 cm",
@@ -178,22 +181,38 @@ namespace RenleZa
          updating = false;
       }
 
+      /// <summary>
+      /// The dialog of a program without Velnefen's main window (the fractal program): its own
+      /// StaticVariables, and help goes to helpDelegate.
+      /// </summary>
+      public NewImageForm(StaticVariables staticVariables, HelpDelegate helpDelegate)
+         : this((FormMain)null)
+      {
+         this.staticVariables = staticVariables;
+         this.helpDelegate = helpDelegate;
+      }
+
+      public void Init()
+      {
+         Init(false);
+      }
+
       public void Init(bool animation)
       {
          updating = true;
 
          try
          {
-            colorAndPicker.Init(ToolTipForm.staticVariables);
+            colorAndPicker.Init(staticVariables);
 
             this.animation = animation;
 
             // Captions and combo lists are rebuilt only when the program language has changed
             // since the last call. Each combo's selected index is kept across the rebuild, falling
             // back to 0 when nothing was selected.
-            if (language != ToolTipForm.staticVariables.language)
+            if (language != staticVariables.language)
             {
-               language = ToolTipForm.staticVariables.language;
+               language = staticVariables.language;
 
                #region My language
                lblWidth.Text = LP.Text(language, LanguageItem.id_width);
@@ -294,14 +313,14 @@ namespace RenleZa
                groupBoxImage.Visible = radioOpenImage.Checked;
 
                Text = LP.Name(language, EffectType.ANIMATION_GENERATOR);
-               Utility.GetIcon(ToolTipForm.staticVariables, this, EffectType.ANIMATION_GENERATOR);
+               Utility.GetIcon(staticVariables, this, EffectType.ANIMATION_GENERATOR);
             }
             else
             {
                groupBoxSizeInPixels.Visible = groupBoxSize.Visible = true;
                groupFrames.Visible = groupBoxImage.Visible = false;
                Text = LP.Name(language, EffectType.NEW_IMAGE);
-               Utility.GetIcon(ToolTipForm.staticVariables, this, EffectType.NEW_IMAGE);
+               Utility.GetIcon(staticVariables, this, EffectType.NEW_IMAGE);
             }
          }
          catch { }
@@ -1012,7 +1031,8 @@ namespace RenleZa
 
       private void helpButton_Click(object sender, System.EventArgs e)
       {
-         FormMain.ShowHelp(EffectType.NEW_IMAGE);
+         if (helpDelegate != null) helpDelegate(EffectType.NEW_IMAGE);
+         else FormMain.ShowHelp(EffectType.NEW_IMAGE);
       }
 
       private void cmbUnit_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -1434,7 +1454,7 @@ namespace RenleZa
       {
          try
          {
-            panel1.BackColor = ToolTipForm.staticVariables.bgColor;
+            panel1.BackColor = staticVariables.bgColor;
          }
          catch (Exception ex)
          {

@@ -10,6 +10,7 @@ using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
 using EventHandler = System.EventHandler;
+using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -137,14 +138,8 @@ namespace Velnefen
 			}
 		}
 
-		[DllImport("gdi32.dll")]
-		public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
 
-		[DllImport("gdi32.dll")]
-		public static extern bool DeleteDC(IntPtr hdc);
 
-		[DllImport("gdi32.dll")]
-		public static extern int GetPixel(IntPtr hdc, int x, int y);
 
 		protected override void Dispose(bool disposing)
 		{

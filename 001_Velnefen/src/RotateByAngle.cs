@@ -46,7 +46,7 @@ namespace RenleZa
             int iIndex = 0;
             Angle = float.Parse(contents[iIndex++], System.Globalization.NumberFormatInfo.InvariantInfo);
             KeepSize = bool.Parse(contents[iIndex++]);
-            FillColor = filterIO.StringToColor(contents[iIndex++]);
+            FillColor = FilterIO.StringToColor(contents[iIndex++]);
             Method = (InterpolationMode)(int.Parse(contents[iIndex++]));
             if (contents.Length > 4)
             {

@@ -174,6 +174,20 @@ public enum ShapeType
     /// </summary>
     Star5_2,
     ClipArt,
-    MagicWand
+    MagicWand,
+    /// <summary>
+    /// Appended after MagicWand so that the numbers above stay as they are.
+    /// </summary>
+    Square, Heart, Star, Star1, Star2, Star3, Star4, Star5, Star7, Star9,
+    Dart2, Dart3, Dart4, Dart5, Dart6, Dart7, Dart8, Dart9, Dart10, Dart11, Dart12, Dart13,
+    Spades, Club, SharpSpades, SharpHeart, SharpClub, SharpDiamond,
+    Kite2, Kite3, Kite4, Kite5, Kite6, Kite7, Kite8, Kite9, Kite10, Kite11, Kite12, Kite13, Kite14, Kite15, Kite16, Kite17, Kite18,
+    Kite19, Kite20, Kite21, Kite22, Kite23, Kite24, Kite25, Kite26, Kite27, Kite28, Kite29, Kite30, Kite31, Kite32, Kite33, Kite34, Kite35, Kite36,
+    KiteNexus, KiteNexus2, KiteNexus3, KiteNexus4,
+    Branch, Cross, Ring, Ring2, Spiral, Parallelogram, Stripes, Random1V2H,
+    /// <summary>
+    /// Drawing tools and layer kinds of the editor.
+    /// </summary>
+    RECTANGLE, ELLIPSE, LINE, PENCIL, BRUSH, LASSO, TEXT, MAGIC_WAND, Pencil, Image, RotateImage
     #endregion
 }

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -59,14 +60,8 @@ namespace Velnefen
 
         private ColorPickerForm colorPickerForm = new ColorPickerForm(Color.Black, ToolTipForm.staticVariables);
 
-        [DllImport("gdi32.dll")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, nint pData);
 
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
 
-        [DllImport("gdi32.dll")]
-        public static extern int GetPixel(IntPtr hdc, int x, int y);
         public void Init()
         {
             language = ToolTipForm.staticVariables.language;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -52,16 +53,10 @@ namespace Velnefen
 		private RenleZa.Controls.ColorPick colorPick;
 		private IContainer components;
 
-		[DllImport("gdi32.dll")]
-		public static extern IntPtr CreateDC(
 			string strDriver, string strDevice,
 			string strOutput, IntPtr pData);
 
-		[DllImport("gdi32.dll")]
-		public static extern bool DeleteDC(IntPtr hdc);
 
-		[DllImport("gdi32.dll")]
-		public static extern int GetPixel(IntPtr hdc, int x, int y);
 
 		// =========================================================
 

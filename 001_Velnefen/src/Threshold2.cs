@@ -54,8 +54,8 @@ namespace RenleZa
             this.Max = byte.Parse(s[i++]);
             this.Levels = int.Parse(s[i++]);
             this.Invert = bool.Parse(s[i++]);
-            this.Color1 = filterIO.StringToColor(s[i++]);
-            this.Color2 = filterIO.StringToColor(s[i++]);
+            this.Color1 = FilterIO.StringToColor(s[i++]);
+            this.Color2 = FilterIO.StringToColor(s[i++]);
         }
 
         public override string Save()

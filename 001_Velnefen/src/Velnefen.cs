@@ -18,8 +18,71 @@ public class LayerInfo {
   public int w;
   public int h;
   public float angle;
+  public int opacity = 100;
+  // vector layers: a path, polygon or rectangle in a colour, or a text, shape or gradient in rect
+  public GraphicsPath path;
+  public PointF[] points;
+  public RectangleF rect;
+  public Color color;
+  public bool curve;
+  public TextTool textTool;
+  public Shape shape;
+  public MCShape mcShape;
+  public MCGradient mcGradient;
 
   public LayerInfo() {
+  }
+
+  public LayerInfo(Bitmap bm, string name, int opacity) {
+    SetLayerInfo(bm, name, 0, 0, 0);
+    this.opacity = opacity;
+  }
+
+  public LayerInfo(Bitmap bm, string name, int x, int y, float angle, int opacity) {
+    SetLayerInfo(bm, name, x, y, angle);
+    this.opacity = opacity;
+  }
+
+  public LayerInfo(Bitmap bm, string name, Rectangle rectangle, float angle) {
+    SetLayerInfo(bm, name, rectangle.X, rectangle.Y, angle);
+    this.w = rectangle.Width;
+    this.h = rectangle.Height;
+  }
+
+  public LayerInfo(GraphicsPath path, Color color, bool curve, string name) {
+    this.path = path;
+    this.color = color;
+    this.curve = curve;
+    this.name = name;
+  }
+
+  public LayerInfo(PointF[] points, Color color, bool curve, string name) {
+    this.points = points;
+    this.color = color;
+    this.curve = curve;
+    this.name = name;
+  }
+
+  public LayerInfo(RectangleF rect, Color color, string name) {
+    this.rect = rect;
+    this.color = color;
+    this.name = name;
+  }
+
+  public LayerInfo(TextTool textTool, Shape shape, MCShape mcShape, MCGradient mcGradient, RectangleF rect, string name) {
+    this.textTool = textTool;
+    this.shape = shape;
+    this.mcShape = mcShape;
+    this.mcGradient = mcGradient;
+    this.rect = rect;
+    this.name = name;
+  }
+
+  /// <summary>
+  /// The part of the image the layer covers; without a size, the size of its bitmap.
+  /// </summary>
+  public Rectangle Selection {
+    get { return new Rectangle(x, y, (w == 0 && bm != null) ? bm.Width : w, (h == 0 && bm != null) ? bm.Height : h); }
   }
 
   public LayerInfo(Bitmap bm, string name, int x, int y, float angle) {

@@ -17,6 +17,8 @@ namespace Velnefen
         TrapeziumLower,
         TrapeziumLeft,
         TrapeziumRight,
-        Wave
+        Wave,
+        none = None,
+        archUpper = Arch
     }
 }

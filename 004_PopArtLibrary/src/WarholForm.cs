@@ -6,14 +6,9 @@ namespace PopArtLibrary {
     using RenleZa;
     using RenleZa.Controls;
     using System.Runtime.InteropServices;
+using static RenleZa.Gdi32;
 
     public class WarholForm : System.Windows.Forms.Form {
-        [DllImport("gdi32.dll")]
-        public static extern IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData);
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteDC(IntPtr hdc);
-        [DllImport("gdi32.dll")]
-        public static extern int GetPixel(IntPtr hdc, int x, int y);
 
         private StaticVariables staticVariables = null;
         private HelpDelegate helpDelegate = null;

@@ -264,7 +264,7 @@ namespace History
                             thumbImg = MyImage.CreateThumbnail((int)node.selection0.Width, (int)node.selection0.Height, 128, MAX_SIZE, 180, 180);
 
                             Graphics g = Graphics.FromImage(thumbImg);
-                            Velnefen.Util.DrawThumbnail(g, this.lm, new RenleZa.LayerBackGround(4), nodeIndex, new Rectangle(0, 0, thumbImg.Width, thumbImg.Height), false);
+                            Util.DrawThumbnail(g, this.lm, new RenleZa.LayerBackGround(4), nodeIndex, new Rectangle(0, 0, thumbImg.Width, thumbImg.Height), false);
                             g.Dispose();
                         }
                     }

@@ -14,17 +14,96 @@ namespace RenleZa
 	{
 		public const string Arial = "Arial";
 
-		public static string ArialFontFamilyName()
+		/// <summary>
+		/// Fonts the program adds for itself (files it ships), beside the installed ones.
+		/// </summary>
+		public static PrivateFontCollection privateFontCollection = new PrivateFontCollection();
+
+		public static string ArialFontFamilyName
 		{
-			FontFamily ff = ArialFontFamily();
-			if (ff != null) return ff.Name;
-			return Arial;
+			get
+			{
+				FontFamily ff = ArialFontFamily;
+				if (ff != null) return ff.Name;
+				return Arial;
+			}
 		}
 
-		public static FontFamily ArialFontFamily()
+		public static FontFamily ArialFontFamily
 		{
-			FontFamily arial = GetFontFamily(Arial);
-			return arial;
+			get
+			{
+				FontFamily arial = GetFontFamily(Arial);
+				return arial;
+			}
+		}
+
+		public static FontFamily[] GetPrivateFontFamilies()
+		{
+			return privateFontCollection.Families;
+		}
+
+		/// <summary>
+		/// The installed families and the private ones, sorted by name.
+		/// </summary>
+		public static FontFamily[] PopulateFonts(FontFamily[] privateFontFamilies)
+		{
+			List<FontFamily> families = new List<FontFamily>(FontFamily.Families);
+			if (privateFontFamilies != null)
+				families.AddRange(privateFontFamilies);
+			families.Sort(delegate(FontFamily a, FontFamily b) { return string.Compare(a.Name, b.Name, StringComparison.OrdinalIgnoreCase); });
+			return families.ToArray();
+		}
+
+		/// <summary>
+		/// The styles among regular, bold, italic, underline and strikeout that the family has.
+		/// </summary>
+		public static List<FontStyle> AvailableStyles(string familyName, FontFamily[] privateFontFamilies)
+		{
+			List<FontStyle> styles = new List<FontStyle>();
+			FontFamily ff = GetFontFamily(familyName, privateFontFamilies);
+			if (ff == null) return styles;
+			foreach (FontStyle style in new FontStyle[] { FontStyle.Regular, FontStyle.Bold, FontStyle.Italic, FontStyle.Underline, FontStyle.Strikeout })
+			{
+				if (ff.IsStyleAvailable(style)) styles.Add(style);
+			}
+			return styles;
+		}
+
+		/// <summary>
+		/// A family of the list at random. Without allowSymbolFont it is drawn again, up to 10
+		/// times, while it is a symbol font.
+		/// </summary>
+		public static FontFamily RandomFontFamily(FontFamily[] fontFamilies, Random rand)
+		{
+			return RandomFontFamily(fontFamilies, rand, true);
+		}
+
+		public static FontFamily RandomFontFamily(FontFamily[] fontFamilies, Random rand, bool allowSymbolFont)
+		{
+			FontFamily ff = fontFamilies[rand.Next(fontFamilies.Length)];
+			for (int i = 0; !allowSymbolFont && i < 10; i++)
+			{
+				bool symbol;
+				using (Font font = GetFont(ff, 10, FontStyle.Regular, GraphicsUnit.Point))
+					symbol = IsSymbolFont(font);
+				if (!symbol) break;
+				ff = fontFamilies[rand.Next(fontFamilies.Length)];
+			}
+			return ff;
+		}
+
+		/// <summary>
+		/// A family of the private ones first, else as GetFontFamily(name).
+		/// </summary>
+		public static FontFamily GetFontFamily(string name, FontFamily[] privateFontFamilies)
+		{
+			if (privateFontFamilies != null)
+			{
+				foreach (FontFamily ff in privateFontFamilies)
+					if (ff.Name == name) return ff;
+			}
+			return GetFontFamily(name);
 		}
 
 		/// <summary>
@@ -75,6 +154,11 @@ namespace RenleZa
 			return GetFont("Microsoft Sans Serif", emSize, FontStyle.Regular, GraphicsUnit.Point);
 		}
 
+		public static Font GetSegoeUI(float emSize)
+		{
+			return GetFont("Segoe UI", emSize, FontStyle.Regular, GraphicsUnit.Point);
+		}
+
 		public static Font GetArialFont(float emSize)
 		{
 			return GetArialFont(emSize, FontStyle.Regular, GraphicsUnit.Point);
@@ -116,6 +200,25 @@ namespace RenleZa
 		public static Font GetFont(string name, float emSize)
 		{
 			return GetFont(name, emSize, FontStyle.Regular, GraphicsUnit.Point);
+		}
+
+		public static Font GetFont(string name, float emSize, FontStyle style, GraphicsUnit unit, FontFamily[] privateFontFamilies)
+		{
+			FontFamily ff = GetFontFamily(name, privateFontFamilies);
+			return ff == null ? GetFont(name, emSize, style, unit) : GetFont(ff, emSize, style, unit);
+		}
+
+		public static Font GetFont(FontFamily family, float emSize, FontStyle style, GraphicsUnit unit)
+		{
+			try
+			{
+				return new Font(family, emSize, style, unit);
+			}
+			catch (Exception err)
+			{
+				MyMessageBox.ErrorBoxDev(err);
+			}
+			return GetFont(family.Name, emSize, style, unit);
 		}
 
 		/// <summary>

@@ -1,0 +1,7 @@
+namespace RenleZa
+{
+	public enum BlendingMode
+	{
+		Normal
+	}
+}

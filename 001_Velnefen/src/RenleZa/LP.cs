@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace RenleZa
+{
+    /// <summary>
+    /// Texts of the interface. The text of a LanguageItem or an EffectType is its member name in
+    /// plain English, words split ("BrooklynBridge1" is "Brooklyn Bridge 1"); every language gets
+    /// that same text. It also gives the place of a command in the menus (Parent, Menulevel) and
+    /// the kind of dialog an effect opens (GetPreviewIndex).
+    /// </summary>
+    public class LP
+    {
+        // Names of parameters and their tool tips, used by effects as LanguageItem keys.
+        public const LanguageItem BackgroundColorRadio = LanguageItem.BackgroundColorRadio;
+        public const LanguageItem BackgroundMainColor = LanguageItem.BackgroundMainColor;
+        public const LanguageItem BackgroundText = LanguageItem.BackgroundText;
+        public const LanguageItem Blueprint = LanguageItem.Blueprint;
+        public const LanguageItem BlueprintToolTip = LanguageItem.BlueprintToolTip;
+        public const LanguageItem BrickColorToolTip = LanguageItem.BrickColorToolTip;
+        public const LanguageItem BrickLayout = LanguageItem.BrickLayout;
+        public const LanguageItem CobblestoneLayout = LanguageItem.CobblestoneLayout;
+        public const LanguageItem Color = LanguageItem.Color;
+        public const LanguageItem ColorFrame = LanguageItem.ColorFrame;
+        public const LanguageItem ColorVariation = LanguageItem.ColorVariation;
+        public const LanguageItem ContentText = LanguageItem.ContentText;
+        public const LanguageItem DensityText = LanguageItem.DensityText;
+        public const LanguageItem Draw = LanguageItem.Draw;
+        public const LanguageItem Glossy = LanguageItem.Glossy;
+        public const LanguageItem GrainText = LanguageItem.GrainText;
+        public const LanguageItem Hexagon = LanguageItem.Hexagon;
+        public const LanguageItem Horizontal = LanguageItem.Horizontal;
+        public const LanguageItem House = LanguageItem.House;
+        public const LanguageItem IsScratchesText = LanguageItem.IsScratchesText;
+        public const LanguageItem LineColorToolTip = LanguageItem.LineColorToolTip;
+        public const LanguageItem MixedSpanLayout = LanguageItem.MixedSpanLayout;
+        public const LanguageItem MortarColorToolTip = LanguageItem.MortarColorToolTip;
+        public const LanguageItem MortarWidth = LanguageItem.MortarWidth;
+        public const LanguageItem NormalBrickLayout = LanguageItem.NormalBrickLayout;
+        public const LanguageItem Pavement = LanguageItem.Pavement;
+        public const LanguageItem Percent = LanguageItem.Percent;
+        public const LanguageItem PizzaLayout = LanguageItem.PizzaLayout;
+        public const LanguageItem RandomColorsToolTip = LanguageItem.RandomColorsToolTip;
+        public const LanguageItem RedGreen = LanguageItem.RedGreen;
+        public const LanguageItem RenderOptions = LanguageItem.RenderOptions;
+        public const LanguageItem RenderingMode = LanguageItem.RenderingMode;
+        public const LanguageItem Size = LanguageItem.Size;
+        public const LanguageItem SizeText = LanguageItem.SizeText;
+        public const LanguageItem TilesToolTip = LanguageItem.TilesToolTip;
+        public const LanguageItem WaterDropCenter = LanguageItem.WaterDropCenter;
+        public const LanguageItem WaterDropDirect = LanguageItem.WaterDropDirect;
+        public const LanguageItem WaterDropRotate = LanguageItem.WaterDropRotate;
+        public const LanguageItem WaterDropSize = LanguageItem.WaterDropSize;
+        public const LanguageItem WidthScale = LanguageItem.WidthScale;
+        public const LanguageItem WildBrickLayout = LanguageItem.WildBrickLayout;
+        public const LanguageItem degree = LanguageItem.degree;
+        public const LanguageItem fallPattern = LanguageItem.fallPattern;
+        public const LanguageItem percent = LanguageItem.percent;
+        public const LanguageItem px = LanguageItem.px;
+        public const LanguageItem seaPattern = LanguageItem.seaPattern;
+
+        /// <summary>
+        /// Top menus of the main window, outermost first. A command whose name starts with one
+        /// of them ("FileOpen", "EffectsArtistic") sits in that menu; Layer... commands sit in
+        /// Layers.
+        /// </summary>
+        private static readonly string[] menus = { "File", "Edit", "View", "Image", "Layers", "Layer", "Selection", "Path", "Text", "Tools", "Animation", "Options", "Help", "HowDoI", "Effects" };
+
+        // Effects with a dialog of their own (PreviewHandler.Preview1).
+        private static readonly string[] effectDialogs = { "AsciiArt", "BasicEffect", "NeonGlow2", "Curves", "Levels", "Flags", "PictureFrame", "GalleryWrap", "GridLines",
+            "TomSlaughtersLetterArt", "JazzLandscape", "ManhattanMuralArt", "TestPatternArt", "TimelessArt", "Relief3", "Relief", "Lichtenstein", "MazeFromClipArt", "MCEscher",
+            "LinearGradient", "MCGradient", "MCShape", "Shape", "ShapeSquares", "Pow", "Tada", "Confetti", "Kaleidoscope", "KaleidoscopeResize", "Tessellation", "Texture",
+            "CustomFilter", "Watermark" };
+        // Effects whose dialog hands back a finished bitmap (PreviewHandler.Preview2).
+        private static readonly string[] bitmapDialogs = { "PopArtGalatea", "GrammyArt", "GrammyArtSuperRemix", "GrammyArtFilter", "GrammyArtRemix", "TypographyMosaic", "Puzzle",
+            "PolaroidMirror90", "Polaroid90Rotated", "PolaroidMirror180", "Polaroid", "PolaroidRotated", "PolaroidMirror270", "Polaroid90", "Vectorize", "VectorPopArt" };
+        // Effects that go through the threshold dialog.
+        private static readonly string[] thresholdDialogs = { "OilPainting" };
+
+        private const int NoEffect = int.MinValue;
+        private static Dictionary<EffectType, int> previewIndex = new Dictionary<EffectType, int>();
+        private static EffectType[] brushEffectTypes = null;
+        private static bool buildingBrushEffectTypes = false;
+
+        private int language;
+
+        public LP(int language)
+        {
+            this.language = language;
+        }
+
+        public string Text(LanguageItem item)
+        {
+            return Text(language, item);
+        }
+
+        public string Name(EffectType effectType)
+        {
+            return Name(language, effectType);
+        }
+
+        /// <summary>
+        /// The text of a command in its menu: its name without the name of the menu it is in
+        /// ("FileOpen" in File is "Open").
+        /// </summary>
+        public string MenuName(EffectType effectType)
+        {
+            EffectType parent = Parent(effectType);
+            string name = effectType.ToString();
+            if (parent != EffectType.Null && name.StartsWith(MenuPrefix(parent)))
+                return SplitWords(name.Substring(MenuPrefix(parent).Length));
+            return Name(language, effectType);
+        }
+
+        public static string Text(int language, LanguageItem item)
+        {
+            return SplitWords(item.ToString());
+        }
+
+        public static string Text(int language, int item)
+        {
+            return Text(language, (LanguageItem)item);
+        }
+
+        public static string Name(int language, EffectType effectType)
+        {
+            return SplitWords(effectType.ToString());
+        }
+
+        /// <summary>
+        /// Help text of an effect; "&lt;name&gt;" stands for its name.
+        /// </summary>
+        public static string Description(int language, EffectType effectType)
+        {
+            return "<name>";
+        }
+
+        /// <summary>
+        /// The options of an effect for its help page: none are kept.
+        /// </summary>
+        public static string Options(EffectType effectType)
+        {
+            return "";
+        }
+
+        public static LanguageType GetLanguageType(int language)
+        {
+            return Enum.IsDefined(typeof(LanguageType), language) ? (LanguageType)language : LanguageType.English;
+        }
+
+        /// <summary>
+        /// The menu that holds a command; Null for a top menu and for a command in no menu. An
+        /// effect (one the filter collection builds) sits in Effects, any other command in the
+        /// menu its name starts with.
+        /// </summary>
+        public static EffectType Parent(EffectType effectType)
+        {
+            string name = effectType.ToString();
+            if (Array.IndexOf(menus, name) >= 0)
+                return EffectType.Null;
+            EffectType parent;
+            if (DialogKind(effectType) != NoEffect && Enum.TryParse("Effects", out parent))
+                return parent;
+            for (int i = 0; i < menus.Length; i++)
+            {
+                if (name.Length > menus[i].Length && name.StartsWith(menus[i]) && !char.IsLower(name[menus[i].Length]))
+                {
+                    if (Enum.TryParse(menus[i], out parent) || (menus[i] == "Layer" && Enum.TryParse("Layers", out parent)))
+                        return parent;
+                }
+            }
+            return EffectType.Null;
+        }
+
+        /// <summary>
+        /// How deep a command sits in the menus: 0 for a top menu, 1 for a command in one.
+        /// </summary>
+        public static int Menulevel(EffectType effectType)
+        {
+            int level = 0;
+            for (EffectType parent = Parent(effectType); parent != EffectType.Null && level < 10; parent = Parent(parent))
+                level++;
+            return level;
+        }
+
+        /// <summary>
+        /// The dialog an effect opens: -1 its own dialog, -2 a dialog that hands back a bitmap,
+        /// -3 the threshold dialog, 1 PreviewForm1 for an effect with parameters and 0 (apply at
+        /// once) for one without or for a command that is no effect.
+        /// </summary>
+        public static int GetPreviewIndex(EffectType effectType)
+        {
+            int index = DialogKind(effectType);
+            return index == NoEffect ? 0 : index;
+        }
+
+        private static int DialogKind(EffectType effectType)
+        {
+            int index;
+            lock (previewIndex)
+            {
+                if (previewIndex.TryGetValue(effectType, out index))
+                    return index;
+            }
+            string name = effectType.ToString();
+            if (Array.IndexOf(effectDialogs, name) >= 0)
+                index = -1;
+            else if (Array.IndexOf(bitmapDialogs, name) >= 0)
+                index = -2;
+            else if (Array.IndexOf(thresholdDialogs, name) >= 0)
+                index = -3;
+            else
+            {
+                index = NoEffect;
+                IFilter filter = null;
+                try
+                {
+                    filter = new PopArtLibrary.FilterCollection().GetFilter(effectType);
+                    if (filter != null)
+                        index = HasParameters(filter.GetFilterInfo()) ? 1 : 0;
+                }
+                catch
+                {
+                }
+                if (filter != null)
+                    filter.Dispose();
+            }
+            lock (previewIndex)
+            {
+                previewIndex[effectType] = index;
+            }
+            return index;
+        }
+
+        private static bool HasParameters(FilterInfo info)
+        {
+            if (info == null)
+                return false;
+            foreach (object[] pars in new object[][] { info.intPar, info.boolPar, info.colorPar, info.listPar, info.stringPar })
+            {
+                if (pars != null && Array.Exists(pars, delegate(object par) { return par != null; }))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The effects a brush can paint with: every effect the filter collection builds. Asked
+        /// again while it is being worked out (a brush among those effects asks for it), it is
+        /// empty.
+        /// </summary>
+        public static EffectType[] BrushEffectTypes()
+        {
+            if (brushEffectTypes != null)
+                return brushEffectTypes;
+            if (buildingBrushEffectTypes)
+                return new EffectType[0];
+            buildingBrushEffectTypes = true;
+            List<EffectType> list = new List<EffectType>();
+            foreach (EffectType effectType in Enum.GetValues(typeof(EffectType)))
+            {
+                if (!list.Contains(effectType) && DialogKind(effectType) != NoEffect)
+                    list.Add(effectType);
+            }
+            brushEffectTypes = list.ToArray();
+            buildingBrushEffectTypes = false;
+            return brushEffectTypes;
+        }
+
+        private static string MenuPrefix(EffectType menu)
+        {
+            return menu.ToString() == "Layers" ? "Layer" : menu.ToString();
+        }
+
+        /// <summary>
+        /// A member name in plain English: words of a name in capitals and underscores
+        /// ("MSG_ASK_SAVE") are split at the underscores, the MSG_, COMMENT_, IDM_ and TRID_
+        /// prefixes left off; other names are split where a capital or a number starts a word.
+        /// </summary>
+        public static string SplitWords(string name)
+        {
+            foreach (string prefix in new string[] { "MSG_", "COMMENT_", "IDM_", "TRID_" })
+            {
+                if (name.StartsWith(prefix) && name.Length > prefix.Length)
+                    name = name.Substring(prefix.Length);
+            }
+            StringBuilder sb = new StringBuilder();
+            if (name.Contains("_") && name == name.ToUpperInvariant())
+            {
+                sb.Append(name.Replace('_', ' ').ToLowerInvariant());
+            }
+            else
+            {
+                for (int i = 0; i < name.Length; i++)
+                {
+                    char c = name[i];
+                    if (c == '_')
+                    {
+                        sb.Append(' ');
+                        continue;
+                    }
+                    if (i > 0 && name[i - 1] != '_')
+                    {
+                        char p = name[i - 1];
+                        bool upperStart = char.IsUpper(c) && (char.IsLower(p) || char.IsDigit(p) || (i + 1 < name.Length && char.IsUpper(p) && char.IsLower(name[i + 1])));
+                        bool digitStart = char.IsDigit(c) && char.IsLetter(p);
+                        if (upperStart || digitStart)
+                            sb.Append(' ');
+                    }
+                    sb.Append(c);
+                }
+            }
+            string text = sb.ToString().Trim();
+            return text.Length == 0 ? text : char.ToUpperInvariant(text[0]) + text.Substring(1);
+        }
+    }
+}
