@@ -18,7 +18,12 @@ namespace Velnefen.Tests
 
         static Bitmap Solid(Color color)
         {
-            Bitmap bm = new Bitmap(4, 4, PixelFormat.Format32bppArgb);
+            return Solid(color, 8);
+        }
+
+        static Bitmap Solid(Color color, int size)
+        {
+            Bitmap bm = new Bitmap(size, size, PixelFormat.Format32bppArgb);
             using (Graphics g = Graphics.FromImage(bm))
             {
                 g.Clear(color);
@@ -26,7 +31,7 @@ namespace Velnefen.Tests
             return bm;
         }
 
-        /// <summary>A document over a white 4x4 background, opened from a PNG without a main window.</summary>
+        /// <summary>A document over a white 8x8 background, opened from a PNG without a main window.</summary>
         static Document WhiteDocument()
         {
             string file = TempFile(".png");
@@ -180,20 +185,20 @@ namespace Velnefen.Tests
             Assert.False(opened.lm.nodes[1].Visible);
             Assert.Equal(new RectangleF(1, 2, 3, 2), opened.lm.nodes[1].selection0);
             Assert.Equal(Color.Lime.ToArgb(), opened.lm.nodes[1].Layer.floatingImg.GetPixel(0, 0).ToArgb());
-            Assert.Equal(Color.White.ToArgb(), opened.lm.bgLayer.rasterImg.GetPixel(3, 3).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), opened.lm.bgLayer.rasterImg.GetPixel(7, 7).ToArgb());
         }
 
         [Fact]
         public void VectorNodeIsDrawnInItsSelection()
         {
             Document doc = WhiteDocument();
-            Layer vector = new Layer(doc, LayerType.Vector, null, Solid(Color.Lime));
+            Layer vector = new Layer(doc, LayerType.Vector, null, Solid(Color.Lime, 4));
             LayerNode node = doc.lm.NewNodeOnTop(vector, "lime", false, -1, true, 100);
-            node.UpdateSelection(new RectangleF(2, 2, 2, 2), false);
+            node.UpdateSelection(new RectangleF(4, 4, 4, 4), false);
             using (Bitmap bm = doc.lm.GetFlatImage())
             {
                 Assert.Equal(Color.White.ToArgb(), bm.GetPixel(1, 1).ToArgb());
-                Assert.Equal(Color.Lime.ToArgb(), bm.GetPixel(3, 3).ToArgb());
+                Assert.Equal(Color.Lime.ToArgb(), bm.GetPixel(6, 6).ToArgb());
             }
         }
     }

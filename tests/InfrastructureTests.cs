@@ -126,7 +126,7 @@ namespace Velnefen.Tests
                 loaded.UpdateMRUMenuItem(item10, 10);
                 Assert.Equal("file5.fractal", item0.ToolTipText);
                 Assert.Equal("file2.fractal", item9.ToolTipText);
-                Assert.False(item10.Visible);
+                Assert.False(item10.Available);
                 Assert.DoesNotContain(loaded.GetFileList(), delegate(MostRecentFiles.MruFile f) { return f.FileName == "file1.fractal"; });
             });
         }

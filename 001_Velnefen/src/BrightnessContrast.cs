@@ -1,5 +1,4 @@
 using System.Drawing;
-using LanguageItem = global::LanguageItem;
 
 namespace RenleZa
 {

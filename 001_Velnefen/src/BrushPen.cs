@@ -24,6 +24,9 @@ namespace RenleZa
 
         private Color color=Color.Black;
         private Color gapColor=Color.White;
+        // stitches: a thin dashed line in stitchColor drawn along the middle of the stroke
+        private bool stitch=false;
+        private Color stitchColor=Color.White;
 
         public bool solid=true;
         public HatchStyle hatchStyle=HatchStyle.BackwardDiagonal;
@@ -94,6 +97,26 @@ namespace RenleZa
             }
         }
 
+        public bool Stitch
+        {
+            get { return this.stitch; }
+            set { this.stitch=value; }
+        }
+
+        public Color StitchColor
+        {
+            get { return this.stitchColor; }
+            set { this.stitchColor=value; }
+        }
+
+        /// <summary>
+        /// Saves the pen as the child element name of parent, or reads it from there.
+        /// </summary>
+        public void SetXML(bool save, XmlDocument xmlDoc, XmlElement parent, string name)
+        {
+            BrushPenIO(save, xmlDoc, parent, name);
+        }
+
         public BrushPen Clone() 
         { 
             return new BrushPen(this);
@@ -110,6 +133,8 @@ namespace RenleZa
             pen=(Pen)brushPen.pen.Clone();
             
             this.useGapColor=brushPen.useGapColor;
+            this.stitch=brushPen.stitch;
+            this.stitchColor=brushPen.stitchColor;
 
             color=brushPen.color;
             gapColor=brushPen.gapColor;
@@ -387,6 +412,8 @@ namespace RenleZa
                 XML.SetColor(save, xmlDoc, xmlPen, "ForeColor", ref color, Color.Black);
                 XML.SetColor(save, xmlDoc, xmlPen, "BackColor", ref gapColor, Color.White);
                 XML.SetBool(save, xmlDoc, xmlPen, "UseGapColor", ref useGapColor, false);
+                XML.SetBool(save, xmlDoc, xmlPen, "Stitch", ref stitch, false);
+                XML.SetColor(save, xmlDoc, xmlPen, "StitchColor", ref stitchColor, Color.White);
                 XML.SetBool(save, xmlDoc, xmlPen, "Solid", ref solid, true);
 
                 sVal = Enum.GetName(typeof(HatchStyle), hatchStyle);  
@@ -626,6 +653,18 @@ namespace RenleZa
         }
         
         // DRAWING
+        /// <summary>
+        /// Draws the stitches along gp (and disposes it): dashes a quarter of the pen wide.
+        /// </summary>
+        private void DrawStitch(Graphics g, GraphicsPath gp)
+        {
+            Pen stitchPen=new Pen(this.stitchColor, Math.Max(1f, this.pen.Width/4));
+            stitchPen.DashStyle=DashStyle.Dash;
+            g.DrawPath(stitchPen, gp);
+            stitchPen.Dispose();
+            gp.Dispose();
+        }
+
         public void DrawLine(System.Drawing.Graphics g, Point point1, Point point2)
         {
             try
@@ -642,6 +681,12 @@ namespace RenleZa
                 // The pen stroke is drawn twice here whether or not the gap stroke ran. The other
                 // Draw methods draw the pen once inside the gap branch and once after it.
                 g.DrawLine(pen, point1, point2);
+                if(this.stitch)
+                {
+                    GraphicsPath gp=new GraphicsPath();
+                    gp.AddLine(point1, point2);
+                    DrawStitch(g, gp);
+                }
             }
             catch(Exception err)
             {
@@ -680,6 +725,12 @@ namespace RenleZa
                 }
                 
                 g.DrawLines(pen, points);
+                if(this.stitch)
+                {
+                    GraphicsPath gp=new GraphicsPath();
+                    gp.AddLines(points);
+                    DrawStitch(g, gp);
+                }
             }
             catch(Exception err)
             {
@@ -737,6 +788,10 @@ namespace RenleZa
                 }
                 
                 g.DrawPath(pen, gp);
+                if(this.stitch)
+                {
+                    DrawStitch(g, (GraphicsPath)gp.Clone());
+                }
             }
             catch(Exception err)
             {

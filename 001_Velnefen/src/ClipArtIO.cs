@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
+using RenleZa;
 
 namespace Velnefen {
     /// <summary>

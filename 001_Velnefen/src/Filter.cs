@@ -14,6 +14,8 @@ namespace RenleZa
 	{
 		// byte offsets of the channels in a Format32bppArgb pixel
 		public const int R = 2, G = 1, B = 0, A = 3;
+		// the flags of FilterInfo: brush use and preview use
+		protected const bool USEBRUSH_NO = false, CAN_USE_PREVIEW_YES = true;
 		// descriptions shared by the parameters of several effects
 		protected const LanguageItem msgScale = LanguageItem.Scale, msgInverseColor = LanguageItem.Invert, msgSeparateColor = LanguageItem.borderColor,
 			msgBackground = LanguageItem.Background, msgComplementColor0 = LanguageItem.complementColor, msgVariety = LanguageItem.variety,
@@ -26,7 +28,7 @@ namespace RenleZa
 			                          new ColorParameter(LanguageItem.Null,Color.White,LanguageItem.Color,true),
 			                          new ColorParameter(LanguageItem.Null,Color.White,LanguageItem.Color,true));
 		protected Color        tpcColor = Color.FromArgb(255,255,254);//transparent color
-		protected int          opacity = 100;//opacity, 0-100
+		public int             opacity = 100;//opacity, 0-100
 
 		protected FilterIO     filterIO = new FilterIO();
 		public bool            isPreview;
@@ -45,7 +47,7 @@ namespace RenleZa
 		protected ShapeType     frameShapeType;
 		protected SolidBrush    shadowBrush = new SolidBrush(Color.FromArgb(128,0,0,0));
 
-		protected Bitmap        layerImg;//自由运动时使用，存放这次运动的内容
+		public Bitmap           layerImg;//自由运动时使用，存放这次运动的内容
 		
 		public Filter()
 		{
@@ -259,6 +261,13 @@ namespace RenleZa
 		public virtual Bitmap Apply(Bitmap srcImg)
 		{
 			return null;
+		}
+		/// <summary>
+		/// Effects that name the layers they export get the language of the names here.
+		/// </summary>
+		public virtual Bitmap Apply(Bitmap srcImg,LanguageType language)
+		{
+			return Apply(srcImg);
 		}
 		public virtual Bitmap Apply(Bitmap srcImg1,Bitmap srcImg2,int par1,int par2)
 		{

@@ -27,7 +27,7 @@ namespace RenleZa
         public Filter filter1;
 
         // how the preview dialog shows and exports the effect
-        bool fill20;
+        bool fill20;// the preview may be used (Filter.CAN_USE_PREVIEW_YES)
         public bool ExportAsLayers;
         public bool ExportAsSVG;
         public bool Maximized;
@@ -70,6 +70,11 @@ namespace RenleZa
         public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5)  // no bool, no color
         {
             Init(effectType, isFast, previewSingle, int1, int2, int3, int4, int5, null, null, null, null, null, null, null, null, null, null, null);
+        }
+
+        public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, BoolParameter bool1)
+        {
+            Init(effectType, isFast, previewSingle, int1, int2, int3, int4, null, bool1, null, null, null, null, null, null, null, null, null, null);
         }
 
         public FilterInfo(EffectType effectType, bool isFast, bool previewSingle, ColorParameter color1, ColorParameter color2, ColorParameter color3, ColorParameter color4, ColorParameter color5)  // no bool, no int
@@ -943,10 +948,10 @@ namespace RenleZa
                 {
                     if (this.intPar[i] != null && !this.intPar[i].Hide)
                     {
-                        if (this.intPar[i].Description() != LanguageItem.Null)
+                        if (this.intPar[i].Description != LanguageItem.Null)
                         {
                             options.Add(this.intPar[i].Name());
-                            options.Add(this.intPar[i].Description());
+                            options.Add(this.intPar[i].Description);
                         }
                     }
                 }
@@ -954,10 +959,10 @@ namespace RenleZa
                 {
                     if (this.boolPar[i] != null && !this.boolPar[i].Hide)
                     {
-                        if (this.boolPar[i].Description() != LanguageItem.Null)
+                        if (this.boolPar[i].Description != LanguageItem.Null)
                         {
                             options.Add(this.boolPar[i].Name());
-                            options.Add(this.boolPar[i].Description());
+                            options.Add(this.boolPar[i].Description);
                         }
                     }
                 }
@@ -965,10 +970,10 @@ namespace RenleZa
                 {
                     if (this.colorPar[i] != null && !this.colorPar[i].Hide)
                     {
-                        if (this.colorPar[i].Description() != LanguageItem.Null)
+                        if (this.colorPar[i].Description != LanguageItem.Null)
                         {
                             options.Add(this.colorPar[i].Name());
-                            options.Add(this.colorPar[i].Description());
+                            options.Add(this.colorPar[i].Description);
                         }
                     }
                 }
@@ -976,10 +981,10 @@ namespace RenleZa
                 {
                     if (this.listPar[i] != null && !this.listPar[i].Hide)
                     {
-                        if (this.listPar[i].Description() != LanguageItem.Null)
+                        if (this.listPar[i].Description != LanguageItem.Null)
                         {
                             options.Add(this.listPar[i].Name());
-                            options.Add(this.listPar[i].Description());
+                            options.Add(this.listPar[i].Description);
                         }
                     }
                 }
@@ -987,10 +992,10 @@ namespace RenleZa
                 {
                     if (this.stringPar[i] != null && !this.stringPar[i].Hide)
                     {
-                        if (this.stringPar[i].Description() != LanguageItem.Null)
+                        if (this.stringPar[i].Description != LanguageItem.Null)
                         {
                             options.Add(this.stringPar[i].Name());
-                            options.Add(this.stringPar[i].Description());
+                            options.Add(this.stringPar[i].Description);
                         }
                     }
                 }
@@ -1231,6 +1236,11 @@ namespace RenleZa
         {
             string fileName = Save();
             copy.Open(fileName);
+            return copy;
+        }
+        public T Clone<T>(T copy) where T : IFilter
+        {
+            Clone((IFilter)copy);
             return copy;
         }
 

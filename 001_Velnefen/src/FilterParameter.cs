@@ -66,12 +66,13 @@ namespace RenleZa
             return LP.Text(language, name) + (unit == "" ? "" : " (" + unit + ")");
         }
 
-        public LanguageItem Description()
+        public LanguageItem Description
         {
-            return desc;
+            get { return desc; }
+            set { desc = value; }
         }
         
-        public string Description(int language)
+        public string GetDescription(int language)
         {
             // With no description, this returns an empty string without a language lookup.
             if (desc == LanguageItem.Null) return "";
@@ -81,6 +82,7 @@ namespace RenleZa
         public bool Hide
         {
             get { return hide; }
+            set { hide = value; }
         }
 
     }

@@ -212,8 +212,8 @@ namespace Velnefen
         }
 
         /// <summary>
-        /// Gives a node added to an animation its data for every frame, shown in all of them or in
-        /// none.
+        /// Gives a node added to an animation the state of the current frame in every frame. It
+        /// is shown in the current frame, and in the others only with visibleInFrames.
         /// </summary>
         public void InitFrameLayers(bool visibleInFrames)
         {
@@ -221,10 +221,11 @@ namespace Velnefen
             {
                 return;
             }
+            FrameLayer current = Current.Clone();
             for (int i = 0; i < doc.fm.FrameCount; i++)
             {
-                FrameLayer aFrameLayer = frameLayer.Clone();
-                aFrameLayer.Visible = visibleInFrames;
+                FrameLayer aFrameLayer = current.Clone();
+                aFrameLayer.Visible = visibleInFrames || i == doc.fm.AnimationIndex;
                 frames(i, aFrameLayer);
             }
         }
@@ -544,9 +545,13 @@ namespace Velnefen
             return polygon == null || polygon.Closed;
         }
 
+        /// <summary>
+        /// True while the paint bucket is the tool in use, so the filter applied to this
+        /// selection is a PaintBucket.
+        /// </summary>
         public bool IsPaintBucket
         {
-            get { return showBackground && showEffect == EffectType.PaintBucket; }
+            get { return doc != null && doc.form != null && doc.form.tool == EffectType.PaintBucket; }
         }
 
         public bool TextEllipse

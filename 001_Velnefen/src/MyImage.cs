@@ -991,5 +991,97 @@ namespace RenleZa
 			dithering = filter.info.Int2;
 			return true;
 		}
+			/* ------------------------------------------------------------------ */
+
+		/// <summary>
+		/// Asks a file name (starting beside path) and writes the vector layers as SVG of the
+		/// given size: paths, polygons (smoothed when curve) and circles in their colours, bitmap
+		/// layers as embedded PNG, on a background rectangle when background is set.
+		/// </summary>
+		public static void ExportAsSVG(IWin32Window owner, string path, System.Collections.Generic.List<LayerInfo> layers, Size size, Color backColor, bool background, StaticVariables staticVariables)
+		{
+			if (layers == null) return;
+			using (SaveFileDialog dialog = new SaveFileDialog())
+			{
+				dialog.Filter = "SVG (*.svg)|*.svg";
+				if (!string.IsNullOrEmpty(path))
+				{
+					dialog.InitialDirectory = Directory.Exists(path) ? path : Path.GetDirectoryName(path);
+					if (File.Exists(path)) dialog.FileName = Path.GetFileNameWithoutExtension(path) + ".svg";
+				}
+				if (dialog.ShowDialog(owner) != DialogResult.OK) return;
+				File.WriteAllText(dialog.FileName, GetSVG(layers, size, backColor, background));
+			}
+		}
+
+		public static string GetSVG(System.Collections.Generic.List<LayerInfo> layers, Size size, Color backColor, bool background)
+		{
+			System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			sb.AppendFormat(ci, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<svg xmlns=\"http://www.w3.org/2000/svg\" xmlns:xlink=\"http://www.w3.org/1999/xlink\" width=\"{0}\" height=\"{1}\">\n", size.Width, size.Height);
+			if (background)
+				sb.AppendFormat("<rect width=\"100%\" height=\"100%\" fill=\"{0}\"/>\n", ColorSpace.ColorSpaceConverter.Color2HEX(backColor));
+			foreach (LayerInfo li in layers)
+			{
+				if (li == null) continue;
+				string fill = ColorSpace.ColorSpaceConverter.Color2HEX(li.color);
+				System.Drawing.Drawing2D.GraphicsPath gp = null;
+				if (li.path != null)
+					gp = (System.Drawing.Drawing2D.GraphicsPath)li.path.Clone();
+				else if (li.points != null && li.points.Length > 2)
+				{
+					gp = new System.Drawing.Drawing2D.GraphicsPath();
+					if (li.curve) gp.AddClosedCurve(li.points);
+					else gp.AddPolygon(li.points);
+				}
+				if (gp != null)
+				{
+					sb.AppendFormat("<path fill=\"{0}\" d=\"{1}\"/>\n", fill, GetSVGPathData(gp));
+					gp.Dispose();
+				}
+				else if (li.bm != null)
+				{
+					using (MemoryStream ms = new MemoryStream())
+					{
+						li.bm.Save(ms, ImageFormat.Png);
+						sb.AppendFormat(ci, "<image x=\"{0}\" y=\"{1}\" width=\"{2}\" height=\"{3}\" xlink:href=\"data:image/png;base64,{4}\"/>\n", li.x, li.y, li.bm.Width, li.bm.Height, Convert.ToBase64String(ms.ToArray()));
+					}
+				}
+				else if (li.rect.Width > 0 && li.rect.Height > 0)
+					sb.AppendFormat(ci, "<ellipse fill=\"{0}\" cx=\"{1}\" cy=\"{2}\" rx=\"{3}\" ry=\"{4}\"/>\n", fill, li.rect.X + li.rect.Width / 2, li.rect.Y + li.rect.Height / 2, li.rect.Width / 2, li.rect.Height / 2);
+			}
+			sb.Append("</svg>\n");
+			return sb.ToString();
+		}
+
+		/// <summary>
+		/// SVG path data of a GraphicsPath: M at a figure start, L for lines, C for beziers, Z
+		/// where a figure closes.
+		/// </summary>
+		public static string GetSVGPathData(System.Drawing.Drawing2D.GraphicsPath gp)
+		{
+			System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			PointF[] p = gp.PathPoints;
+			byte[] t = gp.PathTypes;
+			for (int i = 0; i < p.Length; i++)
+			{
+				int type = t[i] & 0x07;
+				if (type == 0) sb.Append('M');
+				else if (type == 1) sb.Append('L');
+				else if (type == 3 && CountBezier(t, i) % 3 == 0) sb.Append('C');
+				sb.AppendFormat(ci, "{0:0.##},{1:0.##} ", p[i].X, p[i].Y);
+				if ((t[i] & 0x80) != 0) sb.Append("Z ");
+			}
+			return sb.ToString().Trim();
+		}
+
+		// Number of bezier points before index i in the same run.
+		private static int CountBezier(byte[] t, int i)
+		{
+			int n = 0;
+			for (int j = i - 1; j >= 0 && (t[j] & 0x07) == 3 && (t[j] & 0x80) == 0; j--) n++;
+			return n;
+		}
 	}
 }

@@ -28,7 +28,7 @@ namespace RenleZa
         }
         public override void Open(string file)
         {
-            var ids = FilterIO.Split(file);
+            var ids = filterIO.Split(file);
             // This expects the amount and the grayscale flag in that order, and Parse throws on
             // malformed text.
             this.Amount = int.Parse(ids[0]);

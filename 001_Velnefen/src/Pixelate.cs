@@ -75,14 +75,13 @@ namespace RenleZa
 			Init();
 		}
 
-		public override Bitmap Apply(Bitmap srcImg)
+		/// <summary>
+		/// The mean colour of every block of Int1 by Int1 pixels, indexed [column, row, channel]
+		/// with red, green, blue and alpha as channels 0 to 3.
+		/// </summary>
+		public byte[,,] GetMap(Bitmap srcImg)
 		{
 			int blockSize = info.Int1;
-			// A block size of 1 would reproduce every pixel, so a copy of the source is returned
-			// without averaging.
-			if (blockSize == 1)
-				return (Bitmap)srcImg.Clone();
-
 			int WIDTH = srcImg.Width;
 			int HEIGHT = srcImg.Height;
 
@@ -99,8 +98,8 @@ namespace RenleZa
 			if ((HEIGHT % blockSize) > 0)
 				blockHeight++;
 		
-			// Holds one averaged colour per block, as red, green and blue at indexes 0, 1 and 2.
-			byte[,,] color = new byte[blockWidth, blockHeight, 3];
+			// Holds one averaged colour per block, as red, green, blue and alpha at indexes 0 to 3.
+			byte[,,] color = new byte[blockWidth, blockHeight, 4];
 
 			unsafe
 			{
@@ -109,7 +108,7 @@ namespace RenleZa
 				{
 					for(int ibh = 0; ibh < blockHeight; ibh++)
 					{
-						double red = 0, green = 0, blue = 0;
+						double red = 0, green = 0, blue = 0, alpha = 0;
 						int gemiddelde = 0;
 						for (int j = 0; j < blockSize; j++)
 							for (int k = 0; k < blockSize; k++)
@@ -124,6 +123,7 @@ namespace RenleZa
 									red += *(pp+2); 
 									green += *(pp+1);
 									blue += *pp;
+									alpha += *(pp+3);
 									gemiddelde++;
 								}
 							}
@@ -136,12 +136,27 @@ namespace RenleZa
 							color[ibw, ibh, 0] = rgb.Red;
 							color[ibw, ibh, 1] = rgb.Green;
 							color[ibw, ibh, 2] = rgb.Blue;
+							color[ibw, ibh, 3] = Utility.Byte(alpha/gemiddelde);
 						}
 					}
 				}
 			}
 			
 			srcImg.UnlockBits(bmData);
+			return color;
+		}
+
+		public override Bitmap Apply(Bitmap srcImg)
+		{
+			int blockSize = info.Int1;
+			// A block size of 1 would reproduce every pixel, so a copy of the source is returned
+			// without averaging.
+			if (blockSize == 1)
+				return (Bitmap)srcImg.Clone();
+
+			byte[,,] color = GetMap(srcImg);
+			int blockWidth = color.GetLength(0);
+			int blockHeight = color.GetLength(1);
 			
 			// The new image starts in the outline colour, which shows in the gaps around circles.
 			Bitmap tImage = MyImage.NewImage(srcImg, info.Color1);

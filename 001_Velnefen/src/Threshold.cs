@@ -7,6 +7,7 @@ namespace RenleZa {
         int max = 255;
         
         bool grayscale = false;
+        bool transparent = false;//pixels in the range are made transparent instead of Color2
 
         public override void Init() {
 			effectType = EffectType.Threshold;
@@ -60,6 +61,37 @@ namespace RenleZa {
             info.Color2 = color2;
         }
         
+        public Threshold(int min, Color color1, Color color2) {
+			Init();
+			info.Int1 = min;
+			info.Color1 = color1;
+			info.Color2 = color2;
+        }
+
+        /// <summary>
+        /// luminance makes the test use the luminance even when a channel is chosen in the list.
+        /// </summary>
+        public Threshold(int min, Color color1, Color color2, bool transparent, bool luminance)
+            : this(min, color1, color2) {
+			this.transparent = transparent;
+			if (luminance) info.List1 = 0;
+        }
+
+        /// <summary>
+        /// Without useBrush the brush mask and frame are not applied; invert swaps the colours.
+        /// </summary>
+        public Threshold(int min, Color color1, Color color2, bool transparent, bool luminance, bool useBrush, bool invert)
+            : this(min, invert ? color2 : color1, invert ? color1 : color2, transparent, luminance) {
+			this.useBrush = useBrush;
+        }
+
+        bool useBrush = true;
+
+        public int Min {
+            get { return info.Int1; }
+            set { info.Int1 = value; }
+        }
+
         public int Max {
             get { return max; }
             // The upper bound is clamped to 0..255, the full range of val.
@@ -114,6 +146,7 @@ namespace RenleZa {
 						ptr[2] = val >= info.Int1 && val <= max ? info.Color2.R : info.Color1.R;
 						ptr[1] = val >= info.Int1 && val <= max ? info.Color2.G : info.Color1.G;
 						ptr[0] = val >= info.Int1 && val <= max ? info.Color2.B : info.Color1.B;
+						if (transparent && val >= info.Int1 && val <= max) ptr[3] = 0;
 					}
 
                     ptr += 4;
@@ -124,7 +157,7 @@ namespace RenleZa {
 
             // Unlock
             bmpCopy.UnlockBits(bmpData);
-            return ApplyBrush(srcImg, bmpCopy);
+            return useBrush ? ApplyBrush(srcImg, bmpCopy) : bmpCopy;
         }
 
         #endregion

@@ -29,6 +29,7 @@ public class LayerInfo {
   public Shape shape;
   public MCShape mcShape;
   public MCGradient mcGradient;
+  public BlendingMode blendingMode;
 
   public LayerInfo() {
   }
@@ -40,6 +41,12 @@ public class LayerInfo {
 
   public LayerInfo(Bitmap bm, string name, int x, int y, float angle, int opacity) {
     SetLayerInfo(bm, name, x, y, angle);
+    this.opacity = opacity;
+  }
+
+  public LayerInfo(Bitmap bm, string name, BlendingMode blendingMode, int x, float angle, int opacity) {
+    SetLayerInfo(bm, name, x, 0, angle);
+    this.blendingMode = blendingMode;
     this.opacity = opacity;
   }
 

@@ -39,7 +39,7 @@ namespace RenleZa
 		
 		public override void Open(string file)
 		{
-			string[] str = FilterIO.Split(file);
+			string[] str = filterIO.Split(file);
 			AmplitudeH = int.Parse(str[0]);
 			AmplitudeV = int.Parse(str[1]);
 			FrequencyH = int.Parse(str[2]);

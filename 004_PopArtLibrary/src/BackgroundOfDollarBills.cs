@@ -13,7 +13,7 @@ namespace PopArtLibrary
 
         public override void Init()
         {
-            base.effectType = (EffectType)520;
+            base.effectType = EffectType.BackgroundOfDollarBills;
             // Int1 is passed to the engraving, Int2 is the bill count (1 to 200), Bool1 gives a
             // transparent background, and Color1 fills the background otherwise.
             info.Initialize(base.effectType, false, true, false, new IntParameter((LanguageItem)0x4cf, 40, 0, 100, (LanguageItem)0x274, ""), new IntParameter((LanguageItem)0x5f7, 0x19, 1, 200, (LanguageItem)0xe4, ""), null, null, new BoolParameter((LanguageItem)0x3ef, false, (LanguageItem)0x286), null, null, null, new ColorParameter((LanguageItem)0x2ca, Color.FromArgb(0x20, 0x5a, 0x20), (LanguageItem)150), null, null, null, null);

@@ -12,7 +12,7 @@ namespace PopArtLibrary
     public class Blueprint : Filter
     {
         private Laplace laplace = new Laplace(false);
-        private MCGradient mcGradient = new MCGradient((EffectType)0x14f);
+        private MCGradient mcGradient = new MCGradient(EffectType.MCGradient);
         private EdgePreservingBlur edgePreservingBlur = new EdgePreservingBlur();
 
         public override void Init()

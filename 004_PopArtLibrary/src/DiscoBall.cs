@@ -13,16 +13,16 @@ namespace PopArtLibrary
     public class DiscoBall : Filter
     {
         private Pixelate pixelate = new Pixelate();
-        private UnsharpMask unsharpMask = new UnsharpMask((EffectType)0x13);
+        private UnsharpMask unsharpMask = new UnsharpMask(EffectType.UnsharpMask);
         private BrightnessContrast brightnessContrast = new BrightnessContrast();
         private EdgePreservingBlur edgePreservingBlur = new EdgePreservingBlur();
         private Grayscale grayscale = new Grayscale();
-        private MapImage mapImage = new MapImage((EffectType)0x270);
-        private UnsharpMask glow = new UnsharpMask((EffectType)0x160);
+        private MapImage mapImage = new MapImage(EffectType.PopArt_Sphere);
+        private UnsharpMask glow = new UnsharpMask(EffectType.Glow);
 
         public override void Init()
         {
-            base.effectType = (EffectType)0x20b;
+            base.effectType = EffectType.DiscoBall;
             info.Initialize(base.effectType, false, false, true, new IntParameter((LanguageItem)0x368, 20, 8, 200, (LanguageItem)0x23e, "px"), new IntParameter((LanguageItem)0x2f2, 20, 0, 100, (LanguageItem)0x69e, ""), new IntParameter((LanguageItem)0x316, 50, 0, 100, (LanguageItem)0x14b, ""), new IntParameter((LanguageItem)0x527, 80, 0, 100, (LanguageItem)0x526, ""), new BoolParameter((LanguageItem)0x3ef, true, (LanguageItem)0x286), null, null, null, new ColorParameter((LanguageItem)0x2ca, Color.White, (LanguageItem)150), null, null, null, null);
         }
 

@@ -16,7 +16,7 @@ namespace PopArtLibrary
     {
         private Bitmap db = null;
         private Bitmap dbmask = null;
-        private Engraved engraved = new Engraved((EffectType)0x22e);
+        private Engraved engraved = new Engraved(EffectType.Engraved);
 
         public override void Init()
         {

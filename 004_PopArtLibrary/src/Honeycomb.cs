@@ -15,7 +15,7 @@ namespace PopArtLibrary
     {
         public override void Init()
         {
-            base.effectType = (EffectType)393;
+            base.effectType = EffectType.Honeycomb;
             base.info.Initialize(this.effectType, true, true, true, new IntParameter[]
             {
                 new IntParameter((LanguageItem)1006, 6, 1, 100, (LanguageItem)228, ""),

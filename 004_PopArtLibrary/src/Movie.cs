@@ -6,7 +6,7 @@ namespace PopArtLibrary {
     using RenleZa;
 	public class Movie : Filter {
         public override void Init() {
-            effectType = (EffectType)(512 + 17); // movie
+            effectType = EffectType.Movie;
 			info.Initialize(effectType, false, false, true,
 			    new IntParameter(LanguageItem.noise, 20, 0, 100, LanguageItem.percentOfPixelToModify_comment, "%"),
 			    new IntParameter(LanguageItem.positioning, 40, 0, 100, LanguageItem.positionControl_comment, "%"),

@@ -15,7 +15,7 @@ namespace PopArtLibrary
     {
         public override void Init()
         {
-            base.effectType = (EffectType)397;
+            base.effectType = EffectType.RandomSizedDots;
             base.info.Initialize(this.effectType, true, true, true, new IntParameter((LanguageItem)756, 50, 1, 200, (LanguageItem)228, ""), new IntParameter((LanguageItem)1373, 5, 1, 20, (LanguageItem)1372, ""), (IntParameter)null, (IntParameter)null, new BoolParameter((LanguageItem)1007, false, (LanguageItem)646), new BoolParameter((LanguageItem)1375, false, (LanguageItem)572), (BoolParameter)null, (BoolParameter)null, new ColorParameter((LanguageItem)714, Color.FromArgb(107, 48, 33), (LanguageItem)150), new ColorParameter(Color.FromArgb(0, 178, 160), (LanguageItem)206), new ColorParameter(Color.FromArgb(252, 7, 79), (LanguageItem)207), new ColorParameter(Color.FromArgb(249, 224, 140), (LanguageItem)208), new ColorParameter(Color.FromArgb(0, 128, 128), (LanguageItem)209), new ColorParameter(Color.FromArgb(0, 0, 0), (LanguageItem)210), (ColorParameter)null);
         }
 

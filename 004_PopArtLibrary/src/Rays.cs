@@ -13,7 +13,7 @@ namespace PopArtLibrary
     {
         public override void Init()
         {
-            base.effectType = (EffectType)398;
+            base.effectType = EffectType.Rays;
             base.info.Initialize(this.effectType, true, true, true, new IntParameter[]
             {
                 new IntParameter((LanguageItem)1449, 50, 0, 100, (LanguageItem)699, "%"),

@@ -1,5 +1,6 @@
 using System.Drawing.Imaging;
 using Velnefen;
+using RenleZa;
 
 namespace ColorSpace
 {

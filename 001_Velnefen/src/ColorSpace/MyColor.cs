@@ -27,7 +27,7 @@ namespace ColorSpace
 		/// <summary>
 		/// Each channel times multiplier / divider, limited to 255; alpha is kept.
 		/// </summary>
-		public static Color MultiplyColor(Color color, int multiplier, int divider)
+		public static Color MultiplyColor(this Color color, int multiplier, int divider)
 		{
 			return Color.FromArgb(color.A, System.Math.Min(255, color.R * multiplier / divider), System.Math.Min(255, color.G * multiplier / divider), System.Math.Min(255, color.B * multiplier / divider));
 		}

@@ -166,7 +166,7 @@ namespace RenleZa
             {
                 if (name.Length > menus[i].Length && name.StartsWith(menus[i]) && !char.IsLower(name[menus[i].Length]))
                 {
-                    if (Enum.TryParse(menus[i], out parent) || (menus[i] == "Layer" && Enum.TryParse("Layers", out parent)))
+                    if ((menus[i] == "Layer" && Enum.TryParse("Layers", out parent)) || Enum.TryParse(menus[i], out parent))
                         return parent;
                 }
             }
@@ -246,9 +246,9 @@ namespace RenleZa
         }
 
         /// <summary>
-        /// The effects a brush can paint with: every effect the filter collection builds. Asked
-        /// again while it is being worked out (a brush among those effects asks for it), it is
-        /// empty.
+        /// The effects a brush can paint with: every effect the filter collection builds that
+        /// works from its parameters alone (no dialog of its own). Asked again while it is being
+        /// worked out (a brush among those effects asks for it), it is empty.
         /// </summary>
         public static EffectType[] BrushEffectTypes()
         {
@@ -260,7 +260,8 @@ namespace RenleZa
             List<EffectType> list = new List<EffectType>();
             foreach (EffectType effectType in Enum.GetValues(typeof(EffectType)))
             {
-                if (!list.Contains(effectType) && DialogKind(effectType) != NoEffect)
+                int kind = DialogKind(effectType);
+                if (!list.Contains(effectType) && (kind == 0 || kind == 1))
                     list.Add(effectType);
             }
             brushEffectTypes = list.ToArray();
@@ -276,7 +277,8 @@ namespace RenleZa
         /// <summary>
         /// A member name in plain English: words of a name in capitals and underscores
         /// ("MSG_ASK_SAVE") are split at the underscores, the MSG_, COMMENT_, IDM_ and TRID_
-        /// prefixes left off; other names are split where a capital or a number starts a word.
+        /// prefixes left off; other names are split where a capital, a number or a letter after
+        /// a number starts a word.
         /// </summary>
         public static string SplitWords(string name)
         {
@@ -305,7 +307,8 @@ namespace RenleZa
                         char p = name[i - 1];
                         bool upperStart = char.IsUpper(c) && (char.IsLower(p) || char.IsDigit(p) || (i + 1 < name.Length && char.IsUpper(p) && char.IsLower(name[i + 1])));
                         bool digitStart = char.IsDigit(c) && char.IsLetter(p);
-                        if (upperStart || digitStart)
+                        bool afterDigit = char.IsLetter(c) && char.IsDigit(p);
+                        if (upperStart || digitStart || afterDigit)
                             sb.Append(' ');
                     }
                     sb.Append(c);

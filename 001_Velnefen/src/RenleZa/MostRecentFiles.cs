@@ -93,11 +93,12 @@ namespace RenleZa
         /// </summary>
         public void UpdateMRUMenuItem(ToolStripMenuItem item, int index)
         {
-            item.Visible = index < files.Count;
-            if (item.Visible)
+            bool shown = index < files.Count;
+            item.Visible = shown;
+            if (shown)
             {
                 string fileName = files[files.Count - 1 - index].FileName;
-                item.Text = "&" + ((index + 1) % 10) + " " + Path.GetFileName(fileName);
+                item.Text = "&" + (index + 1) + " " + Path.GetFileName(fileName);
                 item.ToolTipText = fileName;
             }
         }

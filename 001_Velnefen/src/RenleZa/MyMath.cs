@@ -5,7 +5,7 @@ namespace RenleZa
 {
 	public static class MyMath
 	{
-		public static double Pythagoras(int a, int b) { return Math.Sqrt((double)a * a + (double)b * b); }
+		public static float Pythagoras(int a, int b) { return (float)Math.Sqrt((double)a * a + (double)b * b); }
 
 		public static double Pythagoras(double a, double b) { return Math.Sqrt(a * a + b * b); }
 

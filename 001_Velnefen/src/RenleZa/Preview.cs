@@ -29,8 +29,8 @@ namespace RenleZa
 		private Bitmap image;
 		private Bitmap dstImg;
 		private int language;
-		private Form randomImagesForm;
 		private bool useUndo = true;
+		private bool useFavorites = true;
 		private bool updating;
 
 		public event EventHandler Help;
@@ -91,7 +91,6 @@ namespace RenleZa
 		public void Init(StaticVariables staticVariables, Form randomImagesForm, bool useUndo)
 		{
 			this.language = staticVariables == null ? 0 : staticVariables.language;
-			this.randomImagesForm = randomImagesForm;
 			this.useUndo = useUndo;
 			btnRandom.Text = LP.Text(language, LanguageItem.Random);
 			btnDefault.Text = LP.Text(language, LanguageItem.Default);
@@ -110,6 +109,7 @@ namespace RenleZa
 		public void InitHistory(bool useUndo, bool useFavorites)
 		{
 			this.useUndo = useUndo;
+			this.useFavorites = useFavorites;
 			btnUndo.Visible = btnRedo.Visible = useUndo;
 			listFavorites.Visible = useFavorites && listFavorites.Items.Count > 0;
 			UpdateButtons();
@@ -144,7 +144,7 @@ namespace RenleZa
 					listFavorites.Items.Add(names.GetParamName(language, i));
 				names.Dispose();
 			}
-			listFavorites.Visible = listFavorites.Items.Count > 0;
+			listFavorites.Visible = useFavorites && listFavorites.Items.Count > 0;
 			updating = false;
 		}
 		#endregion

@@ -28,7 +28,6 @@ namespace RenleZa
 
 		private object filter;
 		private Bitmap image;
-		private Form randomImagesForm;
 		private bool eventsOnly;
 
 		public event EventHandler Help;
@@ -82,7 +81,6 @@ namespace RenleZa
 		public void Init(StaticVariables staticVariables, Form randomImagesForm)
 		{
 			int language = staticVariables == null ? 0 : staticVariables.language;
-			this.randomImagesForm = randomImagesForm;
 			btnRandom.Text = LP.Text(language, LanguageItem.Random);
 			btnDefault.Text = LP.Text(language, LanguageItem.Default);
 			btnOpen.Text = LP.Text(language, LanguageItem.Open);
