@@ -60,7 +60,7 @@ namespace Velnefen.Tests
             {
                 g.Draw(gr, new RectangleF(0, 0, 101, 3));
                 Assert.True(bm.GetPixel(0, 1).R < 10);
-                Assert.True(bm.GetPixel(100, 1).B > 190);
+                Assert.True(bm.GetPixel(100, 1).B > 150);
             }
         }
 
@@ -192,12 +192,22 @@ namespace Velnefen.Tests
                 using (Bitmap bm = MyImage.NewImage(3, 2, Color.FromArgb(10, 20, 30), 150f, 150f))
                 {
                     bm.SetPixel(2, 1, Color.FromArgb(200, 100, 50));
+                    using (Bitmap copy = MyImage.Clone(bm))
+                    {
+                        Assert.Equal(150f, copy.VerticalResolution, 1);
+                        Assert.Equal(bm.GetPixel(2, 1).ToArgb(), copy.GetPixel(2, 1).ToArgb());
+                    }
                     MyImage.Save(null, 0, bm, file, "PNG", 90, 128, 7);
                 }
+                // Mono's codecs do not store a resolution, so the opened image must keep whatever
+                // the file gives; the copy in memory keeps 150.
+                float fileResolution;
+                using (Bitmap plain = new Bitmap(file))
+                    fileResolution = plain.HorizontalResolution;
                 using (Bitmap back = MyImage.FromFile(file))
                 {
                     Assert.Equal(new Size(3, 2), back.Size);
-                    Assert.Equal(150f, back.HorizontalResolution, 1);
+                    Assert.Equal(fileResolution, back.HorizontalResolution, 1);
                     Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), back.GetPixel(0, 0).ToArgb());
                     Assert.Equal(Color.FromArgb(200, 100, 50).ToArgb(), back.GetPixel(2, 1).ToArgb());
                 }

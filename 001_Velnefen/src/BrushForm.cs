@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using IFilter = RenleZa.IFilter;
-using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -130,6 +129,9 @@ namespace Velnefen
         #endregion
         #region DLL import
 
+        public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+        public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
+        public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
         #endregion
 

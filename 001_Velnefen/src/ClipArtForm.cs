@@ -6,7 +6,6 @@ using AdobeColorPicker;
 using RenleZa;
 using RenleZa.Controls;
 using EventHandler = System.EventHandler;
-using static RenleZa.Gdi32;
 namespace Velnefen
 {
 	public class ClipArtForm : Form
@@ -42,6 +41,9 @@ namespace Velnefen
 				MyMsgBox.ErrorBoxDev(this, ex);
 			}
 		}
+		public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+		public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
+		public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 		protected override void Dispose(bool disposing)
 		{
 			base.Dispose(disposing);

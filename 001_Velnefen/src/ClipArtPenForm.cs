@@ -10,7 +10,6 @@ using ColorSpace;
 using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
-using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -80,6 +79,7 @@ namespace Velnefen
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
+		public static IntPtr CreateDC(
 			string strDriver,
 			/* 'driver name (usually "DISPLAY" */
 			string strDevice,
@@ -88,13 +88,15 @@ namespace Velnefen
 			/* 'not used; should be NULL */
 			IntPtr pData
 			/* 'optional printer data - (use DeviceMode, as defined in the Win32API documentation */
-		);
+		) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+		public static bool DeleteDC(
 			IntPtr hdc
-		);
+		) { return Gdi32.DeleteDC(hdc); }
+		public static int GetPixel(
 			IntPtr hdc,
 			int x,
 			int y
-		);
+		) { return Gdi32.GetPixel(hdc, x, y); }
 		public ClipArtPenForm()
 		{
 			InitializeComponent();

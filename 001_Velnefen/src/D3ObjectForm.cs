@@ -8,7 +8,6 @@ using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
 using EventHandler = System.EventHandler;
-using static RenleZa.Gdi32;
 
 namespace Velnefen {
     /// <summary>
@@ -18,6 +17,9 @@ namespace Velnefen {
     public class D3ObjectForm : Form {
 
         // GDI functions used to read screen pixels
+        public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+        public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
+        public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
         private FormMain formMain;
         private ColorPickerForm colorPickerForm = new ColorPickerForm(Color.Black, ToolTipForm.staticVariables);

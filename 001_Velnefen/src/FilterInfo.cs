@@ -31,6 +31,7 @@ namespace RenleZa
         public bool ExportAsLayers;
         public bool ExportAsSVG;
         public bool Maximized;
+        public List<string> favorites = new List<string>();// parameter sets kept by the user (texts of Save)
         public ListParameter[] listPar = new ListParameter[3];
         public StringParameter[] stringPar = new StringParameter[1];
 
@@ -1232,6 +1233,15 @@ namespace RenleZa
         /// Copies the settings by saving to text and loading that text into the target, so the
         /// target must have a matching parameter layout.
         /// </summary>
+        /// <summary>
+        /// The favourite parameter sets (texts of Save) go with the stored filter when a dialog's
+        /// clone is dropped.
+        /// </summary>
+        public void CloneFavorites(IFilter copy)
+        {
+            copy.GetFilterInfo().favorites = new List<string>(this.favorites);
+        }
+
         public IFilter Clone(IFilter copy)
         {
             string fileName = Save();

@@ -52,6 +52,23 @@ namespace RenleZa
 
 		private EdgePreservingBlur edgePreservingBlur = new EdgePreservingBlur();
 
+		/// <summary>
+		/// The part of the image the bridge uses.
+		/// </summary>
+		public static Rectangle CropRect(Bitmap srcImg)
+		{
+			// Portrait and near-square images are cut to a centred band 7/12 of their width tall;
+			// very wide ones are cut to a centred 2:1 region.
+			if (srcImg.Width > 2 * srcImg.Height) {
+				int srcWidth = 2 * srcImg.Height;
+				return new Rectangle((srcImg.Width - srcWidth) / 2, 0, srcWidth, srcImg.Height);
+			} else if (srcImg.Height < srcImg.Width && srcImg.Width > 3 * srcImg.Height / 2) {
+				return new Rectangle(0, 0, srcImg.Width, srcImg.Height);
+			}
+			int srcHeight = 7 * srcImg.Width / 12;
+			return new Rectangle(0, (srcImg.Height - srcHeight) / 2, srcImg.Width, srcHeight);
+		}
+
 		#region "Constructor"
 		public BrooklynBridge1() {
 			Init();
@@ -65,24 +82,7 @@ namespace RenleZa
 		/// </summary>
 		public override Bitmap Apply(Bitmap srcImg)
 		{
-			Bitmap cutImg;
-			// Portrait and near-square images are cut to a centred band 7/12 of their width tall;
-			// very wide ones are cut to a centred 2:1 region.
-			if (srcImg.Height >= srcImg.Width) {
-				int srcHeight = 7 * srcImg.Width / 12;
-				int level = (srcImg.Height - srcHeight) / 2;
-				cutImg = srcImg.Clone(new Rectangle(0, level, srcImg.Width, srcHeight), PixelFormat.Format32bppArgb);
-			} else if (srcImg.Width > 2 * srcImg.Height) {
-				int srcWidth = 2 * srcImg.Height;
-				int level = (srcImg.Width - srcWidth) / 2;
-				cutImg = srcImg.Clone(new Rectangle(level, 0, srcWidth, srcImg.Height), PixelFormat.Format32bppArgb);
-			} else if (srcImg.Width > 3 * srcImg.Height / 2) {
-				cutImg = (Bitmap)srcImg.Clone();
-			} else {
-				int srcHeight = 7 * srcImg.Width / 12;
-				int level = (srcImg.Height - srcHeight) / 2;
-				cutImg = srcImg.Clone(new Rectangle(0, level, srcImg.Width, srcHeight), PixelFormat.Format32bppArgb);
-			}
+			Bitmap cutImg = srcImg.Clone(CropRect(srcImg), PixelFormat.Format32bppArgb);
 			int wF = cutImg.Width;
 			int hF = cutImg.Height;
 			Bitmap upperImg = MyImage.NewImage(srcImg, wF, hF);

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using static RenleZa.Gdi32;
 
 namespace Velnefen {
 	public class GalateaForm: Form {
@@ -45,9 +44,11 @@ namespace Velnefen {
 		private System.Windows.Forms.Button btnOKExportAsLayers;
 		public System.Windows.Forms.CheckBox chkDaliStyle;
 
-			strDevice, string strOutput, IntPtr pData);
+		public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
 
+		public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
 
+		public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
 		public GalateaForm() {
 			//

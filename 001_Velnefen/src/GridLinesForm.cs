@@ -5,7 +5,6 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using static RenleZa.Gdi32;
 
 namespace Velnefen {
     public class GridLinesForm : Form {
@@ -18,6 +17,9 @@ namespace Velnefen {
         bool pickColor3 = false;
         bool pickColor4 = false;
 
+        public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+        public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
+        public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
 
         private GridLines filter;

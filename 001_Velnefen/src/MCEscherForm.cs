@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using AdobeColorPicker;
 using RenleZa;
 using PopArtLibrary;
-using static RenleZa.Gdi32;
 
 namespace Velnefen {
     public class MCEscherForm : Form {
@@ -15,6 +14,9 @@ namespace Velnefen {
         IFilter filter;
         FilterInfo info;
 
+        public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+        public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
+        public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
         Cursor cursorColorPick;
         bool pickColor1, pickColor2, pickColor3, pickColor4;

@@ -10,7 +10,6 @@ using RenleZa;
 using RenleZa.Controls;
 using PopArtLibrary;
 using EventHandler = System.EventHandler;
-using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -138,8 +137,11 @@ namespace Velnefen
 			}
 		}
 
+		public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
 
+		public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
 
+		public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
 		protected override void Dispose(bool disposing)
 		{

@@ -50,6 +50,15 @@ namespace RenleZa
             get { return interpolationMode; }
             set{interpolationMode = value;}
         }
+        /// <summary>
+        /// Whether the document scales its vector layers with the image.
+        /// </summary>
+        public bool ResizeVectorLayers
+        {
+            get { return resizeVectorLayers; }
+            set { resizeVectorLayers = value; }
+        }
+        private bool resizeVectorLayers;
         public bool UseNearestNeighborTransparency
         {
             get { return useNearestNeighborTransparency; }

@@ -188,6 +188,6 @@ public enum ShapeType
     /// <summary>
     /// Drawing tools and layer kinds of the editor.
     /// </summary>
-    RECTANGLE, ELLIPSE, LINE, PENCIL, BRUSH, LASSO, TEXT, MAGIC_WAND, Pencil, Image, RotateImage
+    LINE, PENCIL, BRUSH, Pencil, Image, RotateImage
     #endregion
 }

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using static RenleZa.Gdi32;
 
 namespace Velnefen
 {
@@ -53,10 +52,11 @@ namespace Velnefen
 		private RenleZa.Controls.ColorPick colorPick;
 		private IContainer components;
 
-			string strDriver, string strDevice,
-			string strOutput, IntPtr pData);
+		public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
 
+		public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
 
+		public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
 		// =========================================================
 

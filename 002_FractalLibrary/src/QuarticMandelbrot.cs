@@ -27,8 +27,7 @@ namespace FractalLibrary
         public QuarticMandelbrot()
         {
             effectType = EffectType.QuarticMandelbrot;
-            // fractalType is set to the cubic value here, not a quartic one.
-            fractalType = FractalType.CubicMandelbrot;
+            fractalType = FractalType.QuarticMandelbrot;
             Init();
         }
         protected override double GetIndex(double x, double dx, double y, double dy, ref double size)

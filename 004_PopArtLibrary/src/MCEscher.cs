@@ -20,6 +20,18 @@ namespace PopArtLibrary
 			Init();
 		}
 
+		public override void Init()
+		{
+			effectType = EffectType.MCEscher;
+			info.Initialize(effectType, false, true, true,
+				new IntParameter[] { new IntParameter(LanguageItem.Columns, 6, 2, 50) },
+				new BoolParameter[] { new BoolParameter(LanguageItem.Outline, true), new BoolParameter(LanguageItem.Curve, false), new BoolParameter(LanguageItem.Round, true), new BoolParameter(LanguageItem.Eyes, true) },
+				new ColorParameter[] { new ColorParameter(LanguageItem.Background, Color.FromArgb(90, 24, 22)), new ColorParameter(LanguageItem.Color, Color.FromArgb(205, 133, 63)), new ColorParameter(LanguageItem.Color, Color.FromArgb(204, 122, 40)), new ColorParameter(LanguageItem.Outline, Color.Black) },
+				new ListParameter(LanguageItem.Type, 0, LanguageItem.Pattern, "", Enum.GetNames(typeof(EscherType))));
+			for (int i = 0; i < TYPE_COUNT; i++)
+				mcEscherData[i] = new MCEscherData((EscherType)i);
+		}
+
         public EscherType EscherType
         {
             get { return mcEscherData[info.List1].type; }

@@ -6,9 +6,11 @@ namespace PopArtLibrary {
     using RenleZa;
     using RenleZa.Controls;
     using System.Runtime.InteropServices;
-using static RenleZa.Gdi32;
 
     public class WarholForm : System.Windows.Forms.Form {
+        public static IntPtr CreateDC(string strDriver, string strDevice, string strOutput, IntPtr pData) { return Gdi32.CreateDC(strDriver, strDevice, strOutput, pData); }
+        public static bool DeleteDC(IntPtr hdc) { return Gdi32.DeleteDC(hdc); }
+        public static int GetPixel(IntPtr hdc, int x, int y) { return Gdi32.GetPixel(hdc, x, y); }
 
         private StaticVariables staticVariables = null;
         private HelpDelegate helpDelegate = null;

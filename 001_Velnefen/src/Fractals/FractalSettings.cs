@@ -20,6 +20,8 @@ namespace FractalLibrary
         private double _scale = 0.005;
         private int _MaxIter = 512;
         private string _gradient = "";
+        private int _type = -1;
+        private double _a = 1.0;
         #endregion
 
         #region Constructors
@@ -103,6 +105,24 @@ namespace FractalLibrary
         {
             get { return _gradient; }
             set { _gradient = value; }
+        }
+
+        /// <summary>
+        /// The FractalType as a number; -1 (files without it) lets the reader choose by C.
+        /// </summary>
+        public int Type
+        {
+            get { return _type; }
+            set { _type = value; }
+        }
+
+        /// <summary>
+        /// Damping of the Newton step.
+        /// </summary>
+        public double A
+        {
+            get { return _a; }
+            set { _a = value; }
         }
 
         #endregion

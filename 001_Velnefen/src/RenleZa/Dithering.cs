@@ -1,22 +1,16 @@
-using System;
-using System.Drawing;
-using System.Drawing.Imaging;
-
 namespace RenleZa
 {
 	/// <summary>
-	/// Floyd-Steinberg dithering of each colour channel to Int1 levels (2 gives the eight pure
-	/// colours). The error of each pixel goes 7/16 right, 3/16 down left, 5/16 down and 1/16 down
-	/// right. FSDitheringRandom adds a little random noise to every threshold, which breaks up
-	/// the regular patterns on flat areas.
+	/// Floyd-Steinberg dithering to black and white: the error of each pixel goes 7/16 to the
+	/// right, 3/16 down left, 5/16 down and 1/16 down right. FSDitheringRandom shares the right
+	/// and down parts at random (4/16 to 10/16 to the right, the rest of 12/16 down), which breaks
+	/// up the regular patterns on flat areas.
 	/// </summary>
-	public class Dithering : Filter
+	public class Dithering : ErrorDiffusionDithering
 	{
 		public override void Init()
 		{
-			info.Initialize(effectType, false, false, true,
-				new IntParameter[] { new IntParameter(LanguageItem.Levels, 2, 2, 16, LanguageItem.Levels, "") },
-				(BoolParameter[])null, (ColorParameter[])null, (ListParameter[])null);
+			info.Initialize(effectType, false, false, true);
 		}
 
 		public override IFilter Clone()
@@ -30,43 +24,26 @@ namespace RenleZa
 			Init();
 		}
 
-		public override unsafe Bitmap Apply(Bitmap srcImg)
+		protected override unsafe void Diffuse(int error, byte* ptr)
 		{
-			int levels = Math.Max(2, info.Int1);
-			double step = 255.0 / (levels - 1);
-			bool random = effectType == EffectType.FSDitheringRandom;
-			Bitmap dstImg = MyImage.Clone(srcImg, PixelFormat.Format32bppArgb);
-			int width = dstImg.Width;
-			int height = dstImg.Height;
-			// Error rows of the current and the next line, per channel, one pixel of margin.
-			double[,] cur = new double[width + 2, 3], next = new double[width + 2, 3];
-			BitmapData data = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-			for (int y = 0; y < height; y++)
+			int right = effectType == EffectType.FSDitheringRandom ? rand.Next(4, 11) : 7;
+			if (x < widthM1)
+				Add(ptr + 1, error * right / 16);
+			if (y != heightM1)
 			{
-				byte* p = (byte*)data.Scan0 + y * data.Stride;
-				for (int x = 0; x < width; x++, p += 4)
-				{
-					for (int c = 0; c < 3; c++)
-					{
-						double v = p[c] + cur[x + 1, c];
-						double jitter = random ? (rand.NextDouble() - 0.5) * step / 2 : 0;
-						int q = (int)Math.Round(Math.Min(levels - 1, Math.Max(0, (v + jitter) / step)));
-						double output = q * step;
-						double error = v - output;
-						p[c] = (byte)Math.Round(output);
-						cur[x + 2, c] += error * 7 / 16;
-						next[x, c] += error * 3 / 16;
-						next[x + 1, c] += error * 5 / 16;
-						next[x + 2, c] += error / 16;
-					}
-				}
-				double[,] t = cur;
-				cur = next;
-				next = t;
-				Array.Clear(next, 0, next.Length);
+				ptr += stride;
+				if (x > 0)
+					Add(ptr - 1, error * 3 / 16);
+				Add(ptr, error * (12 - right) / 16);
+				if (x < widthM1)
+					Add(ptr + 1, error / 16);
 			}
-			dstImg.UnlockBits(data);
-			return ApplyBrush(srcImg, dstImg);
+		}
+
+		private static unsafe void Add(byte* ptr, int error)
+		{
+			int value = *ptr + error;
+			*ptr = (byte)(value > 255 ? 255 : (value < 0 ? 0 : value));
 		}
 	}
 }

@@ -6,8 +6,7 @@ namespace RenleZa
 {
 	/// <summary>
 	/// A gradient between four corner colours (Color1 top left, Color2 top right, Color3 bottom
-	/// right, Color4 bottom left) with Color5 rising at the centre by Int1 percent. The toning
-	/// kind colours the image instead: each pixel gets the gradient colour at its brightness.
+	/// right, Color4 bottom left) with Color5 rising at the centre by Int1 percent (at most 100).
 	/// </summary>
 	public class FourColorGradient : Filter
 	{
@@ -35,7 +34,7 @@ namespace RenleZa
 		{
 			Color c1 = info.Color1, c2 = info.Color2, c3 = info.Color3, c4 = info.Color4, c5 = info.Color5;
 			double d = Math.Min(1, Math.Sqrt((fx - 0.5) * (fx - 0.5) + (fy - 0.5) * (fy - 0.5)) * 2);
-			double w5 = (1 - d) * info.Int1 / 100.0;
+			double w5 = (1 - d) * Math.Min(100, info.Int1) / 100.0;
 			double[] w = { (1 - fx) * (1 - fy), fx * (1 - fy), fx * fy, (1 - fx) * fy };
 			double r = c1.R * w[0] + c2.R * w[1] + c3.R * w[2] + c4.R * w[3];
 			double g = c1.G * w[0] + c2.G * w[1] + c3.G * w[2] + c4.G * w[3];
@@ -46,8 +45,7 @@ namespace RenleZa
 		public override unsafe Bitmap Apply(Bitmap srcImg)
 		{
 			int width = srcImg.Width, height = srcImg.Height;
-			bool toning = effectType == EffectType.EFFECT_TONING_FOUR;
-			Bitmap dstImg = (Bitmap)MyImage.Clone(srcImg);
+			Bitmap dstImg = MyImage.Clone(srcImg);
 			BitmapData data = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			for (int y = 0; y < height; y++)
 			{
@@ -55,11 +53,10 @@ namespace RenleZa
 				for (int x = 0; x < width; x++, p += 4)
 				{
 					Color c = GetColor(width > 1 ? (double)x / (width - 1) : 0, height > 1 ? (double)y / (height - 1) : 0);
-					int lum = toning ? GrayscaleBT709.GetGrayscaleBT709(p[2], p[1], p[0]) : 255;
-					p[2] = (byte)(c.R * lum / 255);
-					p[1] = (byte)(c.G * lum / 255);
-					p[0] = (byte)(c.B * lum / 255);
-					if (!toning) p[3] = 255;
+					p[2] = c.R;
+					p[1] = c.G;
+					p[0] = c.B;
+					p[3] = 255;
 				}
 			}
 			dstImg.UnlockBits(data);

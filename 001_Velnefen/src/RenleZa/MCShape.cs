@@ -70,6 +70,8 @@ namespace RenleZa
 			float cell = Math.Min(rect.Width, rect.Height) / n;
 			int across = (int)Math.Ceiling(rect.Width / cell), down = (int)Math.Ceiling(rect.Height / cell);
 			int extra = FillOut ? 1 : 0;
+			GraphicsState state = g.Save();
+			g.SetClip(rect, CombineMode.Intersect);
 			if (Background)
 			{
 				using (SolidBrush b = new SolidBrush(Color.FromArgb(colors[0].A * opacity / 100, colors[0])))
@@ -90,6 +92,7 @@ namespace RenleZa
 					}
 				}
 			}
+			g.Restore(state);
 		}
 
 		public override void Draw(Graphics g, RectangleF layoutRectangle, GraphicsPath layoutGraphicsPath, float rotationAngle)

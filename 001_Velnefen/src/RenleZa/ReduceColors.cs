@@ -7,9 +7,9 @@ using ColorSpace;
 namespace RenleZa
 {
 	/// <summary>
-	/// Reduces the image to at most Int1 colours found by median cut: the colour box with the
-	/// widest channel is split at its median until there are Int1 boxes, each box gives its mean
-	/// colour, and every pixel takes the nearest of them. The colours found are kept in palette.
+	/// Reduces the image to at most Int1 colours found by median cut: the pixels' colours are
+	/// split, the box with the widest channel at its median, until there are Int1 boxes; each box
+	/// gives its mean colour, and every pixel takes the nearest of them. The colours found are kept in palette.
 	/// </summary>
 	public class ReduceColors : Filter
 	{
@@ -40,16 +40,14 @@ namespace RenleZa
 			int height = dstImg.Height;
 			BitmapData data = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
-			// Every distinct colour once, as 0xRRGGBB.
-			HashSet<int> seen = new HashSet<int>();
-			for (int y = 0; y < height; y++)
-			{
-				int* p = (int*)((byte*)data.Scan0 + y * data.Stride);
-				for (int x = 0; x < width; x++)
-					seen.Add(p[x] & 0xFFFFFF);
-			}
+			// The colours as 0xRRGGBB, at most about 65536 of them taken evenly over the image, so
+			// the boxes are split by how many pixels they hold.
+			List<int> colors = new List<int>();
+			int step = Math.Max(1, width * height / 65536);
+			for (int i = 0; i < width * height; i += step)
+				colors.Add(((int*)((byte*)data.Scan0 + (i / width) * data.Stride))[i % width] & 0xFFFFFF);
 			List<List<int>> boxes = new List<List<int>>();
-			boxes.Add(new List<int>(seen));
+			boxes.Add(colors);
 			while (boxes.Count < info.Int1)
 			{
 				// The box whose widest channel spreads most is split next.
@@ -78,8 +76,19 @@ namespace RenleZa
 				List<int> box = boxes[best];
 				int s = bestShift;
 				box.Sort(delegate(int a, int b) { return ((a >> s) & 255).CompareTo((b >> s) & 255); });
-				boxes.Add(box.GetRange(box.Count / 2, box.Count - box.Count / 2));
-				boxes[best] = box.GetRange(0, box.Count / 2);
+				// The cut goes next to the median where the level changes, so no level lies in
+				// both halves.
+				int k = box.Count / 2;
+				while (k < box.Count && ((box[k] >> s) & 255) == ((box[k - 1] >> s) & 255))
+					k++;
+				if (k == box.Count)
+				{
+					k = box.Count / 2;
+					while (((box[k] >> s) & 255) == ((box[k - 1] >> s) & 255))
+						k--;
+				}
+				boxes.Add(box.GetRange(k, box.Count - k));
+				boxes[best] = box.GetRange(0, k);
 			}
 			palette = new Color[boxes.Count];
 			for (int i = 0; i < boxes.Count; i++)

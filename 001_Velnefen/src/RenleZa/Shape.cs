@@ -62,6 +62,8 @@ namespace RenleZa
 		{
 			this.effectType = effectType;
 			Init();
+			if (effectType == EffectType.Ellipse1 || effectType == EffectType.Ellipse2)
+				shapeType = ShapeType.Ellipse;
 		}
 
 		public Shape(EffectType effectType, string data) : this(effectType)
@@ -150,7 +152,8 @@ namespace RenleZa
 
 		public void Draw(Graphics g, RectangleF rect)
 		{
-			SmoothingMode mode = g.SmoothingMode;
+			GraphicsState state = g.Save();
+			g.SetClip(rect, CombineMode.Intersect);
 			g.SmoothingMode = Antialias ? SmoothingMode.AntiAlias : SmoothingMode.None;
 			if (Background)
 			{
@@ -196,7 +199,7 @@ namespace RenleZa
 					}
 				}
 			}
-			g.SmoothingMode = mode;
+			g.Restore(state);
 		}
 
 		public override void Draw(Graphics g, RectangleF layoutRectangle, GraphicsPath layoutGraphicsPath, float rotationAngle)

@@ -80,7 +80,7 @@ namespace RenleZa
 			}
 			else
 			{
-				if (shapeType == ShapeType.Ellipse || shapeType == ShapeType.ELLIPSE) gp.AddEllipse(rect);
+				if (Regex.IsMatch(shapeType.ToString(), "^(Ellipse|ELLIPSE|Sphere|Circles|InsideCircles|AcentricCircles|JamesBond)")) gp.AddEllipse(rect);
 				else gp.AddRectangle(rect);
 				if (angle != 0)
 				{
@@ -248,7 +248,9 @@ namespace RenleZa
 
 		private static PointF[] Cross(float arm, float angle)
 		{
-			return Rotate(Poly(-arm, -1, arm, -1, arm, -arm, 1, -arm, 1, arm, arm, arm, arm, 1, -arm, 1, -arm, arm, -1, arm, -1, -arm, -arm, -arm), angle);
+			// Turned, the arm ends reach sqrt(1 + arm * arm); the cross is shrunk to stay in the box.
+			float k = angle == 0 ? 1 : 1 / (float)Math.Sqrt(1 + arm * arm);
+			return Rotate(Poly(-arm * k, -k, arm * k, -k, arm * k, -arm * k, k, -arm * k, k, arm * k, arm * k, arm * k, arm * k, k, -arm * k, k, -arm * k, arm * k, -k, arm * k, -k, -arm * k, -arm * k, -arm * k), angle);
 		}
 
 		private static PointF[] RoundedRectangle(float radius)
@@ -287,7 +289,7 @@ namespace RenleZa
 			{
 				double a = Math.PI / 2 + i * 2 * Math.PI / (3 * steps);
 				double r = 0.55 + 0.45 * Math.Cos(3 * (a + Math.PI / 2));
-				p.Add(new PointF((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a) - 0.1)));
+				p.Add(new PointF((float)(0.95 * r * Math.Cos(a)), (float)(0.95 * r * Math.Sin(a) - 0.05)));
 				if (i == 0)
 				{
 					p.Add(new PointF(0.3f, 1));

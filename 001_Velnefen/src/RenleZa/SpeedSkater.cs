@@ -5,10 +5,9 @@ using System.Drawing.Imaging;
 namespace RenleZa
 {
 	/// <summary>
-	/// Speed trail: fading copies of the image are laid behind it, each moved Int1 percent of the
-	/// width further to the left and Int2 percent less opaque than the one before; the image
-	/// itself comes last, on top. SpeedSkater2 and SpeedSkater4 draw two and four copies, the
-	/// plain effect one.
+	/// Speed trail: see-through copies of the image are laid over it, each moved Int1 percent of
+	/// the width further to the left. The nearest copy is Int2 percent opaque and the farther ones
+	/// fade evenly. SpeedSkater2 and SpeedSkater4 draw two and four copies, the plain effect one.
 	/// </summary>
 	public class SpeedSkater : Filter
 	{
@@ -17,7 +16,7 @@ namespace RenleZa
 			info.Initialize(effectType, false, false, true,
 				new IntParameter[] {
 					new IntParameter(LanguageItem.Distance, 8, 1, 50, LanguageItem.Distance, "%"),
-					new IntParameter(LanguageItem.Transparency, 25, 5, 50, LanguageItem.Transparency, "%") },
+					new IntParameter(LanguageItem.Opacity, 50, 0, 100, LanguageItem.Opacity, "%") },
 				(BoolParameter[])null, (ColorParameter[])null, (ListParameter[])null);
 		}
 
@@ -41,15 +40,15 @@ namespace RenleZa
 			using (ImageAttributes attributes = new ImageAttributes())
 			{
 				ColorMatrix matrix = new ColorMatrix();
-				// The farthest copy is drawn first, so nearer copies cover it.
+				// The farthest, faintest copy is drawn first. With four copies at 50 the copies
+				// are 12.5, 25, 37.5 and 50 percent opaque.
 				for (int i = copies; i >= 1; i--)
 				{
-					matrix.Matrix33 = Math.Max(0, 100 - i * info.Int2) / 100f;
+					matrix.Matrix33 = info.Int2 * (copies + 1 - i) / (100f * copies);
 					attributes.SetColorMatrix(matrix);
 					int dx = -i * width * info.Int1 / 100;
 					g.DrawImage(srcImg, new Rectangle(dx, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, attributes);
 				}
-				g.DrawImage(srcImg, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel);
 			}
 			return ApplyBrush(srcImg, dstImg);
 		}

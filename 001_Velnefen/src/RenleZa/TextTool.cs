@@ -43,16 +43,17 @@ namespace RenleZa
 			Init();
 		}
 
-		public TextTool(Color foreColor, Color backColor, int angle, string text) : this()
+		public TextTool(Color foreColor, Color backColor, int angle, FontFamily[] privateFontFamilies) : this()
 		{
 			ForeColor = foreColor;
 			BackColor = backColor;
 			Angle = angle;
-			if (text != null) Text = text;
+			this.privateFontFamilies = privateFontFamilies;
 		}
 
-		public TextTool(TextTool t) : this(t.ForeColor, t.BackColor, t.Angle, t.Text)
+		public TextTool(TextTool t) : this(t.ForeColor, t.BackColor, t.Angle, t.privateFontFamilies)
 		{
+			Text = t.Text;
 			FamilyName = t.FamilyName; TextSize = t.TextSize;
 			Bold = t.Bold; Italic = t.Italic; Underline = t.Underline; Strikeout = t.Strikeout;
 			Alignment = t.Alignment; LineAlignment = t.LineAlignment;
@@ -99,9 +100,11 @@ namespace RenleZa
 			get { return Array.IndexOf(dingbatNames, FamilyName) >= 0; }
 		}
 
+		FontFamily[] privateFontFamilies;
+
 		public FontFamily GetFontFamily(string name)
 		{
-			return Fonts.GetFontFamily(name);
+			return Fonts.GetFontFamily(name, privateFontFamilies);
 		}
 
 		public override void ScaleFilter(float aScale, int par1)
