@@ -185,7 +185,10 @@ namespace Velnefen
                     args0 = string.Join(" ", args);
                 try
                 {
-                    performanceCounter = new PerformanceCounter("Memory", "Available Bytes");
+                    // Where the counter is missing (Mono has no Memory category) the history
+                    // takes its own memory budget.
+                    if (PerformanceCounterCategory.Exists("Memory"))
+                        performanceCounter = new PerformanceCounter("Memory", "Available Bytes");
                 }
                 catch
                 {
@@ -348,7 +351,7 @@ namespace Velnefen
             }
             foreach (EffectType command in toolBar)
             {
-                ToolStripButton button = new ToolStripButton(LP.Name(language, command));
+                ToolStripButton button = new ToolStripButton(lp.MenuName(command));
                 button.Tag = command;
                 button.Click += new EventHandler(menu_Click);
                 toolStripMain.Items.Add(button);

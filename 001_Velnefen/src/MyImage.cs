@@ -600,13 +600,13 @@ namespace RenleZa
 		public static Bitmap NewImage(int width, int height, Color color, float horizontalResolution, float verticalResolution)
 		{
 			Bitmap newImage = new Bitmap(width,height,PixelFormat.Format32bppArgb);
-			Graphics g = Graphics.FromImage(newImage);
-			g.Clear(color);
-			g.Dispose();
-			g=null;
+			// Filled through LockBits: under Mono (libgdiplus) a bitmap once cleared by a Graphics
+			// keeps drawing as that clear colour after later LockBits writes.
+			Clear(newImage, color);
 			// Set after drawing; new bitmaps otherwise get a default resolution rather than the
-			// one passed in.
-			newImage.SetResolution(horizontalResolution,verticalResolution);
+			// one passed in. Under Mono (libgdiplus) a new bitmap reports 0 dpi where GDI+ gives
+			// 96, and SetResolution refuses 0, so 0 stands for 96.
+			newImage.SetResolution(horizontalResolution > 0 ? horizontalResolution : 96, verticalResolution > 0 ? verticalResolution : 96);
 			return newImage;
 		}
 
@@ -646,7 +646,7 @@ namespace RenleZa
 		{
 			try
 			{
-				BitmapData data = srcImg.LockBits(rect,ImageLockMode.WriteOnly,PixelFormat.Format32bppArgb);
+				BitmapData data = srcImg.LockBits(rect,ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
 				byte * pBase = (byte *)data.Scan0.ToPointer();
 				for(int y=0;y<rect.Height;y++)
 				{

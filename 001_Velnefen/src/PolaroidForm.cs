@@ -49,6 +49,7 @@ namespace Velnefen
 			panelPolaroid.Height = 64;
 			panelPolaroid.Controls.AddRange(new Control[] { lblBackground, cmbBackground, lblText, txtCaptions });
 			this.Controls.Add(panelPolaroid);
+			preview.RefreshControls += new RefreshControlsEventHandler(preview_RefreshControls);
 		}
 
 		public void Init()
@@ -69,15 +70,23 @@ namespace Velnefen
 			set
 			{
 				base.Filter = value;
-				Polaroid polaroid = (Polaroid)filter;
 				updating = true;
-				// Kinds this dialog does not offer (several colours, a texture of the effect's own)
-				// show no choice and stay as they are until one is picked.
-				cmbBackground.SelectedIndex = Array.IndexOf(backgrounds, polaroid.BackGround);
 				// The filter's captions cannot be read back; they stay until new ones are typed.
 				txtCaptions.Clear();
 				updating = false;
+				LoadBackground();
 			}
+		}
+
+		/// <summary>
+		/// Kinds this dialog does not offer (several colours, a texture of the effect's own) show
+		/// no choice and stay as they are until one is picked.
+		/// </summary>
+		private void LoadBackground()
+		{
+			updating = true;
+			cmbBackground.SelectedIndex = Array.IndexOf(backgrounds, ((Polaroid)filter).BackGround);
+			updating = false;
 		}
 
 		/// <summary>
@@ -102,9 +111,7 @@ namespace Velnefen
 				Bitmap image = file == "" ? null : MyImage.FromFile(file);
 				if (image == null)
 				{
-					updating = true;
-					cmbBackground.SelectedIndex = Array.IndexOf(backgrounds, polaroid.BackGround);
-					updating = false;
+					LoadBackground();
 					return;
 				}
 				// The brush is built on the bitmap, which is kept until the next one replaces it.
@@ -118,10 +125,16 @@ namespace Velnefen
 
 		private void txtCaptions_Leave(object sender, EventArgs e)
 		{
-			if (updating)
+			if (!txtCaptions.Modified)
 				return;
+			txtCaptions.Modified = false;
 			((Polaroid)filter).Text = txtCaptions.Lines;
 			preview.RefreshFilter();
+		}
+
+		private void preview_RefreshControls(object sender, RefreshControlsEventArgs e)
+		{
+			LoadBackground();
 		}
 	}
 }

@@ -45,6 +45,7 @@ namespace Velnefen
 			panelKinds.Height = 36;
 			panelKinds.Controls.AddRange(new Control[] { lblForeground, cmbForeground, lblBackground, cmbBackground });
 			this.Controls.Add(panelKinds);
+			preview.RefreshControls += new RefreshControlsEventHandler(preview_RefreshControls);
 		}
 
 		/// <summary>
@@ -72,17 +73,25 @@ namespace Velnefen
 			set
 			{
 				base.Filter = value;
-				// Only the vector backgrounds (not BackgroundRandom, which draws a random image)
-				// have a foreground and background to choose.
-				VectorThresholdBackground background = filter as VectorThresholdBackground;
-				panelKinds.Visible = background != null && background.shape1 != null;
-				if (!panelKinds.Visible)
-					return;
-				updating = true;
-				cmbForeground.SelectedIndex = Math.Max(0, Array.IndexOf(kinds, background.foregroundType));
-				cmbBackground.SelectedIndex = Math.Max(0, Array.IndexOf(kinds, background.backgroundType));
-				updating = false;
+				LoadKinds();
 			}
+		}
+
+		/// <summary>
+		/// Only the vector backgrounds (not BackgroundRandom, which draws a random image) have a
+		/// foreground and background to choose.
+		/// </summary>
+		private void LoadKinds()
+		{
+			VectorThresholdBackground background = filter as VectorThresholdBackground;
+			bool hasKinds = background != null && background.shape1 != null;
+			panelKinds.Visible = hasKinds;
+			if (!hasKinds)
+				return;
+			updating = true;
+			cmbForeground.SelectedIndex = Math.Max(0, Array.IndexOf(kinds, background.foregroundType));
+			cmbBackground.SelectedIndex = Math.Max(0, Array.IndexOf(kinds, background.backgroundType));
+			updating = false;
 		}
 
 		public new Bitmap Image
@@ -99,6 +108,11 @@ namespace Velnefen
 			background.foregroundType = kinds[cmbForeground.SelectedIndex];
 			background.backgroundType = kinds[cmbBackground.SelectedIndex];
 			preview.RefreshFilter();
+		}
+
+		private void preview_RefreshControls(object sender, RefreshControlsEventArgs e)
+		{
+			LoadKinds();
 		}
 	}
 }

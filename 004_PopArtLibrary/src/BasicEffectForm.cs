@@ -349,13 +349,13 @@ namespace PopArtLibrary
         }
         #endregion
 
-        public void Init(StaticVariables staticVariables, HelpDelegate helpDelegate) {
+        public void Init(StaticVariables staticVariables, Form randomImagesForm, HelpDelegate helpDelegate) {
             this.staticVariables = staticVariables;
             this.helpDelegate = helpDelegate;
             
             // This must run before Filter is assigned; the Filter setter uses staticVariables for
             // its title, icon and labels.
-            this.previewControl.Init(staticVariables);
+            this.previewControl.Init(staticVariables, randomImagesForm);
             
             int language = staticVariables.language;
             this.colorPicker.Init(staticVariables);

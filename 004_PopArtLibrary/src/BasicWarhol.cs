@@ -375,7 +375,11 @@ namespace PopArtLibrary
 				using (Bitmap small = new Bitmap(bw, bh))
 				{
 					using (Graphics gs = Graphics.FromImage(small)) { gs.InterpolationMode = InterpolationMode.HighQualityBilinear; gs.DrawImage(srcImg, 0, 0, bw, bh); }
-					g.DrawImage(small, new Rectangle(0, 0, w, h), -0.5f, -0.5f, bw, bh, GraphicsUnit.Pixel);
+					using (ImageAttributes ia = new ImageAttributes())
+					{
+						ia.SetWrapMode(WrapMode.TileFlipXY);
+						g.DrawImage(small, new Rectangle(0, 0, w, h), 0, 0, bw, bh, GraphicsUnit.Pixel, ia);
+					}
 				}
 			}
 			else

@@ -64,6 +64,10 @@ namespace PopArtLibrary
         /// <summary>
         /// effectType is assigned before Init, which picks the circular or path defaults from it.
         /// </summary>
+        public ClipArtPen() : this(EffectType.ClipArtPen, null)
+        {
+        }
+
         public ClipArtPen(EffectType effectType, List<ClipArtItem> items)
         {
             base.effectType = effectType;
@@ -1069,7 +1073,7 @@ namespace PopArtLibrary
                 // arithmetic: ShadowOpacity 25 at Opacity 100 gives 25*100*255/10000 = 63. The
                 // shared shadowBrush is created on the first call and only recoloured after that,
                 // so this setter has to run before any shadow is filled.
-                this.shadowColor = Color.FromArgb((int) (((double) (((this.shadowOpacity * this.opacity) * 0xff) / 0x2710)), value.R, value.G, value.B));
+                this.shadowColor = Color.FromArgb((int) (((double) (((this.shadowOpacity * this.opacity) * 0xff) / 0x2710))), value.R, value.G, value.B);
                 if (this.shadowBrush == null)
                 {
                     this.shadowBrush = new SolidBrush(this.shadowColor);

@@ -225,7 +225,7 @@ namespace PopArtLibrary
                             // direction, so the fill stays on one side of the stroke.
                             Point pt = new Point((int)(p1.X + 5 * Math.Sin(theta)), (int)(p1.Y - 5 * Math.Cos(theta)));
                             PaintBucket paintBucket = new PaintBucket(pt, Color.Black, 
-                                FloodModeType.NoAntiAliasing, 254, 100, false, true);
+                                FloodModeType.NoAntiAliasing, 254, false, true);
                             paintBucket.Apply(ref dstImg);
                         }
                     }

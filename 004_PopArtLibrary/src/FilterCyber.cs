@@ -729,6 +729,23 @@ namespace PopArtLibrary {
             Init();
         }
 
+        /// <summary>
+        /// Int1 darkness limit of the lines, Int2 line width, Int3 line spacing, Int4 angle,
+        /// Scratchboard also Int5 wavelength and Int6 amplitude; Bool1 keeps the lighter parts in
+        /// Color2; Color1 lines, Color2 background; Engraving: List1 line pattern.
+        /// </summary>
+        public override void Init() {
+            bool scratchboard = effectType == EffectType.Scratchboard;
+            info.Initialize(effectType, false, true, true,
+                new IntParameter[] { new IntParameter(LanguageItem.Threshold, 40, 0, 255), new IntParameter(LanguageItem.Width, 1, 1, 20, LanguageItem.Line, "px"),
+                    new IntParameter(LanguageItem.Spacing, 4, 1, 50, LanguageItem.Spacing, "px"), new IntParameter(LanguageItem.Angle, 30, 0, 360),
+                    scratchboard ? new IntParameter(LanguageItem.Wavelength, 30, 1, 500) : null, scratchboard ? new IntParameter(LanguageItem.Amplitude, 6, 0, 100) : null },
+                new FV.BoolParameter[] { new FV.BoolParameter(LanguageItem.Transparent, false) },
+                new FV.ColorParameter[] { new FV.ColorParameter(LanguageItem.LineColor, Color.FromArgb(8, 8, 8)), new FV.ColorParameter(LanguageItem.Background, Color.White) },
+                scratchboard ? null : new ListParameter(LanguageItem.Style, 0, LanguageItem.Lines, "",
+                    new EffectType[] { EffectType.RenderLines, EffectType.Lines, EffectType.DiagonalZigZag, EffectType.Mirror, EffectType.LineLoop, EffectType.RenderWave }));
+        }
+
         public override Bitmap Apply(Bitmap srcImg) {
             // image size
             int width = srcImg.Width;

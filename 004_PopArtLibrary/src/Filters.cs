@@ -643,6 +643,24 @@ namespace PopArtLibrary
             Init();
         }
 
+        /// <summary>
+        /// Int1 dot size, Int2 halftone angle (rotate: grey level of the gradient), Int3 gradient
+        /// angle, Int4 rotation; Bool1 coloured dots, Bool2 invert, Bool3 dots over the photo;
+        /// Color1 dots, Color2 background; List1 gradient style.
+        /// </summary>
+        public override void Init()
+        {
+            bool rotate = effectType == EffectType.TechnoDotsRotate;
+            info.Initialize(effectType, false, true, true,
+                new IntParameter[] { new IntParameter(LanguageItem.Size, 8, 2, 100, LanguageItem.Pixels, "px"),
+                    rotate ? new IntParameter(LanguageItem.Level, 150, 0, 255) : new IntParameter(LanguageItem.Angle, 45, 0, 90),
+                    new IntParameter(LanguageItem.Angle, 0, 0, 360, LanguageItem.Gradient, "", !rotate),
+                    new IntParameter(LanguageItem.Rotation, 0, 0, 360, LanguageItem.Angle, "", !rotate) },
+                new BoolParameter[] { new BoolParameter(LanguageItem.Colors, false), new BoolParameter(LanguageItem.Invert, false), new BoolParameter(LanguageItem.Colors, false, LanguageItem.Colors, !rotate) },
+                new ColorParameter[] { new ColorParameter(LanguageItem.Color, Color.Black, LanguageItem.Dots), new ColorParameter(LanguageItem.Background, Color.White, LanguageItem.Background) },
+                new ListParameter(LanguageItem.Style, 0, LanguageItem.Gradient, "", !rotate, LanguageItem.GradientLinear, LanguageItem.GradientBilinear, LanguageItem.GradientRadial, LanguageItem.GradientSquare));
+        }
+
         public override Bitmap Apply(Bitmap srcImg)
         {
             if (effectType == EffectType.TechnoDotsRotate)
@@ -760,6 +778,25 @@ namespace PopArtLibrary
         {
             this.effectType = effectType;
             Init();
+        }
+
+        /// <summary>
+        /// Int1 square size, Int2 rotation (rotate: grey level of the gradient), Int3 gradient angle,
+        /// Int4 rotation; Bool1 invert; Color1 and Color2 the checker colours; List1 gradient style.
+        /// </summary>
+        public override void Init()
+        {
+            bool rotate = effectType == EffectType.TechnoSquaresRotate;
+            info.Initialize(effectType, false, true, true,
+                new IntParameter[] { new IntParameter(LanguageItem.Size, 10, 2, 100, LanguageItem.Pixels, "px"),
+                    rotate ? new IntParameter(LanguageItem.Level, 220, 0, 255) : new IntParameter(LanguageItem.Rotation, 0, 0, 360),
+                    new IntParameter(LanguageItem.Angle, 0, 0, 360, LanguageItem.Gradient, "", !rotate),
+                    new IntParameter(LanguageItem.Rotation, 0, 0, 360, LanguageItem.Angle, "", !rotate) },
+                new BoolParameter[] { new BoolParameter(LanguageItem.Invert, false) },
+                new ColorParameter[] { new ColorParameter(LanguageItem.Color, Color.Black), new ColorParameter(LanguageItem.Background, Color.White) },
+                new ListParameter(LanguageItem.Style, 0, LanguageItem.Gradient, "", !rotate, LanguageItem.GradientLinear, LanguageItem.GradientBilinear, LanguageItem.GradientRadial, LanguageItem.GradientSquare));
+            pixelate.info.Bool1 = false;
+            pixelate.info.Bool2 = false;
         }
 
         public override Bitmap Apply(Bitmap srcImg)

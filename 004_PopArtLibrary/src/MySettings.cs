@@ -55,6 +55,8 @@ namespace PopArtLibrary
 
         public const int ANIMATION_DEFAULT_DURATION = 200;
 
+        public static Color GRID_COLOR = Color.Gray;
+
         #region Painting frames
 
         /// <summary>

@@ -149,6 +149,12 @@ namespace PopArtLibrary
             info.Color2 = PMS.RandomColor(rand, false);
         }
 
+        public Tessellation(EffectType effectType)
+        {
+            this.effectType = effectType;
+            Init();
+        }
+
         public override IFilter Clone()
         {
             // The copy keeps the same variant, so it gets the same parameter set and presets.

@@ -26,7 +26,7 @@ namespace ColorSpace
 
 		public string[] Names { get { return names; } }
 
-		public List<Color> AllColors { get { return new List<Color>(colors); } }
+		public Color[] AllColors { get { return (Color[])colors.Clone(); } }
 
 		/// <summary>
 		/// Number of colours; a larger count repeats the last colour, a smaller one drops the
