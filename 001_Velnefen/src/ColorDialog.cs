@@ -12,6 +12,6 @@ namespace RenleZa
     /// Colour values move between channels either as RGB or as HSB.
     /// </summary>
     public enum ColorTransferMode { RGB, HSB, rgb = RGB, hsb = HSB };
-    public enum FloodModeType { Contiguous, Global, localColor, AnyColor, COLOR, PixelColor, FourDirections, NoAntiAliasing };
+    public enum FloodModeType { Contiguous, Global, localColor, AnyColor, COLOR, PixelColor, FourDirections, NoAntiAliasing = localColor };
 
 }

@@ -39,7 +39,9 @@ namespace RenleZa
 		public string          serverPath = "";
 		protected Random       rand = new Random();
 
-		private Bitmap[]        mask = new Bitmap[37];
+		// Brush indexes reach 42 (StreetArtStencil's rendering modes); the masks past the 37 the
+		// program has load as null and leave the image unbrushed.
+		private Bitmap[]        mask = new Bitmap[42];
 		protected int           frameWidth;
 		protected int           frameHeight;
 		protected int           brushIndex;
@@ -1157,7 +1159,7 @@ namespace RenleZa
 			// pixels are read at dst coordinates.
 			if(brushIndex == 0 || srcImg.Width < dstImg.Width || srcImg.Height < dstImg.Height)
 				return dstImg;
-			// brushIndex 1 to 37 maps to the 37 cached masks. A masked-out index is loaded once
+			// brushIndex 1 to 42 maps to the cached masks. A masked-out index is loaded once
 			// and kept for the filter's lifetime.
 			int	 index = brushIndex-1;
 			if(mask[index] == null)

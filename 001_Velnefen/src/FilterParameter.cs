@@ -116,10 +116,17 @@ namespace RenleZa
             }
         }
 
+        /// <summary>
+        /// The threshold of the effects that use this form (0–255, starting at 128), whatever its
+        /// texts.
+        /// </summary>
         public IntParameter(LanguageItem desc, LanguageItem name, bool hide)
             : this(desc, name)
         {
             this.hide = hide;
+            Minimum = 0;
+            Maximum = 255;
+            Value = 128;
         }
 
         public IntParameter(LanguageItem desc, int value, int min, int max)

@@ -65,7 +65,7 @@ namespace Velnefen
             {
                 if (_perCharFilter == null)
                 {
-                    _perCharFilter = new PerCharFilter(FilterType.WordArt, "Basic");
+                    _perCharFilter = new PopArtLibrary.WordArtFilter("Basic");
                 }
                 return _perCharFilter;
             }
@@ -562,7 +562,7 @@ namespace Velnefen
                 }
                 if (aLayer._perCharFilter != null)
                 {
-                    _perCharFilter = new PerCharFilter(aLayer._perCharFilter);
+                    _perCharFilter = (PerCharFilter)aLayer._perCharFilter.Clone();
                 }
             }
             catch (Exception e)

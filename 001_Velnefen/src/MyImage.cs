@@ -222,7 +222,7 @@ namespace RenleZa
 					// A Bitmap opened from a file keeps the file locked until disposed. The clone
 					// releases that lock; if cloning fails, the original is returned and the file
 					// stays locked.
-					Bitmap tmp=new Bitmap(filename);
+					Bitmap tmp=new Bitmap(filename.Replace('\\',Path.DirectorySeparatorChar));
 					if(tmp!=null)
 					{
 						bm=Clone(tmp);
@@ -885,7 +885,8 @@ namespace RenleZa
 		}
 
 		/// <summary>
-		/// Pixels with the red, green and blue of color become transparent.
+		/// Pixels other than the red, green and blue of color become transparent, so a drawing in
+		/// color keeps only its strokes (the threshold and vector effects pass their drawing colour).
 		/// </summary>
 		public static unsafe void MakeTransparent(Bitmap srcImg, Color color)
 		{
@@ -895,7 +896,7 @@ namespace RenleZa
 				byte* p = (byte*)data.Scan0.ToPointer() + y * data.Stride;
 				for (int x = 0; x < srcImg.Width; x++, p += 4)
 				{
-					if (p[2] == color.R && p[1] == color.G && p[0] == color.B)
+					if (p[2] != color.R || p[1] != color.G || p[0] != color.B)
 						p[3] = 0;
 				}
 			}

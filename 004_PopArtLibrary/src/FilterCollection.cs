@@ -359,6 +359,31 @@ namespace PopArtLibrary
         VectorThresholdBackground filter333;
         TripleElvis filter334;
         TripleElvis filter335;
+        Flags filter336;
+        MCGradient filter337;
+        Shape filter338;
+        Shape filter339;
+        Tessellation filter340;
+        Tessellation filter341;
+        Tessellation filter342;
+        Vectorize filter343;
+        Vectorize filter344;
+        TomSlaughter filter345;
+        TomSlaughter filter346;
+        TomSlaughter filter347;
+        TomSlaughter filter348;
+        TomSlaughter filter349;
+        TomSlaughter filter350;
+        TomSlaughter filter351;
+        Polaroid filter352;
+        Polaroid filter353;
+        Polaroid filter354;
+        Polaroid filter355;
+        Polaroid filter356;
+        Polaroid filter357;
+        Polaroid filter358;
+        Polaroid filter359;
+        Polaroid filter360;
 
         /// <summary>
         /// Returns the stored effect for the kind, building it on first use. Returns null for kinds
@@ -3379,8 +3404,9 @@ namespace PopArtLibrary
                         filter192 = (Pointillism)filter;
                     }
                     return filter192;
-                // The ToneA kind is served by the Galatea class.
+                // The ToneA and PopArtGalatea kinds are served by the Galatea class and share its slot.
                 case EffectType.ToneA:
+                case EffectType.PopArtGalatea:
                     if (get && filter193 == null)
                     {
                         filter193 = new Galatea();
@@ -4501,7 +4527,11 @@ namespace PopArtLibrary
                         filter265 = (AsciiArt)filter;
                     }
                     return filter265;
+                // The Grammy art remixes are the GrammyArt class, built without a kind, and share its slot.
                 case EffectType.GrammyArt:
+                case EffectType.GrammyArtSuperRemix:
+                case EffectType.GrammyArtFilter:
+                case EffectType.GrammyArtRemix:
                     if (get && filter266 == null)
                     {
                         filter266 = new GrammyArt();
@@ -4531,7 +4561,9 @@ namespace PopArtLibrary
                         filter267 = (SkyWriting)filter;
                     }
                     return filter267;
+                // TypographyMosaic is the TypoEffect class, built without a kind, and shares its slot.
                 case EffectType.TypoEffect:
+                case EffectType.TypographyMosaic:
                     if (get && filter268 == null)
                     {
                         filter268 = new TypoEffect();
@@ -5152,8 +5184,9 @@ namespace PopArtLibrary
                         filter306 = (GridLines)filter;
                     }
                     return filter306;
-                // The LeafMC kind is served by MCShape, built without a kind.
+                // The LeafMC and MCShape kinds are served by MCShape, built without a kind, and share its slot.
                 case EffectType.LeafMC:
+                case EffectType.MCShape:
                     if (get && filter307 == null)
                     {
                         filter307 = new MCShape();
@@ -5204,7 +5237,9 @@ namespace PopArtLibrary
                 // not follow case order. WhiskyBrandt maps to Whisky1, WhisBlkWalkersDay to
                 // Whisky4, WhisBlkWalkerDark to Whisky3, WhisBlkWalkerOld to Whisky6,
                 // WhisBlkWalkDayNght to Whisky2, and WhisBlkWlkYngOld to Whisky5.
+                // The effect browser's whiskyAGoGo1 to 6 share the slot of the class with their number.
                 case EffectType.WhiskyBrandt:
+                case EffectType.whiskyAGoGo1:
                     if (get && filter310 == null)
                     {
                         filter310 = new Whisky1();
@@ -5220,6 +5255,7 @@ namespace PopArtLibrary
                     }
                     return filter310;
                 case EffectType.WhisBlkWalkersDay:
+                case EffectType.whiskyAGoGo4:
                     if (get && filter311 == null)
                     {
                         filter311 = new Whisky4();
@@ -5235,6 +5271,7 @@ namespace PopArtLibrary
                     }
                     return filter311;
                 case EffectType.WhisBlkWalkerDark:
+                case EffectType.whiskyAGoGo3:
                     if (get && filter312 == null)
                     {
                         filter312 = new Whisky3();
@@ -5250,6 +5287,7 @@ namespace PopArtLibrary
                     }
                     return filter312;
                 case EffectType.WhisBlkWalkerOld:
+                case EffectType.whiskyAGoGo6:
                     if (get && filter313 == null)
                     {
                         filter313 = new Whisky6();
@@ -5265,6 +5303,7 @@ namespace PopArtLibrary
                     }
                     return filter313;
                 case EffectType.WhisBlkWalkDayNght:
+                case EffectType.whiskyAGoGo2:
                     if (get && filter314 == null)
                     {
                         filter314 = new Whisky2();
@@ -5280,6 +5319,7 @@ namespace PopArtLibrary
                     }
                     return filter314;
                 case EffectType.WhisBlkWlkYngOld:
+                case EffectType.whiskyAGoGo5:
                     if (get && filter315 == null)
                     {
                         filter315 = new Whisky5();
@@ -5616,6 +5656,392 @@ namespace PopArtLibrary
                         filter335 = (TripleElvis)filter;
                     }
                     return filter335;
+                // Flags slot for Flags, the kind of the flags dialog.
+                case EffectType.Flags:
+                    if (get && filter336 == null)
+                    {
+                        filter336 = new Flags(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter336 != null && !filter336.Equals(filter))
+                        {
+                            filter336.Dispose();
+                            filter336 = null;
+                        }
+                        filter336 = (Flags)filter;
+                    }
+                    return filter336;
+                // MCGradient slot for MCGradient, the kind of the multi-colour gradient dialog.
+                case EffectType.MCGradient:
+                    if (get && filter337 == null)
+                    {
+                        filter337 = new MCGradient(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter337 != null && !filter337.Equals(filter))
+                        {
+                            filter337.Dispose();
+                            filter337 = null;
+                        }
+                        filter337 = (MCGradient)filter;
+                    }
+                    return filter337;
+                // Shape and ShapeSquares share the Shape class, each built with its own kind.
+                case EffectType.Shape:
+                    if (get && filter338 == null)
+                    {
+                        filter338 = new Shape(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter338 != null && !filter338.Equals(filter))
+                        {
+                            filter338.Dispose();
+                            filter338 = null;
+                        }
+                        filter338 = (Shape)filter;
+                    }
+                    return filter338;
+                case EffectType.ShapeSquares:
+                    if (get && filter339 == null)
+                    {
+                        filter339 = new Shape(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter339 != null && !filter339.Equals(filter))
+                        {
+                            filter339.Dispose();
+                            filter339 = null;
+                        }
+                        filter339 = (Shape)filter;
+                    }
+                    return filter339;
+                // Kaleidoscope, KaleidoscopeResize and Tessellation share the Tessellation class, each
+                // built with its own kind.
+                case EffectType.Kaleidoscope:
+                    if (get && filter340 == null)
+                    {
+                        filter340 = new Tessellation(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter340 != null && !filter340.Equals(filter))
+                        {
+                            filter340.Dispose();
+                            filter340 = null;
+                        }
+                        filter340 = (Tessellation)filter;
+                    }
+                    return filter340;
+                case EffectType.KaleidoscopeResize:
+                    if (get && filter341 == null)
+                    {
+                        filter341 = new Tessellation(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter341 != null && !filter341.Equals(filter))
+                        {
+                            filter341.Dispose();
+                            filter341 = null;
+                        }
+                        filter341 = (Tessellation)filter;
+                    }
+                    return filter341;
+                case EffectType.Tessellation:
+                    if (get && filter342 == null)
+                    {
+                        filter342 = new Tessellation(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter342 != null && !filter342.Equals(filter))
+                        {
+                            filter342.Dispose();
+                            filter342 = null;
+                        }
+                        filter342 = (Tessellation)filter;
+                    }
+                    return filter342;
+                // Vectorize slot for Vectorize. VectorPopArt is built as Vectorize_popArt, the kind
+                // Vectorize checks for its pop-art mode.
+                case EffectType.Vectorize:
+                    if (get && filter343 == null)
+                    {
+                        filter343 = new Vectorize(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter343 != null && !filter343.Equals(filter))
+                        {
+                            filter343.Dispose();
+                            filter343 = null;
+                        }
+                        filter343 = (Vectorize)filter;
+                    }
+                    return filter343;
+                case EffectType.VectorPopArt:
+                    if (get && filter344 == null)
+                    {
+                        filter344 = new Vectorize(EffectType.Vectorize_popArt);
+                    }
+                    if (!get)
+                    {
+                        if (filter344 != null && !filter344.Equals(filter))
+                        {
+                            filter344.Dispose();
+                            filter344 = null;
+                        }
+                        filter344 = (Vectorize)filter;
+                    }
+                    return filter344;
+                // The seven kinds of the clip-art selection dialog share the TomSlaughter class, each built
+                // with its own kind.
+                case EffectType.TomSlaughtersLetterArt:
+                    if (get && filter345 == null)
+                    {
+                        filter345 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter345 != null && !filter345.Equals(filter))
+                        {
+                            filter345.Dispose();
+                            filter345 = null;
+                        }
+                        filter345 = (TomSlaughter)filter;
+                    }
+                    return filter345;
+                case EffectType.JazzLandscape:
+                    if (get && filter346 == null)
+                    {
+                        filter346 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter346 != null && !filter346.Equals(filter))
+                        {
+                            filter346.Dispose();
+                            filter346 = null;
+                        }
+                        filter346 = (TomSlaughter)filter;
+                    }
+                    return filter346;
+                case EffectType.ManhattanMuralArt:
+                    if (get && filter347 == null)
+                    {
+                        filter347 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter347 != null && !filter347.Equals(filter))
+                        {
+                            filter347.Dispose();
+                            filter347 = null;
+                        }
+                        filter347 = (TomSlaughter)filter;
+                    }
+                    return filter347;
+                case EffectType.TestPatternArt:
+                    if (get && filter348 == null)
+                    {
+                        filter348 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter348 != null && !filter348.Equals(filter))
+                        {
+                            filter348.Dispose();
+                            filter348 = null;
+                        }
+                        filter348 = (TomSlaughter)filter;
+                    }
+                    return filter348;
+                case EffectType.TimelessArt:
+                    if (get && filter349 == null)
+                    {
+                        filter349 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter349 != null && !filter349.Equals(filter))
+                        {
+                            filter349.Dispose();
+                            filter349 = null;
+                        }
+                        filter349 = (TomSlaughter)filter;
+                    }
+                    return filter349;
+                case EffectType.Relief3:
+                    if (get && filter350 == null)
+                    {
+                        filter350 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter350 != null && !filter350.Equals(filter))
+                        {
+                            filter350.Dispose();
+                            filter350 = null;
+                        }
+                        filter350 = (TomSlaughter)filter;
+                    }
+                    return filter350;
+                case EffectType.Relief:
+                    if (get && filter351 == null)
+                    {
+                        filter351 = new TomSlaughter(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter351 != null && !filter351.Equals(filter))
+                        {
+                            filter351.Dispose();
+                            filter351 = null;
+                        }
+                        filter351 = (TomSlaughter)filter;
+                    }
+                    return filter351;
+                // The seven kinds of the Polaroid dialog and Polaroid2 and Polaroid3 share the Polaroid
+                // class, each built with its own kind.
+                case EffectType.PolaroidMirror90:
+                    if (get && filter352 == null)
+                    {
+                        filter352 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter352 != null && !filter352.Equals(filter))
+                        {
+                            filter352.Dispose();
+                            filter352 = null;
+                        }
+                        filter352 = (Polaroid)filter;
+                    }
+                    return filter352;
+                case EffectType.Polaroid90Rotated:
+                    if (get && filter353 == null)
+                    {
+                        filter353 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter353 != null && !filter353.Equals(filter))
+                        {
+                            filter353.Dispose();
+                            filter353 = null;
+                        }
+                        filter353 = (Polaroid)filter;
+                    }
+                    return filter353;
+                case EffectType.PolaroidMirror180:
+                    if (get && filter354 == null)
+                    {
+                        filter354 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter354 != null && !filter354.Equals(filter))
+                        {
+                            filter354.Dispose();
+                            filter354 = null;
+                        }
+                        filter354 = (Polaroid)filter;
+                    }
+                    return filter354;
+                case EffectType.Polaroid:
+                    if (get && filter355 == null)
+                    {
+                        filter355 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter355 != null && !filter355.Equals(filter))
+                        {
+                            filter355.Dispose();
+                            filter355 = null;
+                        }
+                        filter355 = (Polaroid)filter;
+                    }
+                    return filter355;
+                case EffectType.PolaroidRotated:
+                    if (get && filter356 == null)
+                    {
+                        filter356 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter356 != null && !filter356.Equals(filter))
+                        {
+                            filter356.Dispose();
+                            filter356 = null;
+                        }
+                        filter356 = (Polaroid)filter;
+                    }
+                    return filter356;
+                case EffectType.PolaroidMirror270:
+                    if (get && filter357 == null)
+                    {
+                        filter357 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter357 != null && !filter357.Equals(filter))
+                        {
+                            filter357.Dispose();
+                            filter357 = null;
+                        }
+                        filter357 = (Polaroid)filter;
+                    }
+                    return filter357;
+                case EffectType.Polaroid90:
+                    if (get && filter358 == null)
+                    {
+                        filter358 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter358 != null && !filter358.Equals(filter))
+                        {
+                            filter358.Dispose();
+                            filter358 = null;
+                        }
+                        filter358 = (Polaroid)filter;
+                    }
+                    return filter358;
+                case EffectType.Polaroid2:
+                    if (get && filter359 == null)
+                    {
+                        filter359 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter359 != null && !filter359.Equals(filter))
+                        {
+                            filter359.Dispose();
+                            filter359 = null;
+                        }
+                        filter359 = (Polaroid)filter;
+                    }
+                    return filter359;
+                case EffectType.Polaroid3:
+                    if (get && filter360 == null)
+                    {
+                        filter360 = new Polaroid(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter360 != null && !filter360.Equals(filter))
+                        {
+                            filter360.Dispose();
+                            filter360 = null;
+                        }
+                        filter360 = (Polaroid)filter;
+                    }
+                    return filter360;
             }
             // Reached only for kinds with no case. In set mode the passed filter is neither stored
             // nor disposed, so it stays with the caller.

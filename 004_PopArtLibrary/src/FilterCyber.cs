@@ -674,7 +674,7 @@ namespace PopArtLibrary {
 
         public override int GetParamCount() {
             // Scratchboard has 10 presets; Engraving has 5 for each List1 entry.
-            if(effectType == EffectType.Scratchboard) {
+            if(effectType == EffectType.Engraved2) {
                 return 10;
             }
             else
@@ -687,7 +687,7 @@ namespace PopArtLibrary {
         }
 
         public override void SetParam(int index) {
-            if(effectType == EffectType.Scratchboard) {
+            if(effectType == EffectType.Engraved2) {
                 info.Int1 = 40;
                 info.Int2 = 1;
                 info.Int3 = 4;
@@ -716,7 +716,7 @@ namespace PopArtLibrary {
             // SetParam overwrites info, so naming a preset changes the filter's settings.
             SetParam(index);
             string txt;
-            if(effectType == EffectType.Scratchboard) {
+            if(effectType == EffectType.Engraved2) {
                 txt = info.TextInt2(language, 5,6);
             }
             else
@@ -735,7 +735,7 @@ namespace PopArtLibrary {
         /// Color2; Color1 lines, Color2 background; Engraving: List1 line pattern.
         /// </summary>
         public override void Init() {
-            bool scratchboard = effectType == EffectType.Scratchboard;
+            bool scratchboard = effectType == EffectType.Engraved2;
             info.Initialize(effectType, false, true, true,
                 new IntParameter[] { new IntParameter(LanguageItem.Threshold, 40, 0, 255), new IntParameter(LanguageItem.Width, 1, 1, 20, LanguageItem.Line, "px"),
                     new IntParameter(LanguageItem.Spacing, 4, 1, 50, LanguageItem.Spacing, "px"), new IntParameter(LanguageItem.Angle, 30, 0, 360),
@@ -758,11 +758,11 @@ namespace PopArtLibrary {
             #region Draw lines
             // Scratchboard always takes this branch, whatever List1 holds. For Engraving, a List1
             // value outside 0..5 leaves bkgImg plain white.
-            if (effectType == EffectType.Scratchboard || info.List1 == 5) // Vertical Lines
+            if (effectType == EffectType.Engraved2 || info.List1 == 5) // Vertical Lines
             {
                 RenderWaves filter = new RenderWaves(EffectType.RenderWave);
                 filter.info.Int1 = info.Int2; filter.info.Int2 = info.Int3; filter.info.Int3 = info.Int4;
-                if (effectType == EffectType.Scratchboard) {
+                if (effectType == EffectType.Engraved2) {
                     filter.info.Int4 = info.Int5; filter.info.Int5 = info.Int6;
                 }
                 else {
@@ -785,7 +785,7 @@ namespace PopArtLibrary {
                 filter.info.Int1 = info.Int2; filter.info.Int2 = info.Int3;
                 filter.Apply(ref bkgImg);
             }
-            else if (effectType == EffectType.Engraving && (info.List1 == 0 || info.List1 == 1)) {
+            else if (effectType == EffectType.Engraved && (info.List1 == 0 || info.List1 == 1)) {
                 RenderWaves filter = new RenderWaves(EffectType.RenderLines);
                 filter.info.Int1 = info.Int2; filter.info.Int2 = info.Int3; filter.info.Int3 = info.Int4;
                 filter.Apply(ref bkgImg);

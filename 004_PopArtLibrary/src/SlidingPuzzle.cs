@@ -56,5 +56,44 @@ namespace PopArtLibrary
 			this.SetParam(index);
 			return base.info.TextInt12(language);
 		}
+		/// <summary>
+		/// Cuts the picture into Int1 x Int1 tiles and leaves the last place empty (Color1). The
+		/// other tiles are shuffled with the seed Int2, only within their row with Bool1, and
+		/// bevelled with Bool2.
+		/// </summary>
+		public override Bitmap Apply(Bitmap srcImg)
+		{
+			int n = base.info.Int1;
+			int[] order = new int[n * n - 1];
+			for (int i = 0; i < order.Length; i++)
+				order[i] = i;
+			System.Random random = new System.Random(base.info.Int2);
+			for (int i = order.Length - 1; i > 0; i--)
+			{
+				int first = base.info.Bool1 ? i / n * n : 0;
+				int j = first + random.Next(i - first + 1), t = order[i];
+				order[i] = order[j];
+				order[j] = t;
+			}
+			Bitmap dstImg = MyImage.NewImage(srcImg, base.info.Color1);
+			using (Graphics g = Graphics.FromImage(dstImg))
+			{
+				for (int i = 0; i < order.Length; i++)
+				{
+					Rectangle src = Tile(order[i], n, srcImg.Width, srcImg.Height), dst = Tile(i, n, srcImg.Width, srcImg.Height);
+					Bitmap tile = MyImage.Clone(srcImg, src);
+					if (base.info.Bool2)
+						this.bevelEdges.Apply(ref tile);
+					g.DrawImage(tile, dst, 0, 0, tile.Width, tile.Height, GraphicsUnit.Pixel);
+					tile.Dispose();
+				}
+			}
+			return base.ApplyBrush(srcImg, dstImg);
+		}
+		private static Rectangle Tile(int index, int n, int width, int height)
+		{
+			int x = index % n, y = index / n;
+			return Rectangle.FromLTRB(x * width / n, y * height / n, (x + 1) * width / n, (y + 1) * height / n);
+		}
 	}
 }

@@ -268,8 +268,7 @@ namespace RenleZa
 			int k = 0;
 			for (int i = 0; i < MAX_COLORS; i++)
 			{
-				string[] rgb = s[k++].Split(',');
-				colors[i] = Color.FromArgb(int.Parse(rgb[0]), int.Parse(rgb[1]), int.Parse(rgb[2]));
+				colors[i] = FilterIO.StringToColor(s[k++]);
 			}
 			GradientType = (GradientType)int.Parse(s[k++]);
 			count = Math.Max(2, Math.Min(MAX_COLORS, int.Parse(s[k++])));

@@ -128,7 +128,7 @@ namespace RenleZa
 		private static PointF[] GetUnitShape(ShapeType shapeType)
 		{
 			string name = shapeType.ToString();
-			Match match = Regex.Match(name, @"^([A-Za-z]+?)(\d*)(?:_(\d+|Alternating))?$");
+			Match match = Regex.Match(name, @"^([A-Za-z]+?)(\d*)(?:_(\d+|Alternating)|V\d+H)?$");
 			string family = match.Groups[1].Value;
 			int n = match.Groups[2].Value.Length > 0 ? int.Parse(match.Groups[2].Value) : 0;
 			string v = match.Groups[3].Value;

@@ -1,0 +1,48 @@
+using System.Drawing;
+using RenleZa;
+using Xunit;
+
+namespace Velnefen.Tests
+{
+    /// <summary>
+    /// Effects of classes A..F, taken from PopArtLibrary.FilterCollection and applied as Document
+    /// applies them.
+    /// </summary>
+    public class EffectQA_AtoF
+    {
+        private static Bitmap Sample(int width, int height)
+        {
+            Bitmap bm = new Bitmap(width, height);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    bm.SetPixel(x, y, Color.FromArgb(255, x * 255 / width, y * 255 / height, 40));
+            return bm;
+        }
+
+        [Fact]
+        public void FadeToKeepsThePhotoOnOneSideOfTheEdgeOnly()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.FadeTo);
+            using (Bitmap src = Sample(120, 90))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                int same = 0, changed = 0;
+                for (int y = 0; y < src.Height; y++)
+                    for (int x = 0; x < src.Width; x++)
+                        if (dst.GetPixel(x, y).ToArgb() == src.GetPixel(x, y).ToArgb()) same++; else changed++;
+                Assert.True(same > 0 && changed > 0, "same " + same + ", changed " + changed);
+            }
+        }
+
+        [Fact]
+        public void FramePartyFramesThePhoto()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.FrameParty1Jam);
+            using (Bitmap src = Sample(120, 90))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Assert.Equal(new Size(220, 190), dst.Size);
+            }
+        }
+    }
+}
