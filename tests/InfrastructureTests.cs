@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using RenleZa;
@@ -93,6 +94,50 @@ namespace Velnefen.Tests
             Assert.Equal(0, LP.Menulevel(EffectType.File));
             Assert.Equal(EffectType.Effects, LP.Parent(EffectType.EffectsArtistic));
             Assert.Equal("Open", new LP(0).MenuName(EffectType.FileOpen));
+        }
+
+        [Fact]
+        public void EveryEffectOfTheEffectsMenuSitsInAGroupShortEnoughToShow()
+        {
+            Assert.Equal(EffectType.EffectsBlur, LP.Parent(EffectType.GaussianBlur));
+            Assert.Equal(EffectType.Image, LP.Parent(EffectType.FlipX));
+            using (FormMain form = new FormMain(new string[0]))
+            {
+                form.Show();
+                MenuStrip mainMenu = (MenuStrip)typeof(FormMain).GetField("mainMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                ToolStripMenuItem effects = null;
+                foreach (ToolStripItem item in mainMenu.Items)
+                    if (EffectType.Effects.Equals(item.Tag))
+                        effects = (ToolStripMenuItem)item;
+                effects.ShowDropDown();
+                effects.HideDropDown();
+                List<EffectType> offered = new List<EffectType>();
+                AddMenuEffects(effects, 0, offered);
+                foreach (EffectType effectType in Enum.GetValues(typeof(EffectType)))
+                {
+                    if (LP.Parent(LP.Parent(effectType)) == EffectType.Effects)
+                        Assert.Contains(effectType, offered);
+                }
+                foreach (EffectType effectType in LP.BrushEffectTypes())
+                    Assert.True(offered.Contains(effectType) || LP.Menulevel(effectType) == 1 || effectType == EffectType.Layers, effectType.ToString());
+            }
+        }
+
+        // Collects the effects of a menu, each checked to sit below a group; no menu holds more than 35 items.
+        private static void AddMenuEffects(ToolStripMenuItem menu, int depth, List<EffectType> offered)
+        {
+            Assert.True(menu.DropDownItems.Count <= 35, menu.Text);
+            foreach (ToolStripItem item in menu.DropDownItems)
+            {
+                ToolStripMenuItem sub = item as ToolStripMenuItem;
+                if (sub != null && sub.DropDownItems.Count > 0)
+                    AddMenuEffects(sub, depth + 1, offered);
+                else if (sub != null)
+                {
+                    Assert.True(depth > 0 ? LP.Parent(LP.Parent((EffectType)sub.Tag)) == EffectType.Effects : LP.Parent((EffectType)sub.Tag) == EffectType.Effects, sub.Text);
+                    offered.Add((EffectType)sub.Tag);
+                }
+            }
         }
 
         [Fact]

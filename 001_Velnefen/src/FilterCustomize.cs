@@ -216,8 +216,8 @@ namespace RenleZa
     #region Variablen
     public override void Init()             // Standardwerte
     {
-      if (effectType != EffectType.TransparencyGradient) info = new FilterInfo(effectType, false, false, new IntParameter(LanguageItem.DESC_GradientAngle, 0, 0, 360, LanguageItem.Angle, ""), null, null, null, null, null, null, null, null, null, null, new ColorParameter(LanguageItem.DESC_GradientColors2, Color.FromArgb(0, 128, 255), LanguageItem.Left), new ColorParameter(LanguageItem.DESC_GradientColors2, Color.FromArgb(128, 0, 128), LanguageItem.Right), null, null, null, null, new ListParameter(LanguageItem.Style, 0, LanguageItem.Null, "", new LanguageItem[] { LanguageItem.GradientLinear, LanguageItem.GradientBilinear, LanguageItem.GradientRadial, LanguageItem.GradientSquare }), null, null);
-      else if (effectType == EffectType.TransparencyGradient) info = new FilterInfo(effectType, false, false, new IntParameter(LanguageItem.DESC_GradientAngle, 0, 0, 360, LanguageItem.Angle, ""), null, null, null, null, null, null, null, null, null, null, new ColorParameter(LanguageItem.Null, Color.White, LanguageItem.Color, true), new ColorParameter(LanguageItem.Null, Color.Black, LanguageItem.Color, true), null, null, null, null, new ListParameter(LanguageItem.Style, 0, LanguageItem.Null, "", new LanguageItem[] { LanguageItem.GradientLinear, LanguageItem.GradientBilinear, LanguageItem.GradientRadial, LanguageItem.GradientSquare }), new ListParameter(LanguageItem.DESC_GradientColors3, 100, 0, 100, LanguageItem.Left, ""), new ListParameter(LanguageItem.DESC_GradientColors3, 0, 0, 100, LanguageItem.Right, ""));
+      if (effectType == EffectType.Gradient) info = new FilterInfo(effectType, false, false, new IntParameter(LanguageItem.DESC_GradientAngle, 0, 0, 360, LanguageItem.Angle, ""), null, null, null, null, null, null, null, null, null, null, new ColorParameter(LanguageItem.DESC_GradientColors2, Color.FromArgb(0, 128, 255), LanguageItem.Left), new ColorParameter(LanguageItem.DESC_GradientColors2, Color.FromArgb(128, 0, 128), LanguageItem.Right), null, null, null, null, new ListParameter(LanguageItem.Style, 0, LanguageItem.Null, "", new LanguageItem[] { LanguageItem.GradientLinear, LanguageItem.GradientBilinear, LanguageItem.GradientRadial, LanguageItem.GradientSquare }), null, null);
+      else info = new FilterInfo(effectType, false, false, new IntParameter(LanguageItem.DESC_GradientAngle, 0, 0, 360, LanguageItem.Angle, ""), null, null, null, null, null, null, null, null, null, null, new ColorParameter(LanguageItem.Null, Color.White, LanguageItem.Color, true), new ColorParameter(LanguageItem.Null, Color.Black, LanguageItem.Color, true), null, null, null, null, new ListParameter(LanguageItem.Style, 0, LanguageItem.Null, "", new LanguageItem[] { LanguageItem.GradientLinear, LanguageItem.GradientBilinear, LanguageItem.GradientRadial, LanguageItem.GradientSquare }), new ListParameter(LanguageItem.DESC_GradientColors3, 100, 0, 100, LanguageItem.Left, ""), new ListParameter(LanguageItem.DESC_GradientColors3, 0, 0, 100, LanguageItem.Right, ""));
       if (effectType == EffectType.Veertikal2) info.Int1 = 90;
     }
     public override void RandomValues()
@@ -300,7 +300,7 @@ namespace RenleZa
       Bitmap sImg = null;
       try
       {
-        if (effectType != EffectType.TransparencyGradient)
+        if (effectType == EffectType.Gradient)
         {
           sImg = (Bitmap)srcImg.Clone();
           Rectangle rect = new Rectangle(0, 0, width, height);

@@ -834,6 +834,19 @@ namespace Velnefen
                 g.ScaleTransform(rect.Width / rect0.Width, rect.Height / rect0.Height);
                 g.TranslateTransform(-rect0.X, -rect0.Y);
                 DrawContent(g, rect0, opacity, false);
+                // The outline of the selection being edited, in the workspace only.
+                if (!committed && selected && !(isNavigator || isFullScreen || isFrame))
+                {
+                    using (GraphicsPath path = GetGraphicsPath())
+                    using (Pen pen = new Pen(Color.White, 0))
+                    {
+                        g.SmoothingMode = SmoothingMode.None;
+                        g.DrawPath(pen, path);
+                        pen.Color = Color.Black;
+                        pen.DashStyle = DashStyle.Dash;
+                        g.DrawPath(pen, path);
+                    }
+                }
             }
             catch (Exception e)
             {

@@ -53,7 +53,7 @@ namespace Velnefen
 
         /// <summary>
         /// The commands of the menus besides the effects, in menu order. A command sits in the menu
-        /// LP.Parent gives; the few LP leaves outside every menu sit in the menu homes gives.
+        /// LP.Parent gives.
         /// </summary>
         private static readonly EffectType[] commands = {
             EffectType.FileNew, EffectType.FileOpen, EffectType.FileRecentFiles, EffectType.FileClearList, EffectType.Template, EffectType.FileOpenLogo,
@@ -65,12 +65,14 @@ namespace Velnefen
             EffectType.ViewUnitsInches, EffectType.ViewUnitsCentimeters, EffectType.ViewGrid, EffectType.ViewSnapToGrid, EffectType.ViewFullScreen, EffectType.SlideShow,
             EffectType.ViewWindows,
             EffectType.Crop, EffectType.CropNonRectangular, EffectType.Rotate90, EffectType.Rotate180, EffectType.Rotate270, EffectType.FlipHorizontal,
+            EffectType.FlipX, EffectType.FlipY, EffectType.RotateByAngle, EffectType.CanvasSize, EffectType.Resize,
             EffectType.LayerNewRasterLayer, EffectType.LayerNewVectorLayer, EffectType.LayerNewGroup, EffectType.LayerDuplicate, EffectType.LayerDelete,
             EffectType.LayerMoveUp, EffectType.LayerMoveDown, EffectType.LayerBringToFront, EffectType.LayerSendToBack, EffectType.LayerShowAll, EffectType.LayerHideAll,
             EffectType.LayerMergeDown, EffectType.LayerMergeVisible, EffectType.LayerMergeGroup, EffectType.LayerFlattenImage, EffectType.LayerApplyToBackground,
             EffectType.CmdConvertToRasterLayer,
             EffectType.SelectionRectangle, EffectType.SelectionEllipse, EffectType.SelectionSelectAll, EffectType.SelectionUnselect, EffectType.SelectionInvertSelection,
-            EffectType.SelectionText,
+            EffectType.SelectionText, EffectType.SelectionLasso, EffectType.SelectionPolygon, EffectType.SelectionBrush, EffectType.SelectionClipArt,
+            EffectType.SelectionMove, EffectType.SelectionRotate, EffectType.SelectionScale,
             EffectType.AnimationNew, EffectType.AnimationOpenTemplate, EffectType.AnimationWizard, EffectType.AnimationConvertImageToAnimation, EffectType.AnimationConvertToImage,
             EffectType.AnimationDuplicateFrame, EffectType.AnimationDeleteFrame, EffectType.AnimationMoveFrameLeft, EffectType.AnimationMoveFrameRight,
             EffectType.AnimationReverseFrames, EffectType.AnimationTween, EffectType.AnimationLayerFrameProperties, EffectType.AnimationExportToGif,
@@ -84,18 +86,28 @@ namespace Velnefen
         private static readonly EffectType[] topMenus = { EffectType.File, EffectType.Edit, EffectType.View, EffectType.Image, EffectType.Layers,
             EffectType.Selection, EffectType.Animation, EffectType.Effects, EffectType.Help };
 
-        private static readonly Dictionary<EffectType, EffectType> homes = new Dictionary<EffectType, EffectType> {
-            { EffectType.Template, EffectType.File }, { EffectType.RepeatLastAction, EffectType.Edit }, { EffectType.SlideShow, EffectType.View },
-            { EffectType.Crop, EffectType.Image }, { EffectType.CropNonRectangular, EffectType.Image }, { EffectType.Rotate90, EffectType.Image },
-            { EffectType.Rotate180, EffectType.Image }, { EffectType.Rotate270, EffectType.Image }, { EffectType.FlipHorizontal, EffectType.Image },
-            { EffectType.CmdConvertToRasterLayer, EffectType.Layers }, { EffectType.EffectBrowser, EffectType.Effects }, { EffectType.VelnefenWarhol, EffectType.Effects },
-            { EffectType.Multiply, EffectType.Effects }, { EffectType.D3Object, EffectType.Effects }, { EffectType.UltimateFractal, EffectType.Effects },
-            { EffectType.MandelbrotFractal, EffectType.Effects }, { EffectType.JuliaFractal, EffectType.Effects }, { EffectType.ClipArt, EffectType.Effects },
-            { EffectType.OrganizeClipArt, EffectType.Effects }, { EffectType.ASE_COLOR_PALETTES, EffectType.Effects }
-        };
-
         private static readonly EffectType[] toolBar = { EffectType.FileNew, EffectType.FileOpen, EffectType.FileSave, EffectType.EditUndo, EffectType.EditRedo,
-            EffectType.SelectionRectangle, EffectType.SelectionEllipse, EffectType.ViewZoomIn, EffectType.ViewZoomOut, EffectType.EffectBrowser };
+            EffectType.ViewZoomIn, EffectType.ViewZoomOut, EffectType.EffectBrowser };
+
+        /// <summary>
+        /// How a canvas tool takes the mouse: Frame drags a selection frame from the point pressed
+        /// to the point released, Points collects a stroke (drawn with the pen or made a
+        /// selection), Dab paints under the tip at every move, Click acts at the point clicked and
+        /// Transform moves, turns or sizes the selection. The tool palette lists them in this order.
+        /// </summary>
+        private enum ToolKind { Frame, Points, Dab, Click, Transform }
+
+        private static readonly Dictionary<EffectType, ToolKind> tools = new Dictionary<EffectType, ToolKind> {
+            { EffectType.SelectionRectangle, ToolKind.Frame }, { EffectType.SelectionEllipse, ToolKind.Frame }, { EffectType.SelectionLasso, ToolKind.Points },
+            { EffectType.SelectionPolygon, ToolKind.Points }, { EffectType.SelectionBrush, ToolKind.Points }, { EffectType.SelectionClipArt, ToolKind.Frame },
+            { EffectType.MagicWand, ToolKind.Click }, { EffectType.SelectionMove, ToolKind.Transform }, { EffectType.SelectionRotate, ToolKind.Transform },
+            { EffectType.SelectionScale, ToolKind.Transform }, { EffectType.SelectionText, ToolKind.Frame }, { EffectType.ToolsBrush, ToolKind.Points },
+            { EffectType.Pencil, ToolKind.Points }, { EffectType.Airbrush, ToolKind.Dab }, { EffectType.ToolsEraser, ToolKind.Dab },
+            { EffectType.PaintBucket, ToolKind.Click }, { EffectType.SmudgeTool, ToolKind.Dab }, { EffectType.HealingBrush, ToolKind.Dab },
+            { EffectType.Effectbrush, ToolKind.Dab }, { EffectType.LiquifyMoveBrush, ToolKind.Dab }, { EffectType.LiquifyPushLeftBrush, ToolKind.Dab },
+            { EffectType.LiquifyBloatBrush, ToolKind.Dab }, { EffectType.LiquifyPuckerBrush, ToolKind.Dab }, { EffectType.LiquifyRotateBrush, ToolKind.Dab },
+            { EffectType.CloneStampTool, ToolKind.Dab }, { EffectType.RedEyeRemoval, ToolKind.Frame }
+        };
 
         private static readonly float[] zoomSteps = { 5, 10, 25, 50, 75, 100, 150, 200, 300, 400, 600, 800, 1000, 1600 };
 
@@ -116,6 +128,11 @@ namespace Velnefen
         public Line filterLine = null;
         public Point start, end;
         public bool mouseDownDraw = false;
+        // The tip (in image pixels), its hardness and the colour tolerance of the wand and bucket.
+        public int brushSize = 20, brushHardness = 100, tolerance = 32;
+        private Filter dab = null;
+        private Point cloneSource = new Point(-1, -1);
+        private RectangleF selection0;
 
         private PreviewHandler previewHandler = new PreviewHandler();
         private IFilter lastFilter = null;
@@ -126,6 +143,8 @@ namespace Velnefen
         private PreviewForm1 jpgForm;
         private PreviewForm2 gifForm;
         private int quality = 100, threshold = 128, dithering = 7;
+        // Mono's clipboard gives no image back to the program that put it there; the last copy is kept here.
+        private Bitmap copied = null;
         private Bitmap printImg = null;
         private PrintDocument printDocument = new PrintDocument();
         private PageSetupDialog pageSetupDialog = new PageSetupDialog();
@@ -135,7 +154,7 @@ namespace Velnefen
         #region Controls
 
         private MenuStrip mainMenu;
-        private ToolStrip toolStripMain;
+        private ToolStrip toolStripMain, toolStripTools;
         private ContextMenuStrip contextMenuLayer;
         private ToolStripMenuItem menuRecentFiles, menuWindows, menuEffects;
         public Workspace workspace;
@@ -244,6 +263,7 @@ namespace Velnefen
             workspace.MouseDown += new MouseEventHandler(workspace_MouseDown);
             workspace.MouseMove += new MouseEventHandler(workspace_MouseMove);
             workspace.MouseUp += new MouseEventHandler(workspace_MouseUp);
+            workspace.KeyPress += new KeyPressEventHandler(workspace_KeyPress);
             workspace.Resize += delegate { UpdateCurrentDoc(false); };
             hScroll = new HScrollBar();
             hScroll.Dock = DockStyle.Bottom;
@@ -307,11 +327,14 @@ namespace Velnefen
             progressBar.Dock = DockStyle.Bottom;
             progressBar.Height = 8;
             toolStripMain = new ToolStrip();
+            toolStripTools = new ToolStrip();
+            toolStripTools.Dock = DockStyle.Left;
+            toolStripTools.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
             mainMenu = new MenuStrip();
             contextMenuLayer = new ContextMenuStrip();
             MainMenuStrip = mainMenu;
 
-            Controls.AddRange(new Control[] { panelCanvas, panelRight, panelAnimation, progressBar, tabControlSelection, toolStripMain, mainMenu });
+            Controls.AddRange(new Control[] { panelCanvas, toolStripTools, panelRight, panelAnimation, progressBar, tabControlSelection, toolStripMain, mainMenu });
             Size = new Size(1024, 768);
             AllowDrop = true;
             DragEnter += delegate(object sender, DragEventArgs e) { e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None; };
@@ -342,7 +365,7 @@ namespace Velnefen
             foreach (EffectType command in commands)
             {
                 EffectType parent = LP.Parent(command);
-                if (!menus.ContainsKey(parent) && !homes.TryGetValue(command, out parent))
+                if (!menus.ContainsKey(parent))
                     continue;
                 ToolStripMenuItem item = NewItem(command, lp.MenuName(command));
                 menus[parent].DropDownItems.Add(item);
@@ -350,12 +373,9 @@ namespace Velnefen
                     contextMenuLayer.Items.Add(NewItem(command, item.Text));
             }
             foreach (EffectType command in toolBar)
-            {
-                ToolStripButton button = new ToolStripButton(lp.MenuName(command));
-                button.Tag = command;
-                button.Click += new EventHandler(menu_Click);
-                toolStripMain.Items.Add(button);
-            }
+                toolStripMain.Items.Add(NewButton(command, lp.MenuName(command)));
+            foreach (EffectType command in tools.Keys)
+                toolStripTools.Items.Add(NewButton(command, LP.Name(language, command).Replace("Tools ", "")));
             // These two list the recent files and the open images when they open.
             menuRecentFiles = FindItem(EffectType.FileRecentFiles);
             menuWindows = FindItem(EffectType.ViewWindows);
@@ -378,6 +398,14 @@ namespace Velnefen
             return item;
         }
 
+        private ToolStripButton NewButton(EffectType effectType, string text)
+        {
+            ToolStripButton button = new ToolStripButton(text);
+            button.Tag = effectType;
+            button.Click += new EventHandler(menu_Click);
+            return button;
+        }
+
         private ToolStripMenuItem FindItem(EffectType effectType)
         {
             foreach (ToolStripMenuItem menu in mainMenu.Items)
@@ -393,21 +421,46 @@ namespace Velnefen
             Cursor = Cursors.WaitCursor;
             try
             {
-                List<ToolStripMenuItem> items = new List<ToolStripMenuItem>();
-                foreach (EffectType effectType in LP.BrushEffectTypes())
+                // Every effect in its group, under the part of the group LP gives where it is too long.
+                LP lp = new LP(language);
+                List<EffectType> effects = new List<EffectType>();
+                foreach (EffectType effectType in Enum.GetValues(typeof(EffectType)))
                 {
-                    if (LP.Parent(effectType) == EffectType.Effects && Array.IndexOf(commands, effectType) < 0)
-                        items.Add(NewItem(effectType, LP.Name(language, effectType)));
+                    if (LP.Parent(LP.Parent(effectType)) == EffectType.Effects && !effects.Contains(effectType) && Array.IndexOf(commands, effectType) < 0)
+                        effects.Add(effectType);
                 }
-                items.Sort((a, b) => string.Compare(a.Text, b.Text));
+                effects.Sort(delegate(EffectType a, EffectType b)
+                {
+                    int order = string.Compare(lp.MenuName(LP.Parent(a)), lp.MenuName(LP.Parent(b)));
+                    return order != 0 ? order : string.Compare(LP.Name(language, a), LP.Name(language, b));
+                });
                 menuEffects.DropDownItems.Add(new ToolStripSeparator());
-                menuEffects.DropDownItems.AddRange(items.ToArray());
+                Dictionary<string, ToolStripMenuItem> groups = new Dictionary<string, ToolStripMenuItem>();
+                foreach (EffectType effectType in effects)
+                {
+                    EffectType group = LP.Parent(effectType);
+                    ToolStripMenuItem menu = SubMenu(groups, menuEffects, group.ToString(), lp.MenuName(group));
+                    if (LP.MenuPart(effectType) != "")
+                        menu = SubMenu(groups, menu, group + LP.MenuPart(effectType), LP.MenuPart(effectType));
+                    menu.DropDownItems.Add(NewItem(effectType, LP.Name(language, effectType)));
+                }
             }
             catch (Exception ex)
             {
                 MyMsgBox.ErrorBoxDev(this, ex, staticVariables);
             }
             Cursor = Cursors.Default;
+        }
+
+        private static ToolStripMenuItem SubMenu(Dictionary<string, ToolStripMenuItem> menus, ToolStripMenuItem owner, string key, string text)
+        {
+            ToolStripMenuItem menu;
+            if (!menus.TryGetValue(key, out menu))
+            {
+                menus[key] = menu = new ToolStripMenuItem(text);
+                owner.DropDownItems.Add(menu);
+            }
+            return menu;
         }
 
         private void menuRecentFiles_DropDownOpening(object sender, EventArgs e)
@@ -502,7 +555,7 @@ namespace Velnefen
                         return;
                     case EffectType.EditPasteAsNewImage:
                         if (Clipboard.ContainsImage())
-                            AddDocument(new Document(this, "", new Bitmap(Clipboard.GetImage())), effectType);
+                            AddDocument(new Document(this, "", new Bitmap(Clipboard.GetImage() ?? copied)), effectType);
                         return;
                     case EffectType.ViewRulers:
                         rulerH.Visible = rulerV.Visible = !rulerH.Visible;
@@ -611,6 +664,15 @@ namespace Velnefen
         {
             LayerManager lm = doc.lm;
             Bitmap bm = lm.node.selected && lm.layer.floatingImg != null ? lm.layer.floatingImg : lm.RasterImage;
+            if (tools.ContainsKey(effectType))
+            {
+                UnSelectTools(false);
+                tool = effectType;
+                BrushSelectionFrame = tools[tool] == ToolKind.Dab ? BrushTipType.Round : BrushTipType.None;
+                foreach (ToolStripItem item in toolStripTools.Items)
+                    ((ToolStripButton)item).Checked = (EffectType)item.Tag == tool;
+                return;
+            }
             switch (effectType)
             {
                 case EffectType.FileSave:
@@ -676,11 +738,12 @@ namespace Velnefen
                         if (staticVariables.regType == RegistrationType.UnRegistered && !Watermarker.Draw(copy, true))
                             break;
                         Clipboard.SetImage(copy);
+                        copied = copy;
                     }
                     break;
                 case EffectType.EditPaste:
                     if (Clipboard.ContainsImage())
-                        NewLayer(LayerType.Raster, new Bitmap(Clipboard.GetImage()), effectType);
+                        NewLayer(LayerType.Raster, new Bitmap(Clipboard.GetImage() ?? copied), effectType);
                     break;
                 case EffectType.ViewZoomIn:
                 case EffectType.ViewZoomOut:
@@ -805,22 +868,13 @@ namespace Velnefen
                     lm.ConvertToRaster();
                     LayersChanged(effectType, true);
                     break;
-                case EffectType.SelectionRectangle:
-                case EffectType.SelectionEllipse:
-                case EffectType.SelectionText:
-                    UnSelectTools(false);
-                    tool = effectType;
-                    foreach (ToolStripItem item in toolStripMain.Items)
-                        if (item is ToolStripButton)
-                            ((ToolStripButton)item).Checked = (EffectType)item.Tag == tool;
-                    break;
                 case EffectType.SelectionSelectAll:
                     doc.SelectAll();
                     break;
                 case EffectType.SelectionUnselect:
-                    // A floating image is put down on its layer (on a new layer over the
+                    // A floating image or text is put down on its layer (on a new layer over the
                     // background).
-                    if (lm.node.selected && lm.layer.floatingImg != null)
+                    if (lm.node.selected && (lm.layer.floatingImg != null || lm.node.showText))
                     {
                         lm.Commit(EffectType.LAYER_DESELECT, false, "", true);
                         UpdateLayerContainer(true);
@@ -930,7 +984,8 @@ namespace Velnefen
                 case EffectType.Multiply:
                     {
                         VelnefenWarholForm f = new VelnefenWarholForm(this, staticVariables, ShowHelp, effectType == EffectType.Multiply);
-                        f.Init(false, null, images, imageNames, GetBasicWarhol(0), doc.GetBasicWarhol(0), doc.Path);
+                        f.Init(false, new CollageMaker.CollageControl(), images, imageNames, GetBasicWarhol(0), doc.GetBasicWarhol(0), doc.Path);
+                        f.Image = bm;
                         DialogResult dr = f.ShowDialog(this);
                         if (dr == DialogResult.OK && f.Image != null)
                             doc.Apply(new CloneImage(effectType, f.Image));
@@ -1492,12 +1547,28 @@ namespace Velnefen
             {
                 Bitmap bm = MyImage.NewImage(doc.Width, doc.Height, doc.HorizontalResolution, doc.VerticalResolution);
                 using (Graphics g = Graphics.FromImage(bm))
+                using (Brush brush = new SolidBrush(info.color))
                 {
-                    int w = info.w > 0 ? info.w : info.bm.Width;
-                    int h = info.h > 0 ? info.h : info.bm.Height;
-                    g.TranslateTransform(info.x + w / 2f, info.y + h / 2f);
-                    g.RotateTransform(info.angle);
-                    g.DrawImage(info.bm, -w / 2f, -h / 2f, w, h);
+                    // Vector parts (vectorize) hold a path, polygon or rectangle in a colour.
+                    if (info.bm == null)
+                    {
+                        if (info.path != null)
+                            g.FillPath(brush, info.path);
+                        else if (info.points != null && info.curve)
+                            g.FillClosedCurve(brush, info.points);
+                        else if (info.points != null)
+                            g.FillPolygon(brush, info.points);
+                        else
+                            g.FillRectangle(brush, info.rect);
+                    }
+                    else
+                    {
+                        int w = info.w > 0 ? info.w : info.bm.Width;
+                        int h = info.h > 0 ? info.h : info.bm.Height;
+                        g.TranslateTransform(info.x + w / 2f, info.y + h / 2f);
+                        g.RotateTransform(info.angle);
+                        g.DrawImage(info.bm, -w / 2f, -h / 2f, w, h);
+                    }
                 }
                 int index = lm.New(LayerType.Raster, bm, null, true);
                 if (index == -1)
@@ -1579,9 +1650,10 @@ namespace Velnefen
         public void UnSelectTools(bool repaint)
         {
             tool = EffectType.Null;
-            foreach (ToolStripItem item in toolStripMain.Items)
-                if (item is ToolStripButton)
-                    ((ToolStripButton)item).Checked = false;
+            BrushSelectionFrame = BrushTipType.None;
+            mouseDownDraw = false;
+            foreach (ToolStripItem item in toolStripTools.Items)
+                ((ToolStripButton)item).Checked = false;
             if (repaint)
                 workspace.RePaint(false);
         }
@@ -1632,20 +1704,233 @@ namespace Velnefen
         }
 
         /// <summary>
-        /// The selection tools draw a rectangle or ellipse selection (a text selection for the
-        /// text tool) from the point pressed to the point released.
+        /// Starts the selected tool at the point pressed. A polygon takes a corner at each click
+        /// and closes at a double click; Ctrl+click sets the point the clone stamp copies from.
         /// </summary>
         private void workspace_MouseDown(object sender, MouseEventArgs e)
         {
-            if (doc == null || e.Button != MouseButtons.Left || (tool != EffectType.SelectionRectangle && tool != EffectType.SelectionEllipse && tool != EffectType.SelectionText))
+            ToolKind kind;
+            if (doc == null || e.Button != MouseButtons.Left || !tools.TryGetValue(tool, out kind))
+                return;
+            LayerManager lm = doc.lm;
+            Point p = picMain.ScaleOffset(e.Location);
+            if (tool == EffectType.SelectionPolygon && mouseDownDraw)
+            {
+                if (e.Clicks > 1)
+                    EndTool();
+                else
+                    pencilPoints.Add(e.Location);
+                return;
+            }
+            if (tool == EffectType.CloneStampTool && ModifierKeys == Keys.Control)
+            {
+                cloneSource = p;
+                return;
+            }
+            if ((kind == ToolKind.Dab && !lm.CurLayer.IsRaster) || (kind == ToolKind.Transform && !lm.node.selected))
                 return;
             mouseDownDraw = true;
-            start = end = picMain.ScaleOffset(e.Location);
+            workspace.Focus();
+            start = end = p;
+            pencilPoints.Clear();
+            pencilPoints.Add(e.Location);
+            if (IsPencilOrBrush || IsSelectionBrush)
+                pencilFilter.Reset(tool, new BrushPen(lm.layer.brushPen.Color, Color.White, tool == EffectType.Pencil ? 1 : brushSize, false), tool == EffectType.ToolsBrush, IsSelectionBrush);
+            else if (kind == ToolKind.Frame || kind == ToolKind.Points)
+                NewSelection(tool == EffectType.SelectionEllipse ? ShapeType.Ellipse : kind == ToolKind.Points ? ShapeType.Lasso : tool == EffectType.SelectionClipArt && clipArtItems.Count > 0 ? ShapeType.MagicWand : ShapeType.Rectangle);
+            else if (kind == ToolKind.Dab)
+            {
+                // The stroke paints a copy of the layer, so the history keeps the layer as it was.
+                lm.SetNode(lm.RasterIndex, new Layer(doc, lm.GetRasterLayer(), null, null));
+                lm.BackupRasterImage();
+                dab = NewDab();
+            }
+            selection0 = lm.node.selection0;
+            if (tool == EffectType.SelectionPolygon)
+                pencilPoints.Add(e.Location);
+            workspace_MouseMove(sender, e);
+        }
+
+        private void workspace_MouseMove(object sender, MouseEventArgs e)
+        {
+            ToolKind kind;
+            if (doc == null || !tools.TryGetValue(tool, out kind))
+                return;
+            if (BrushSelectionFrame != BrushTipType.None)
+            {
+                int size = (int)(brushSize * doc.Scale / 100);
+                doc.clipRegion = new Rectangle(e.X - size / 2, e.Y - size / 2, size, size);
+            }
+            if (!mouseDownDraw)
+            {
+                if (BrushSelectionFrame != BrushTipType.None)
+                    workspace.RePaint(false);
+                return;
+            }
+            Point p = picMain.ScaleOffset(e.Location);
             LayerNode node = doc.lm.node;
-            node.shapeType = tool == EffectType.SelectionEllipse ? ShapeType.Ellipse : ShapeType.Rectangle;
+            RectangleF r = selection0;
+            switch (kind)
+            {
+                case ToolKind.Frame:
+                    node.UpdateSelection(RectangleF.FromLTRB(Math.Min(start.X, p.X), Math.Min(start.Y, p.Y), Math.Max(start.X, p.X), Math.Max(start.Y, p.Y)), false);
+                    break;
+                case ToolKind.Points:
+                    // The last corner of a polygon follows the mouse until the next click.
+                    if (tool == EffectType.SelectionPolygon)
+                        pencilPoints[pencilPoints.Count - 1] = e.Location;
+                    else
+                        pencilPoints.Add(e.Location);
+                    if (tool == EffectType.SelectionLasso || tool == EffectType.SelectionPolygon)
+                    {
+                        node.lasso0 = new List<PointF>(Array.ConvertAll(ImagePoints(), q => (PointF)q));
+                        using (GraphicsPath path = StrokePath())
+                            node.UpdateSelection(path.GetBounds(), false);
+                    }
+                    else
+                        pencilFilter.Points = pencilPoints.ToArray();
+                    break;
+                case ToolKind.Dab:
+                    {
+                        // Dabs a quarter of the tip apart on the way from the last point.
+                        int steps = Math.Max(1, (int)(Math.Sqrt((p.X - end.X) * (p.X - end.X) + (p.Y - end.Y) * (p.Y - end.Y)) * 4 / brushSize));
+                        Rectangle tip = new Rectangle(0, 0, brushSize, brushSize);
+                        for (int i = 1; i <= steps; i++)
+                        {
+                            tip.Location = new Point(end.X + (p.X - end.X) * i / steps - brushSize / 2, end.Y + (p.Y - end.Y) * i / steps - brushSize / 2);
+                            if (dab is SmudgeTool)
+                                ((SmudgeTool)dab).FillSize = tip;
+                            else
+                                ((BasicBrush)dab).FillSize = tip;
+                            dab.Apply(doc.lm.RasterImage, doc.lm.orgRasterImg);
+                        }
+                        doc.lm.GetRasterLayer().ClearImages();
+                    }
+                    break;
+                case ToolKind.Transform:
+                    if (tool == EffectType.SelectionMove)
+                    {
+                        node.LassoMove(true, p.X - end.X, p.Y - end.Y);
+                        node.UpdateSelection(new RectangleF(r.X + p.X - start.X, r.Y + p.Y - start.Y, r.Width, r.Height), false);
+                    }
+                    else if (tool == EffectType.SelectionScale)
+                    {
+                        RectangleF rect = RectangleF.FromLTRB(r.X, r.Y, Math.Max(r.X + 1, p.X), Math.Max(r.Y + 1, p.Y));
+                        node.LassoScale(true, rect);
+                        node.UpdateSelection(rect, false);
+                    }
+                    else
+                    {
+                        PointF q = picMain.Offset((PointF)e.Location);
+                        node.SetAngle(q.X, q.Y);
+                    }
+                    break;
+            }
+            end = p;
+            workspace.RePaint(kind == ToolKind.Dab);
+        }
+
+        private void workspace_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (!mouseDownDraw || tool == EffectType.SelectionPolygon)
+                return;
+            workspace_MouseMove(sender, e);
+            EndTool();
+        }
+
+        /// <summary>
+        /// Ends the drag (or the polygon): a stroke is drawn on the layer, a dabbed stroke is kept
+        /// as an undo step, a click fills or selects the area of its colour, the text tool puts a
+        /// text layer in the frame, and red eyes in the frame are mended.
+        /// </summary>
+        private void EndTool()
+        {
+            mouseDownDraw = false;
+            LayerManager lm = doc.lm;
+            LayerNode node = lm.node;
+            if (dab != null)
+            {
+                doc.history.AddLayer(tool, lm.RasterIndex, true);
+                dab.Dispose();
+                dab = null;
+                UpdateCurrentDoc(true);
+            }
+            else if (IsPencilOrBrush)
+            {
+                pencilFilter.Points = ImagePoints();
+                doc.Apply(pencilFilter);
+            }
+            else if (tool == EffectType.PaintBucket)
+                doc.Apply(new PaintBucket(end, lm.layer.brushPen.Color, FloodModeType.Contiguous, tolerance, false, true));
+            else if (tool == EffectType.MagicWand || IsSelectionBrush)
+            {
+                GraphicsPath path = null;
+                // The brush selection is the area of its stroke drawn black on white.
+                using (Bitmap mask = IsSelectionBrush ? MyImage.NewImage(doc.Width, doc.Height, Color.White, 96, 96) : null)
+                {
+                    if (mask != null)
+                        using (Graphics g = Graphics.FromImage(mask))
+                        {
+                            pencilFilter.Reset(EffectType.SelectionBrush, new BrushPen(Color.Black, Color.White, brushSize, false), false, false);
+                            pencilFilter.Points = ImagePoints();
+                            pencilFilter.Draw(g, 100);
+                        }
+                    path = new MagicWand().Apply(mask ?? lm.RasterImage, mask == null ? end : ImagePoints()[0], FloodModeType.Contiguous, tolerance);
+                }
+                if (path != null)
+                {
+                    NewSelection(ShapeType.MagicWand);
+                    node.orgMagicWand0 = path;
+                    node.UpdateSelection(path.GetBounds(), false);
+                }
+            }
+            pencilPoints.Clear();
+            if (tool == EffectType.RedEyeRemoval && node.ValidSelection)
+            {
+                doc.Apply(doc.GetFilter(tool));
+                UnSelect(true);
+            }
+            else if (tool == EffectType.SelectionText && node.ValidSelection)
+            {
+                lm.Commit(EffectType.SelectionText, true, "", true);
+                doc.LayerClick(lm.nodeCount - 1, false);
+                UpdateLayerContainer(true);
+            }
+            else if (!tool.ToString().StartsWith("Selection") && tool != EffectType.MagicWand)
+                UnSelect(false);
+            else if (node.ValidSelection)
+                Selection(node.shapeType, true);
+            else
+                UnSelect(true);
+        }
+
+        /// <summary>
+        /// Typing on the canvas writes the text of the selected text layer; Backspace takes the
+        /// last character back.
+        /// </summary>
+        private void workspace_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (doc == null || !doc.lm.node.selected || !doc.lm.node.showText)
+                return;
+            TextTool textTool = doc.lm.layer.textTool;
+            string text = textTool.Text;
+            textTool.Text = e.KeyChar == '\b' ? text.Substring(0, Math.Max(0, text.Length - 1)) : text + (e.KeyChar == '\r' ? '\n' : e.KeyChar);
+            doc.lm.layer.Changed = true;
+            RefreshFilter(false);
+        }
+
+        /// <summary>
+        /// Starts a selection of shapeType on the floating node; the clip-art frame takes the
+        /// shape of the first clip art.
+        /// </summary>
+        private void NewSelection(ShapeType shapeType)
+        {
+            LayerNode node = doc.lm.node;
+            node.shapeType = shapeType;
             node.polygon = null;
             node.symmetricShape = null;
             node.lasso0 = null;
+            node.orgMagicWand0 = tool == EffectType.SelectionClipArt && clipArtItems.Count > 0 ? (GraphicsPath)clipArtItems[0].gp.Clone() : null;
             node.Angle = 0;
             node.invertSelection = false;
             node.showText = tool == EffectType.SelectionText;
@@ -1653,28 +1938,74 @@ namespace Velnefen
             node.UpdateSelection(new RectangleF(start.X, start.Y, 0, 0), false);
         }
 
-        private void workspace_MouseMove(object sender, MouseEventArgs e)
+        /// <summary>
+        /// The brush the dab tool paints with, at the tip size, hardness and colour of the tools.
+        /// The effect brush paints the last effect applied; the liquify brushes push, bloat,
+        /// pucker or turn the image; the clone stamp copies from the Ctrl+clicked point.
+        /// </summary>
+        private Filter NewDab()
         {
-            if (!mouseDownDraw)
-                return;
-            end = picMain.ScaleOffset(e.Location);
-            doc.lm.node.UpdateSelection(RectangleF.FromLTRB(Math.Min(start.X, end.X), Math.Min(start.Y, end.Y), Math.Max(start.X, end.X), Math.Max(start.Y, end.Y)), false);
-            workspace.RePaint(false);
+            Rectangle tip = new Rectangle(0, 0, brushSize, brushSize);
+            Color color = doc.lm.layer.brushPen.Color;
+            if (tool == EffectType.SmudgeTool)
+            {
+                SmudgeTool smudge = new SmudgeTool(BrushTipType.Circle, brushHardness, tip);
+                smudge.Start = true;
+                return smudge;
+            }
+            BasicBrush brush;
+            if (tool == EffectType.Airbrush)
+                brush = new Airbrush(BrushTipType.Circle, brushHardness, tip, color, null);
+            else if (tool == EffectType.ToolsEraser)
+                brush = new Eraser(EffectType.Eraser, BrushTipType.Circle, brushHardness, tolerance, color, tip, null);
+            else if (tool == EffectType.CloneStampTool)
+            {
+                Effectbrush clone = new Effectbrush(EffectType.CloneStamp, BrushTipType.Circle, brushHardness, tip, MyImage.Clone(doc.lm.orgRasterImg), null, null);
+                clone.cloneStampStartpoint1 = cloneSource;
+                clone.cloneStampStartpoint2 = start;
+                brush = clone;
+            }
+            else
+            {
+                Filter filter = tool == EffectType.HealingBrush ? new HealingBrush() : tool == EffectType.LiquifyMoveBrush ? new LiquifyMove() :
+                    tool == EffectType.LiquifyPushLeftBrush ? new LiquifyPushLeft() : tool == EffectType.LiquifyRotateBrush ? new LiquifyRotate() :
+                    tool == EffectType.Effectbrush ? lastFilter as Filter : (Filter)new LiquifyGrow();
+                Effectbrush effectBrush = new Effectbrush(EffectType.EffectBrush, BrushTipType.Circle, brushHardness, tip, null, null, null);
+                if (filter != null)
+                {
+                    if (tool.ToString().StartsWith("Liquify"))
+                        filter.SetEffectType(tool);
+                    if (tool == EffectType.LiquifyPuckerBrush)
+                        filter.GetFilterInfo().Bool1 = false;
+                    effectBrush.Filter = filter;
+                }
+                brush = effectBrush;
+            }
+            brush.Start = true;
+            return brush;
         }
 
-        private void workspace_MouseUp(object sender, MouseEventArgs e)
+        /// <summary>
+        /// The points of the stroke in image pixels.
+        /// </summary>
+        private Point[] ImagePoints()
         {
-            if (!mouseDownDraw)
-                return;
-            workspace_MouseMove(sender, e);
-            mouseDownDraw = false;
-            if (doc.lm.node.ValidSelection)
-                Selection(doc.lm.node.shapeType, true);
+            return pencilPoints.ConvertAll(q => picMain.ScaleOffset(q)).ToArray();
+        }
+
+        private GraphicsPath StrokePath()
+        {
+            Point[] points = ImagePoints();
+            GraphicsPath path = new GraphicsPath();
+            if (points.Length > 1)
+                path.AddLines(points);
             else
-                UnSelect(true);
+                path.AddRectangle(new Rectangle(points[0], new Size(1, 1)));
+            return path;
         }
 
         #endregion
+
 
         #region Animation
 

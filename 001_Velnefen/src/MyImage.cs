@@ -250,6 +250,18 @@ namespace RenleZa
 			return Clone(srcImg, PixelFormat.Format32bppArgb);
 		}
 
+		/// <summary>
+		/// Bitmap.RotateFlip into bm. Under Mono (libgdiplus) a flip without rotation is ignored on a
+		/// bitmap that a Graphics has drawn on or from, so the turn is made on a fresh copy.
+		/// </summary>
+		public static void RotateFlip(ref Bitmap bm, RotateFlipType rotateFlipType)
+		{
+			Bitmap copy = (Bitmap)bm.Clone();
+			copy.RotateFlip(rotateFlipType);
+			bm.Dispose();
+			bm = copy;
+		}
+
 		public static Bitmap Clone(Bitmap srcImg, PixelFormat format)
 		{
 			if(srcImg==null) return null;
@@ -312,8 +324,9 @@ namespace RenleZa
 				try
 				{
 					// A new Bitmap gets a default resolution, so the source DPI is copied to keep
-					// print size and later scaling consistent.
-					bm.SetResolution(srcImg.HorizontalResolution, srcImg.VerticalResolution);
+					// print size and later scaling consistent. Under Mono a JPEG without DPI
+					// reports 0, which SetResolution refuses; 0 stands for GDI+'s 96.
+					bm.SetResolution(srcImg.HorizontalResolution > 0 ? srcImg.HorizontalResolution : 96, srcImg.VerticalResolution > 0 ? srcImg.VerticalResolution : 96);
 				}
 				catch(Exception ex)
 				{
@@ -646,13 +659,16 @@ namespace RenleZa
 		{
 			try
 			{
-				BitmapData data = srcImg.LockBits(rect,ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
-				byte * pBase = (byte *)data.Scan0.ToPointer();
+				// The whole image is locked: under Mono (libgdiplus) a partial lock's Scan0 is the
+				// image's top-left pixel, so writes land at the origin as well as in rect.
+				Rectangle all = new Rectangle(0,0,srcImg.Width,srcImg.Height);
+				BitmapData data = srcImg.LockBits(all.Contains(rect) ? all : rect,ImageLockMode.ReadWrite,PixelFormat.Format32bppArgb);
+				byte * pBase = (byte *)data.Scan0.ToPointer() + rect.Y*data.Stride + rect.X*4;
 				for(int y=0;y<rect.Height;y++)
 				{
 					for(int x=0; x<rect.Width; x++)
 					{
-						// Scan0 points at the rectangle's top-left pixel, so offsets are relative
+						// pBase points at the rectangle's top-left pixel, so offsets are relative
 						// to rect, not to the whole image.
 						byte* srcByte=(byte *)(pBase+y*data.Stride+x*4);
 						*(srcByte+2) = color.R;

@@ -709,7 +709,7 @@ public class WillyBrandt : Filter {
   public override void Init() {
     effectType = EffectType.BW_WILLI;
     info = new FilterInfo(effectType, false, false, true,
-      new IntParameter(LanguageItem.thresholds, LanguageItem.brightness), // Int1
+      new IntParameter(LanguageItem.thresholds, 128, 0, 255, LanguageItem.brightness), // Int1
       new IntParameter(LanguageItem.difference, 4, 0, 100, LanguageItem.unit_percent, "%"), // Int2
       new BoolParameter(LanguageItem.invert, false, LanguageItem.inversionEffect), // Bool1
       null,

@@ -5237,9 +5237,7 @@ namespace PopArtLibrary
                 // not follow case order. WhiskyBrandt maps to Whisky1, WhisBlkWalkersDay to
                 // Whisky4, WhisBlkWalkerDark to Whisky3, WhisBlkWalkerOld to Whisky6,
                 // WhisBlkWalkDayNght to Whisky2, and WhisBlkWlkYngOld to Whisky5.
-                // The effect browser's whiskyAGoGo1 to 6 share the slot of the class with their number.
                 case EffectType.WhiskyBrandt:
-                case EffectType.whiskyAGoGo1:
                     if (get && filter310 == null)
                     {
                         filter310 = new Whisky1();
@@ -5255,7 +5253,6 @@ namespace PopArtLibrary
                     }
                     return filter310;
                 case EffectType.WhisBlkWalkersDay:
-                case EffectType.whiskyAGoGo4:
                     if (get && filter311 == null)
                     {
                         filter311 = new Whisky4();
@@ -5271,7 +5268,6 @@ namespace PopArtLibrary
                     }
                     return filter311;
                 case EffectType.WhisBlkWalkerDark:
-                case EffectType.whiskyAGoGo3:
                     if (get && filter312 == null)
                     {
                         filter312 = new Whisky3();
@@ -5287,7 +5283,6 @@ namespace PopArtLibrary
                     }
                     return filter312;
                 case EffectType.WhisBlkWalkerOld:
-                case EffectType.whiskyAGoGo6:
                     if (get && filter313 == null)
                     {
                         filter313 = new Whisky6();
@@ -5303,7 +5298,6 @@ namespace PopArtLibrary
                     }
                     return filter313;
                 case EffectType.WhisBlkWalkDayNght:
-                case EffectType.whiskyAGoGo2:
                     if (get && filter314 == null)
                     {
                         filter314 = new Whisky2();
@@ -5319,7 +5313,6 @@ namespace PopArtLibrary
                     }
                     return filter314;
                 case EffectType.WhisBlkWlkYngOld:
-                case EffectType.whiskyAGoGo5:
                     if (get && filter315 == null)
                     {
                         filter315 = new Whisky5();

@@ -190,22 +190,22 @@ namespace PopArtLibrary
                     // the picture edge. Rotate180FlipX is a vertical flip. The corners keep the
                     // fill colour.
                     Bitmap bm = MyImage.Clone(srcImg, new Rectangle(0, 0, x1, height));
-                    bm.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                    MyImage.RotateFlip(ref bm, RotateFlipType.RotateNoneFlipX);
                     g.DrawImage(bm, 0, y1);
                     Utility.DisposeImage(ref bm);
 
                     bm = MyImage.Clone(srcImg, new Rectangle(width - x1, 0, x1, height));
-                    bm.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                    MyImage.RotateFlip(ref bm, RotateFlipType.RotateNoneFlipX);
                     g.DrawImage(bm, width + x1, y1);
                     Utility.DisposeImage(ref bm);
 
                     bm = MyImage.Clone(srcImg, new Rectangle(0, 0, width, y1));
-                    bm.RotateFlip(RotateFlipType.Rotate180FlipX);
+                    MyImage.RotateFlip(ref bm, RotateFlipType.Rotate180FlipX);
                     g.DrawImage(bm, x1, 0);
                     Utility.DisposeImage(ref bm);
 
                     bm = MyImage.Clone(srcImg, new Rectangle(0, height - y1, width, y1));
-                    bm.RotateFlip(RotateFlipType.Rotate180FlipX);
+                    MyImage.RotateFlip(ref bm, RotateFlipType.Rotate180FlipX);
                     g.DrawImage(bm, x1, height + y1);
                     Utility.DisposeImage(ref bm);
 

@@ -103,7 +103,7 @@ namespace PopArtLibrary
             RenleZa.Utility.DisposeImage(ref tmpClone);
             // This second clone is taken after the rotated copies were drawn, so it includes them.
             tmpClone = RenleZa.MyImage.Clone(src, new Rectangle(0, 0, w / 2, h));
-            tmpClone.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            RenleZa.MyImage.RotateFlip(ref tmpClone, RotateFlipType.RotateNoneFlipX);
             g.DrawImage(tmpClone, w / 2, 0);
             RenleZa.Utility.DisposeImage(ref tmpClone);
             g.DrawImage(tmp, 0, 0);
@@ -119,13 +119,13 @@ namespace PopArtLibrary
             // The flips accumulate on src. Rotate180FlipX equals a vertical flip, so the quadrants
             // are: original, X-mirror, 180° turn, Y-mirror. Every outer edge then meets its own
             // mirror image when the grid is tiled.
-            src.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            RenleZa.MyImage.RotateFlip(ref src, RotateFlipType.RotateNoneFlipX);
             g.DrawImage(src, w, 0);
 
-            src.RotateFlip(RotateFlipType.Rotate180FlipX);
+            RenleZa.MyImage.RotateFlip(ref src, RotateFlipType.Rotate180FlipX);
             g.DrawImage(src, w, h);
 
-            src.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            RenleZa.MyImage.RotateFlip(ref src, RotateFlipType.RotateNoneFlipX);
             g.DrawImage(src, 0, h);
 
             g.Dispose();
@@ -239,7 +239,7 @@ namespace PopArtLibrary
             // The left half is mirrored onto the right half, which makes the 2m-wide tile
             // symmetric about x = m.
             tmp = RenleZa.MyImage.Clone(tileImage, new Rectangle(0, 0, m, tileImage.Height));
-            tmp.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            RenleZa.MyImage.RotateFlip(ref tmp, RotateFlipType.RotateNoneFlipX);
             g.ResetTransform();
             g.DrawImage(tmp, m, 0);
             RenleZa.Utility.DisposeImage(ref tmp);

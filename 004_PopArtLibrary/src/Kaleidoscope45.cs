@@ -144,8 +144,8 @@ namespace PopArtLibrary
             // lines.
             g.DrawImage(tmp, 0, 0);
             g.DrawImage(basePattern, N, 0);
-            tmp.RotateFlip(RotateFlipType.Rotate180FlipX);
-            basePattern.RotateFlip(RotateFlipType.Rotate180FlipX);
+            RenleZa.MyImage.RotateFlip(ref tmp, RotateFlipType.Rotate180FlipX);
+            RenleZa.MyImage.RotateFlip(ref basePattern, RotateFlipType.Rotate180FlipX);
             g.DrawImage(tmp, 0, N);
             g.DrawImage(basePattern, N, N);
             RenleZa.Utility.DisposeImage(ref tmp);

@@ -189,7 +189,7 @@ namespace PopArtLibrary
             // The upper half is flipped vertically into the lower half, completing the six
             // triangles.
             tmp = RenleZa.MyImage.Clone(tileImage, new Rectangle(0, 0, tileImage.Width, m));
-            tmp.RotateFlip(RotateFlipType.Rotate180FlipX);
+            RenleZa.MyImage.RotateFlip(ref tmp, RotateFlipType.Rotate180FlipX);
             g.DrawImage(tmp, 0, m);
             RenleZa.Utility.DisposeImage(ref tmp);
             g.Dispose();

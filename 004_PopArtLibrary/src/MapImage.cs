@@ -447,7 +447,7 @@ namespace PopArtLibrary
 			// back afterwards. The apex then points down while the picture stays upright.
 			if (type == 2)
 			{
-				bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+				MyImage.RotateFlip(ref bitmap, RotateFlipType.Rotate180FlipX);
 			}
 			num = bitmap.Width;
 			num2 = bitmap.Height;
@@ -603,7 +603,7 @@ namespace PopArtLibrary
 			// the picture keeps its own.
 			if (type == 2)
 			{
-				bitmap.RotateFlip(RotateFlipType.RotateNoneFlipX);
+				MyImage.RotateFlip(ref bitmap, RotateFlipType.RotateNoneFlipX);
 			}
 			else if (type == 3)
 			{
@@ -611,7 +611,7 @@ namespace PopArtLibrary
 			}
 			else if (type == 4)
 			{
-				bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+				MyImage.RotateFlip(ref bitmap, RotateFlipType.Rotate180FlipX);
 			}
 			Bitmap bitmap2 = MyImage.NewImage(srcImg, num6, num7);
 			BitmapData bitmapData = Utility.LockBits(bitmap2, num6, num7, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
@@ -755,7 +755,7 @@ namespace PopArtLibrary
 			// The mirror and rotation rule is the same as in ApplyPrism.
 			if (type == 2)
 			{
-				bitmap.RotateFlip(RotateFlipType.RotateNoneFlipX);
+				MyImage.RotateFlip(ref bitmap, RotateFlipType.RotateNoneFlipX);
 			}
 			else if (type == 3)
 			{
@@ -763,7 +763,7 @@ namespace PopArtLibrary
 			}
 			else if (type == 4)
 			{
-				bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+				MyImage.RotateFlip(ref bitmap, RotateFlipType.Rotate180FlipX);
 			}
 			Bitmap bitmap3 = MyImage.NewImage(srcImg, num5, num5);
 			BitmapData bitmapData = bitmap3.LockBits(new Rectangle(0, 0, num5, num5), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);

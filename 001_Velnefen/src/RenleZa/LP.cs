@@ -67,6 +67,46 @@ namespace RenleZa
         /// </summary>
         private static readonly string[] menus = { "File", "Edit", "View", "Image", "Layers", "Layer", "Selection", "Path", "Text", "Tools", "Animation", "Options", "Help", "HowDoI", "Effects" };
 
+        // Commands whose names tell no menu, each followed by the menu that holds it.
+        private static readonly string[] homes = { "Template", "File", "RepeatLastAction", "Edit", "ASE_COLOR_PALETTES", "Edit", "SlideShow", "View",
+            "Crop", "Image", "CropNonRectangular", "Image", "Rotate90", "Image", "Rotate180", "Image", "Rotate270", "Image", "RotateByAngle", "Image",
+            "FlipHorizontal", "Image", "FlipX", "Image", "FlipY", "Image", "CanvasSize", "Image", "Resize", "Image", "CmdConvertToRasterLayer", "Layers",
+            "EffectBrowser", "Effects", "VelnefenWarhol", "Effects", "Multiply", "Effects", "D3Object", "Effects", "UltimateFractal", "Effects",
+            "MandelbrotFractal", "Effects", "JuliaFractal", "Effects", "ClipArt", "Effects", "OrganizeClipArt", "Effects" };
+
+        /// <summary>
+        /// The groups of the Effects menu, each followed by the words that put an effect in it: a
+        /// word (or words) of the effect's name or, where no group has one, of the name of the
+        /// class that serves it. The first group with such a word wins; an effect none places is
+        /// in EffectsSpecial.
+        /// </summary>
+        private static readonly string[][] effectGroups = {
+            new string[] { "EffectsPolaroid", "Polaroid", "Holga" },
+            new string[] { "EffectsFrame", "Frame", "Gallery Wrap" },
+            new string[] { "EffectsReflection", "Reflection", "Stained Glass" },
+            new string[] { "EffectsKaleidoscope", "Kaleidoscope", "Mirror" },
+            new string[] { "EffectsMosaic", "Mosaic", "Pixelate", "Lego", "Puzzle" },
+            new string[] { "EffectsCollage", "Collage", "Panels", "Galatea" },
+            new string[] { "EffectsTessellation", "Tessellation", "Tiles", "Escher", "Honeycomb", "Triangles", "Seamless" },
+            new string[] { "EffectsFlags", "Flag", "Flags" },
+            new string[] { "EffectsTypographic", "Typo", "Text", "Ascii", "Letter", "Writing" },
+            new string[] { "EffectsBlur", "Blur", "Smooth", "Mean", "Median", "Despeckle", "Tilt Shift", "Sharpen", "Unsharp Mask" },
+            new string[] { "EffectsEdge", "Edge", "Edges", "Sobel", "Laplace", "Canny", "Contour", "Outline" },
+            new string[] { "EffectsTwoColors", "Two Colors", "Duotone", "Threshold", "Dithering" },
+            new string[] { "EffectsRender", "Render", "Gradient", "Cloud", "Clouds", "Stars", "Rays", "Rain", "Snow", "Fire", "Lights", "Checkerboard", "Stripes", "Confetti", "Splatters" },
+            new string[] { "EffectsTexture", "Texture", "Canvas", "Sand", "Brick", "Wall", "Cracked", "Paper", "Noise", "Woven" },
+            new string[] { "EffectsColors", "Color", "Colors", "Colored", "Hue", "HSL", "Levels", "Curves", "Brightness", "Gamma", "Grayscale", "Sepia", "Invert",
+                "Posterize", "Solarize", "Channel", "Channels", "Red Green Blue", "Red Eye", "Cyan", "Dodge" },
+            new string[] { "EffectsDistort", "Warp", "Bulge", "Twist", "Swirl", "Ripple", "Waves", "Polar", "Sphere", "Bend", "Fold", "Shift", "Skew", "Offset", "Glass",
+                "Lens", "Cube", "Curled", "Curls", "Droste", "Shatter", "Photobend", "Photofold", "Inside Out", "Corner Pin", "Water Drop", "Water Drops" },
+            new string[] { "EffectsDesign", "Maze", "Meander", "Shape", "Ellipse", "Pattern", "Lines", "Squares", "Circles" },
+            new string[] { "EffectsStylize", "Emboss", "Engraved", "Relief", "Extrude", "Wind", "Neon", "Glow", "Halftone", "Dots", "Vectorize", "Vector", "Vectra", "Blueprint" },
+            new string[] { "EffectsArtistic", "Art", "Pop", "Painting", "Sketch", "Pencil", "Impressionism", "Cubism", "Pointillism", "Graffiti", "Stencil", "Ink", "Pen",
+                "Banksy", "Lichtenstein", "Klee", "Mondriaan" } };
+
+        // Most items a menu shows: Mono's menus do not scroll, and a 900 pixel screen holds about 38.
+        private const int MaxMenuItems = 35;
+
         // Effects with a dialog of their own (PreviewHandler.Preview1).
         private static readonly string[] effectDialogs = { "AsciiArt", "BasicEffect", "NeonGlow2", "Curves", "Levels", "Flags", "PictureFrame", "GalleryWrap", "GridLines",
             "TomSlaughtersLetterArt", "JazzLandscape", "ManhattanMuralArt", "TestPatternArt", "TimelessArt", "Relief3", "Relief", "Lichtenstein", "MazeFromClipArt", "MCEscher",
@@ -80,6 +120,8 @@ namespace RenleZa
 
         private const int NoEffect = int.MinValue;
         private static Dictionary<EffectType, int> previewIndex = new Dictionary<EffectType, int>();
+        private static Dictionary<EffectType, string> classNames = new Dictionary<EffectType, string>();
+        private static Dictionary<EffectType, string> menuParts = null;
         private static EffectType[] brushEffectTypes = null;
         private static bool buildingBrushEffectTypes = false;
 
@@ -150,9 +192,10 @@ namespace RenleZa
         }
 
         /// <summary>
-        /// The menu that holds a command; Null for a top menu and for a command in no menu. An
-        /// effect (one the filter collection builds) sits in Effects, any other command in the
-        /// menu its name starts with.
+        /// The menu that holds a command; Null for a top menu and for a command in no menu. A
+        /// command named in homes sits in the menu given there, an effect (one the filter
+        /// collection builds) in its group of the Effects menu, any other command in the menu its
+        /// name starts with.
         /// </summary>
         public static EffectType Parent(EffectType effectType)
         {
@@ -160,8 +203,21 @@ namespace RenleZa
             if (Array.IndexOf(menus, name) >= 0)
                 return EffectType.Null;
             EffectType parent;
-            if (DialogKind(effectType) != NoEffect && Enum.TryParse("Effects", out parent))
-                return parent;
+            int home = Array.IndexOf(homes, name);
+            if (home >= 0 && home % 2 == 0)
+                return (EffectType)Enum.Parse(typeof(EffectType), homes[home + 1]);
+            if (DialogKind(effectType) != NoEffect)
+            {
+                string className;
+                lock (previewIndex)
+                {
+                    classNames.TryGetValue(effectType, out className);
+                }
+                string group = EffectGroup(name);
+                if (group == null && className != null)
+                    group = EffectGroup(className);
+                return (EffectType)Enum.Parse(typeof(EffectType), group ?? "EffectsSpecial");
+            }
             for (int i = 0; i < menus.Length; i++)
             {
                 if (name.Length > menus[i].Length && name.StartsWith(menus[i]) && !char.IsLower(name[menus[i].Length]))
@@ -173,8 +229,65 @@ namespace RenleZa
             return EffectType.Null;
         }
 
+        // The group of effectGroups one of whose words is a word of name; null for none.
+        private static string EffectGroup(string name)
+        {
+            string words = " " + SplitWords(name) + " ";
+            foreach (string[] group in effectGroups)
+            {
+                for (int i = 1; i < group.Length; i++)
+                {
+                    if (words.Contains(" " + group[i] + " "))
+                        return group[0];
+                }
+            }
+            return null;
+        }
+
         /// <summary>
-        /// How deep a command sits in the menus: 0 for a top menu, 1 for a command in one.
+        /// The item of its group an effect is listed under when the group has more effects than
+        /// a menu shows, named by the first letters of its first and last effect ("A - F"); ""
+        /// where the group shows whole. Such a group is cut, in the order of the effects' names,
+        /// into as few parts of equal size as fit.
+        /// </summary>
+        public static string MenuPart(EffectType effectType)
+        {
+            if (menuParts == null)
+            {
+                Dictionary<EffectType, List<string>> groups = new Dictionary<EffectType, List<string>>();
+                foreach (EffectType member in Enum.GetValues(typeof(EffectType)))
+                {
+                    EffectType group = Parent(member);
+                    if (Parent(group) == EffectType.Effects)
+                    {
+                        if (!groups.ContainsKey(group))
+                            groups[group] = new List<string>();
+                        if (!groups[group].Contains(member.ToString()))
+                            groups[group].Add(member.ToString());
+                    }
+                }
+                Dictionary<EffectType, string> parts = new Dictionary<EffectType, string>();
+                foreach (List<string> effects in groups.Values)
+                {
+                    effects.Sort(delegate(string a, string b) { return string.Compare(SplitWords(a), SplitWords(b)); });
+                    int count = (effects.Count + MaxMenuItems - 1) / MaxMenuItems;
+                    int size = (effects.Count + count - 1) / count;
+                    for (int i = 0; i < effects.Count; i++)
+                    {
+                        int last = Math.Min(effects.Count, (i / size + 1) * size) - 1;
+                        string part = count == 1 ? "" : char.ToUpperInvariant(effects[i / size * size][0]) + " - " + char.ToUpperInvariant(effects[last][0]);
+                        parts[(EffectType)Enum.Parse(typeof(EffectType), effects[i])] = part;
+                    }
+                }
+                menuParts = parts;
+            }
+            string text;
+            return menuParts.TryGetValue(effectType, out text) ? text : "";
+        }
+
+        /// <summary>
+        /// How deep a command sits in the menus: 0 for a top menu, 1 for a command in one, 2 for
+        /// an effect in a group of the Effects menu.
         /// </summary>
         public static int Menulevel(EffectType effectType)
         {
@@ -218,7 +331,13 @@ namespace RenleZa
                 {
                     filter = new PopArtLibrary.FilterCollection().GetFilter(effectType);
                     if (filter != null)
+                    {
                         index = HasParameters(filter.GetFilterInfo()) ? 1 : 0;
+                        lock (previewIndex)
+                        {
+                            classNames[effectType] = filter.GetType().Name;
+                        }
+                    }
                 }
                 catch
                 {
