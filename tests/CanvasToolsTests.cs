@@ -13,6 +13,7 @@ namespace Velnefen.Tests
     /// The canvas tools driven through the mouse and keyboard events of the main window's
     /// workspace, at actual size, on a white 100x100 image.
     /// </summary>
+    [Collection("FormMain")]
     public class CanvasToolsTests
     {
         static FormMain Open()

@@ -683,9 +683,9 @@ namespace Velnefen
                 {
                     for (int i = 0; i < node.Nodes.Count; i++)
                     {
-                        // Only effect leaves are listed. Child category folders have no EffectType
-                        // in their Tag.
-                        if (node.Nodes[i].ImageIndex == 2)
+                        // Only effect leaves are listed, and of them only those some class
+                        // implements. Child category folders have no EffectType in their Tag.
+                        if (node.Nodes[i].ImageIndex == 2 && this.filterCollection.GetFilter((EffectType)node.Nodes[i].Tag) != null)
                         {
                             EffectType effectType = (EffectType)node.Nodes[i].Tag;
                             string key = effectType.ToString();

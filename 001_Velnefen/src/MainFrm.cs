@@ -646,7 +646,7 @@ namespace Velnefen
                     SetLanguage((int)languageType);
                     return;
                 }
-                if (doc == null)
+                if (CollageCommand(effectType) || doc == null)
                     return;
                 DocumentCommand(effectType);
             }
@@ -1074,7 +1074,7 @@ namespace Velnefen
                     }
                     break;
                 default:
-                    previewHandler.Preview(this, doc, doc.filterCollection, effectType, bm, clipArtItems, true);
+                    previewHandler.Preview(this, doc, doc.filterCollection, effectType, IsCollage ? CollagePhoto : bm, clipArtItems, true);
                     break;
             }
         }
@@ -1529,7 +1529,7 @@ namespace Velnefen
 
         #endregion
 
-        #region Effects as layers, collage
+        #region Effects as layers
 
         /// <summary>
         /// Puts the result of an effect in the image as layers: bg (when there is one) becomes the
@@ -1579,21 +1579,6 @@ namespace Velnefen
             }
             LayersChanged(effectType, true);
             Cursor = Cursors.Default;
-        }
-
-        /// <summary>
-        /// The main window shows no collage, so IsCollage follows the document's flag, which
-        /// nothing sets; an effect bitmap for a collage opens as an image of its own.
-        /// </summary>
-        public bool IsCollage
-        {
-            get { return doc != null && doc.IsCollage; }
-        }
-
-        public void AddCollageEffectBitmap(IFilter filter, Bitmap bm, Bitmap mask, bool addToHistory)
-        {
-            filter.IsPreview(false);
-            AddDocument(new Document(this, "", filter.Apply(bm)), filter.GetEffectType());
         }
 
         #endregion

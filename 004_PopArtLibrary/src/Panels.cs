@@ -4,7 +4,10 @@ using RenleZa;
 
 namespace PopArtLibrary
 {
-    /// <summary>Panels: Arranges several images to a grid.</summary>
+    /// <summary>Panels: Arranges several images to a grid. The kinds the filter collection builds
+    /// share the tile filters: PanelsCtrCtr Hue, PanelsOneFour HSLCorrection, PanelsStacked
+    /// NeonArt, PanelsTripleS UnsharpMask, PanelsTwoPice Psychedelic, PanelsUpDown BlackWhite;
+    /// PanelsCenter keeps the tiles as they are.</summary>
     /// <category>Pop Art</category>
     public class Panels : Filter
     {
@@ -18,18 +21,20 @@ namespace PopArtLibrary
                 new IntParameter((LanguageItem)791, 0, 0, 200, (LanguageItem)334, "px"), null, null, null, null, null,
                 new ColorParameter(Color.White, (LanguageItem)205), null, null, null, null);
 
-            if (base.effectType == EffectType.PAPP_Panels_Psychedelic)
+            if (base.effectType == EffectType.PAPP_Panels_Psychedelic || base.effectType == EffectType.PanelsTwoPice)
             {
                 // Only the per-tile tables that the current type reads are allocated.
                 info.SetInts(ref info.ints1, MAX_SIZE);
                 info.SetInts(ref info.ints2, MAX_SIZE);
             }
-            else if (base.effectType == EffectType.PAPP_Panels_Hue || base.effectType == EffectType.PAPP_Panels_HSLCorrection)
+            else if (base.effectType == EffectType.PAPP_Panels_Hue || base.effectType == EffectType.PanelsCtrCtr
+                || base.effectType == EffectType.PAPP_Panels_HSLCorrection || base.effectType == EffectType.PanelsOneFour)
             {
                 info.SetInts(ref info.ints1, MAX_SIZE);
             }
-            else if (base.effectType == EffectType.PAPP_Panels_NeonArt || base.effectType == EffectType.PAPP_Panels_UnsharpMask
-                || base.effectType == EffectType.PAPP_Panels_BlackWhite)
+            else if (base.effectType == EffectType.PAPP_Panels_NeonArt || base.effectType == EffectType.PanelsStacked
+                || base.effectType == EffectType.PAPP_Panels_UnsharpMask || base.effectType == EffectType.PanelsTripleS
+                || base.effectType == EffectType.PAPP_Panels_BlackWhite || base.effectType == EffectType.PanelsUpDown)
             {
                 info.SetColors(ref info.colors1, MAX_SIZE);
                 info.SetColors(ref info.colors2, MAX_SIZE);
@@ -57,26 +62,27 @@ namespace PopArtLibrary
             {
                 for (int x = 0; x < MAX_SIZE; x++)
                 {
-                    if (base.effectType == EffectType.PAPP_Panels_Psychedelic)
+                    if (base.effectType == EffectType.PAPP_Panels_Psychedelic || base.effectType == EffectType.PanelsTwoPice)
                     {
                         info.SetInt1(Utility.Rand(rand, MAX_SIZE, 81), x, y);
                         // The upper bound for Int2 depends on whether Int1 is above 50.
                         info.SetInt2(Utility.Rand(rand, 8, info.GetInt1(x, y) > 50 ? 13 : 33), x, y);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_HSLCorrection)
+                    else if (base.effectType == EffectType.PAPP_Panels_HSLCorrection || base.effectType == EffectType.PanelsOneFour)
                     {
                         // The hue rises with (x+1)(y+1) / (n*m), and the last tile wraps back to
                         // firstHue. For example, with n = m = 2 and firstHue 0 the tiles get 90,
                         // 180, 180 and 0. Int1 and Int2 are at least 1, so n*m is never zero.
                         info.SetInt1((firstHue + ((x + 1) * (y + 1) * 360) / (n * m)) % 360, x, y);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_Hue)
+                    else if (base.effectType == EffectType.PAPP_Panels_Hue || base.effectType == EffectType.PanelsCtrCtr)
                     {
                         // The hue shift is -180 to 180.
                         info.SetInt1(-180 + Utility.Rand(rand, 361), x, y);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_NeonArt || base.effectType == EffectType.PAPP_Panels_UnsharpMask
-                         || base.effectType == EffectType.PAPP_Panels_BlackWhite)
+                    else if (base.effectType == EffectType.PAPP_Panels_NeonArt || base.effectType == EffectType.PanelsStacked
+                         || base.effectType == EffectType.PAPP_Panels_UnsharpMask || base.effectType == EffectType.PanelsTripleS
+                         || base.effectType == EffectType.PAPP_Panels_BlackWhite || base.effectType == EffectType.PanelsUpDown)
                     {
                         info.SetColor1(ColorSpace.PMS.RandomColor(rand, true), x, y);
                         info.SetColor2(ColorSpace.PMS.RandomColor(rand, true), x, y);
@@ -138,29 +144,29 @@ namespace PopArtLibrary
             UnsharpMask filterUnsharpMask = null;
             Threshold filterThreshold = null;
 
-            if (base.effectType == EffectType.PAPP_Panels_Psychedelic)
+            if (base.effectType == EffectType.PAPP_Panels_Psychedelic || base.effectType == EffectType.PanelsTwoPice)
             {
                 filterPsychedelic = new Psychedelic();
             }
-            else if (base.effectType == EffectType.PAPP_Panels_Hue)
+            else if (base.effectType == EffectType.PAPP_Panels_Hue || base.effectType == EffectType.PanelsCtrCtr)
             {
                 filterHue = new Hue();
             }
-            else if (base.effectType == EffectType.PAPP_Panels_HSLCorrection)
+            else if (base.effectType == EffectType.PAPP_Panels_HSLCorrection || base.effectType == EffectType.PanelsOneFour)
             {
                 filterHSLCorrection = new HSLCorrection();
             }
-            else if (base.effectType == EffectType.PAPP_Panels_NeonArt)
+            else if (base.effectType == EffectType.PAPP_Panels_NeonArt || base.effectType == EffectType.PanelsStacked)
             {
                 filterNeonArt = new NeonArt();
             }
-            else if (base.effectType == EffectType.PAPP_Panels_UnsharpMask)
+            else if (base.effectType == EffectType.PAPP_Panels_UnsharpMask || base.effectType == EffectType.PanelsTripleS)
             {
                 filterUnsharpMask = new UnsharpMask(EffectType.PAPP_NeonGlow);
                 // The glow strength matches the NeonGlow2 default.
                 filterUnsharpMask.info.Int1 = MAX_SIZE;
             }
-            else if (base.effectType == EffectType.PAPP_Panels_BlackWhite)
+            else if (base.effectType == EffectType.PAPP_Panels_BlackWhite || base.effectType == EffectType.PanelsUpDown)
             {
                 filterThreshold = new Threshold();
                 // 128 is the fixed threshold for black and white tiles.
@@ -188,34 +194,34 @@ namespace PopArtLibrary
                     dstImg = MyImage.Clone(srcImg, new Rectangle(x * singleImgWidth, y * singleImgHeight, imgWidth, imgHeight));
 
                     // apply cool stuff
-                    if (base.effectType == EffectType.PAPP_Panels_Psychedelic)
+                    if (base.effectType == EffectType.PAPP_Panels_Psychedelic || base.effectType == EffectType.PanelsTwoPice)
                     {
                         filterPsychedelic.info.Int1 = info.GetInt1(x, y);
                         filterPsychedelic.info.Int2 = info.GetInt2(x, y);
                         resultImage = filterPsychedelic.Apply(dstImg);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_Hue)
+                    else if (base.effectType == EffectType.PAPP_Panels_Hue || base.effectType == EffectType.PanelsCtrCtr)
                     {
                         filterHue.info.Int1 = info.GetInt1(x, y);
                         resultImage = filterHue.Apply(dstImg);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_HSLCorrection)
+                    else if (base.effectType == EffectType.PAPP_Panels_HSLCorrection || base.effectType == EffectType.PanelsOneFour)
                     {
                         filterHSLCorrection.info.Int1 = info.GetInt1(x, y);
                         resultImage = filterHSLCorrection.Apply(dstImg);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_NeonArt)
+                    else if (base.effectType == EffectType.PAPP_Panels_NeonArt || base.effectType == EffectType.PanelsStacked)
                     {
                         filterNeonArt.Color1 = info.GetColor1(x, y);
                         filterNeonArt.Color2 = info.GetColor2(x, y);
                         resultImage = filterNeonArt.Apply(dstImg);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_UnsharpMask)
+                    else if (base.effectType == EffectType.PAPP_Panels_UnsharpMask || base.effectType == EffectType.PanelsTripleS)
                     {
                         filterUnsharpMask.info.Color1 = info.GetColor1(x, y);
                         resultImage = filterUnsharpMask.Apply(dstImg);
                     }
-                    else if (base.effectType == EffectType.PAPP_Panels_BlackWhite)
+                    else if (base.effectType == EffectType.PAPP_Panels_BlackWhite || base.effectType == EffectType.PanelsUpDown)
                     {
                         filterThreshold.Color1 = info.GetColor1(x, y);
                         filterThreshold.Color2 = info.GetColor2(x, y);

@@ -9,7 +9,10 @@ namespace PopArtLibrary
 {
 	/// <summary>
 	/// Line screens chosen by effectType: contour waves, concentric circles or ellipses, nested
-	/// rectangles, or straight lines at an angle with optional cross lines.
+	/// rectangles, or straight lines at an angle with optional cross lines. The kinds the filter
+	/// collection and Engraved build join those four: RenderWave, Waves and DiagonalZigZag draw as
+	/// ContourLine, LineLoop and ChromeSpheres as RenderWave3, RenderWaves as RenderWave09,
+	/// RenderLines and Lines as RenderWave4.
 	/// </summary>
 	public class RenderWaves : Filter
 	{
@@ -20,12 +23,12 @@ namespace PopArtLibrary
         info.Initialize(effectType, true, false,true,
         new IntParameter(LanguageItem.LineWidth,3,1,100,LanguageItem.LineWidthDescr,"px"),
         new IntParameter(LanguageItem.Distance,9,0,1000,LanguageItem.DistanceDescr,"px"),
-				(effectType==EffectType.RenderWave3 || effectType == EffectType.RenderWave09) ? null : new IntParameter(LanguageItem.Angle,0,0,180,LanguageItem.AngleDescr),
-				(effectType == EffectType.ContourLine)?(new IntParameter(LanguageItem.AngleOffset,100,1,1000,LanguageItem.AngleOffsetDescr)):null,
-        (effectType == EffectType.ContourLine) ? (new IntParameter(LanguageItem.Wavelength, 20, 1, 1000, LanguageItem.WavelengthDescr)) : null,
+				(effectType==EffectType.RenderWave3 || effectType == EffectType.RenderWave09 || effectType == EffectType.LineLoop || effectType == EffectType.ChromeSpheres || effectType == EffectType.RenderWaves) ? null : new IntParameter(LanguageItem.Angle,0,0,180,LanguageItem.AngleDescr),
+				(effectType == EffectType.ContourLine || effectType == EffectType.RenderWave || effectType == EffectType.Waves || effectType == EffectType.DiagonalZigZag)?(new IntParameter(LanguageItem.AngleOffset,100,1,1000,LanguageItem.AngleOffsetDescr)):null,
+        (effectType == EffectType.ContourLine || effectType == EffectType.RenderWave || effectType == EffectType.Waves || effectType == EffectType.DiagonalZigZag) ? (new IntParameter(LanguageItem.Wavelength, 20, 1, 1000, LanguageItem.WavelengthDescr)) : null,
 				null,
 				new BoolParameter(LanguageItem.EraseBackground,false,LanguageItem.EraseBackgroundDescr),
-				(effectType==EffectType.RenderWave3) ? new BoolParameter(LanguageItem.DoubleLines,false,LanguageItem.DoubleLinesDescr) : ((effectType==EffectType.RenderWave4) ? new BoolParameter(LanguageItem.CrossLines,false,LanguageItem.CrossLinesDescr) : null),
+				(effectType==EffectType.RenderWave3 || effectType == EffectType.LineLoop || effectType == EffectType.ChromeSpheres) ? new BoolParameter(LanguageItem.DoubleLines,false,LanguageItem.DoubleLinesDescr) : ((effectType==EffectType.RenderWave4 || effectType == EffectType.RenderLines || effectType == EffectType.Lines) ? new BoolParameter(LanguageItem.CrossLines,false,LanguageItem.CrossLinesDescr) : null),
         null,
         null,
         null,
@@ -129,7 +132,7 @@ namespace PopArtLibrary
       float diagonal = MyMath.Pythagoras(Width, Height);
       // One period is line width plus gap, so 3+9 gives 12 px.
       int WaveLength = info.Int1 + info.Int2;
-      if(effectType==EffectType.ContourLine)
+      if(effectType==EffectType.ContourLine || effectType == EffectType.RenderWave || effectType == EffectType.Waves || effectType == EffectType.DiagonalZigZag)
       {
         // Each row zigzags ±Int5 around its centre line with points Int4 px apart, smoothed by
         // DrawCurve; a diagonal of 1000 with Int4 50 gives 21 points. Extra rows cover the
@@ -155,7 +158,7 @@ namespace PopArtLibrary
           catch { }
         }
       }
-      else if(effectType==EffectType.RenderWave3)
+      else if(effectType==EffectType.RenderWave3 || effectType == EffectType.LineLoop || effectType == EffectType.ChromeSpheres)
       {
         if (info.Bool2)
         {
@@ -184,7 +187,7 @@ namespace PopArtLibrary
           }
         }
       }
-      else if (effectType == EffectType.RenderWave09)
+      else if (effectType == EffectType.RenderWave09 || effectType == EffectType.RenderWaves)
       {
         // Inset keeps each stroke inside its rectangle, so the outermost stays on the canvas.
         // Antialiasing is off so the edges stay crisp.
@@ -201,7 +204,7 @@ namespace PopArtLibrary
           g.DrawRectangle(pen, x,y,w,h);
         }
       }
-      else if(effectType==EffectType.RenderWave4)
+      else if(effectType==EffectType.RenderWave4 || effectType == EffectType.RenderLines || effectType == EffectType.Lines)
       {
         // Angles run from 0 to 180. So 0 and 180 give horizontal lines and 90 vertical ones, all
         // unsmoothed and reaching one pen width past the edges.

@@ -24,15 +24,15 @@ namespace PopArtLibrary
 			Init();
 
 			// Any other effect type leaves the overlay null.
-			if (effectType == EffectType.RuminationsAce)
+			if (effectType == EffectType.RuminationsAce || effectType == EffectType.RuminationsBlue)
 			{
 				bm = MySettings.AceRuminations;
 			}
-			else if (effectType == EffectType.RuminationsJohn)
+			else if (effectType == EffectType.RuminationsJohn || effectType == EffectType.RuminationsGreen)
 			{
 				bm = MySettings.JohnRuminations;
 			}
-			else if (effectType == EffectType.RuminationsJapanese)
+			else if (effectType == EffectType.RuminationsJapanese || effectType == EffectType.RuminationsRed)
 			{
 				bm = MySettings.JapRuminations;
 			}

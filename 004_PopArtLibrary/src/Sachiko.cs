@@ -51,14 +51,14 @@ namespace PopArtLibrary
 
 		private void InitParams()
 		{
-			if(effectType == EffectType.SATI_WHITE)
+			if(effectType == EffectType.SATI_WHITE || effectType == EffectType.SachikoBlue)
 			{
 				info.colorPar[1] = new ColorParameter( Color.FromArgb( 255, 128, 176 ), LanguageItem.SATI_COLOR1 );
 				info.colorPar[2] = new ColorParameter( Color.FromArgb( 255, 160, 144 ), LanguageItem.SATI_COLOR2 );
 				info.colorPar[3] = new ColorParameter( Color.FromArgb( 255, 128,   0 ), LanguageItem.SATI_COLOR3 );
 				info.colorPar[4] = new ColorParameter( Color.FromArgb(  10, 140, 160 ), LanguageItem.SATI_COLOR4 );
 			}
-			else if(effectType == EffectType.SATI_BLACK)
+			else if(effectType == EffectType.SATI_BLACK || effectType == EffectType.SachikoRed)
 			{
 				info.colorPar[1] = new ColorParameter( Color.FromArgb( 150, 128, 192 ), LanguageItem.SATI_COLOR1 );
 				info.colorPar[2] = new ColorParameter( Color.FromArgb( 255,   0,  96 ), LanguageItem.SATI_COLOR2 );
@@ -95,7 +95,7 @@ namespace PopArtLibrary
 
 	            using(SolidBrush brush = new SolidBrush( info.Color3 ))
 	            {
-	                if(effectType == EffectType.SATI_WHITE)
+	                if(effectType == EffectType.SATI_WHITE || effectType == EffectType.SachikoBlue)
 	                {
 	                    // Corners are designed on a 680x906 reference and scaled to the image,
 	                    // e.g. width 1362 gives 1362 * 358 / 680 = 717. Integer division

@@ -68,7 +68,16 @@ namespace PopArtLibrary
                 type == EffectType.PopArt_Dream ||
                 type == EffectType.PopArt_Camera ||
                 type == EffectType.Slaughter ||
-                type == EffectType.Slaughter_Graphic)
+                type == EffectType.Slaughter_Graphic ||
+                // The kinds the filter collection builds: those PreviewHandler opens in the
+                // clip-art dialog and the TomSlaughter... kinds. Apply draws them as the grid.
+                type == EffectType.TomSlaughtersLetterArt || type == EffectType.JazzLandscape ||
+                type == EffectType.ManhattanMuralArt || type == EffectType.TestPatternArt ||
+                type == EffectType.TimelessArt || type == EffectType.Relief3 || type == EffectType.Relief ||
+                type == EffectType.TomSlaughterInverted || type == EffectType.TomSlaughterSwampMonster ||
+                type == EffectType.TomSlaughterAquarellaSpring || type == EffectType.TomSlaughterDebonair ||
+                type == EffectType.TomSlaughterPlasticPuppet || type == EffectType.TomSlaughterPotionOfLove ||
+                type == EffectType.TomSlaughterThePhantom)
                 return true;
             return false;
         }

@@ -200,7 +200,8 @@ namespace RenleZa
         public static EffectType Parent(EffectType effectType)
         {
             string name = effectType.ToString();
-            if (Array.IndexOf(menus, name) >= 0)
+            // Layers is also an effect kind (Tessellation); as such it sits in its effect group.
+            if (Array.IndexOf(menus, name) >= 0 && (name != "Layers" || DialogKind(effectType) == NoEffect))
                 return EffectType.Null;
             EffectType parent;
             int home = Array.IndexOf(homes, name);
@@ -292,7 +293,7 @@ namespace RenleZa
         public static int Menulevel(EffectType effectType)
         {
             int level = 0;
-            for (EffectType parent = Parent(effectType); parent != EffectType.Null && level < 10; parent = Parent(parent))
+            for (EffectType parent = Parent(effectType); parent != EffectType.Null && level < 10; parent = Array.IndexOf(menus, parent.ToString()) >= 0 ? EffectType.Null : Parent(parent))
                 level++;
             return level;
         }

@@ -18,13 +18,13 @@ namespace RenleZa
         private static readonly int[] durations = new int[] { 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 150, 200, 250, 300, 400, 500, 600, 700, 800, 900, 1000, 1500, 2000, 3000, 4000, 5000 };
 
         /// <summary>
-        /// The 3D objects of the 3D object dialog, in the order of its list.
+        /// The 3D objects of the 3D object dialog, in the order of its list: the kinds MapImage draws.
         /// </summary>
         private static readonly EffectType[] effects3D = new EffectType[] {
-            EffectType.Mapsphere, EffectType.MapCylinder3D, EffectType.MapCylinder3D_2, EffectType.MapCone3D, EffectType.MapCone3D_2,
-            EffectType.MapCube3D, EffectType.MapCube3D_2, EffectType.MapCube3D_3, EffectType.MapCube3D_4,
-            EffectType.MapSperalCube3D, EffectType.MapSperalCube3D_2, EffectType.MapSperalCube3D_3, EffectType.MapSperalCube3D_4,
-            EffectType.MapArrow3D, EffectType.MapArrow3D_2, EffectType.MapArrow3D_3, EffectType.MapArrow3D_4, EffectType.MapPyramid3D };
+            EffectType.PopArt_Sphere, EffectType.PopArt_Cylinder, EffectType.PopArt_CylinderRotate, EffectType.PopArt_Cone, EffectType.PopArt_ConeFlipped,
+            EffectType.PopArt_Cube1, EffectType.PopArt_Cube2, EffectType.PopArt_Cube3, EffectType.PopArt_Cube4,
+            EffectType.PopArt_FlatSphere1, EffectType.PopArt_FlatSphere2, EffectType.PopArt_FlatSphere3, EffectType.PopArt_FlatSphere4,
+            EffectType.PopArt_Prism1, EffectType.PopArt_Prism2, EffectType.PopArt_Prism3, EffectType.PopArt_Prism4, EffectType.PopArt_Pyramid };
 
         public static void DisposeImage(ref Bitmap bm)
         {

@@ -108,6 +108,14 @@ namespace CollageMaker
 			}
 		}
 
+		/// <summary>
+		/// The photo in the cell last clicked.
+		/// </summary>
+		public int CurrentPhoto
+		{
+			get { return order[curIndex]; }
+		}
+
 		public Bitmap GetWarholSource(int i)
 		{
 			return i >= 0 && i < warholSource.Length ? warholSource[i] : null;
