@@ -77,38 +77,39 @@ namespace RenleZa
             return Math.Max(0, Math.Min(255, opacity * 255 / 100));
         }
 
-        public static int[] InitDuration(ComboBox comboBox, int duration, int maxCount)
+        public static int[] InitDuration(ComboBox comboBox, int duration, int maxSeconds)
         {
-            int[] values = GetDurations(duration, maxCount);
+            int[] values = GetDurations(duration, maxSeconds);
             comboBox.Items.Clear();
             for (int i = 0; i < values.Length; i++)
             {
-                comboBox.Items.Add(values[i].ToString());
+                comboBox.Items.Add((values[i] / 1000.0).ToString("0.##"));
             }
             comboBox.SelectedIndex = Array.IndexOf(values, duration);
             return values;
         }
 
-        public static int[] InitDuration(ListBox listBox, int duration, int maxCount)
+        public static int[] InitDuration(ListBox listBox, int duration, int maxSeconds)
         {
-            int[] values = GetDurations(duration, maxCount);
+            int[] values = GetDurations(duration, maxSeconds);
             listBox.Items.Clear();
             for (int i = 0; i < values.Length; i++)
             {
-                listBox.Items.Add(values[i].ToString());
+                listBox.Items.Add((values[i] / 1000.0).ToString("0.##"));
             }
             listBox.SelectedIndex = Array.IndexOf(values, duration);
             return values;
         }
 
         /// <summary>
-        /// At most maxCount of the standard durations, with duration itself added in order when
-        /// it is not one of them, so it can always be selected.
+        /// The standard durations in milliseconds up to maxSeconds, shown in seconds as the dialogs'
+        /// labels say, with duration itself added in order when it is not one of them, so it can
+        /// always be selected.
         /// </summary>
-        private static int[] GetDurations(int duration, int maxCount)
+        private static int[] GetDurations(int duration, int maxSeconds)
         {
             List<int> list = new List<int>();
-            for (int i = 0; i < durations.Length && list.Count < maxCount; i++)
+            for (int i = 0; i < durations.Length && durations[i] <= maxSeconds * 1000; i++)
             {
                 list.Add(durations[i]);
             }

@@ -1,0 +1,100 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using RenleZa;
+using Xunit;
+
+namespace Velnefen.Tests
+{
+    /// <summary>
+    /// Effect dialogs run from the main window's menu command, closed by a timer while they are up
+    /// as the user closes them.
+    /// </summary>
+    public class EffectJobsTests
+    {
+        static FormMain OpenImage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bm = new Bitmap(120, 90, PixelFormat.Format32bppArgb))
+            {
+                using (Graphics g = Graphics.FromImage(bm))
+                {
+                    g.Clear(Color.Yellow);
+                    g.FillEllipse(Brushes.Red, 30, 15, 60, 60);
+                }
+                bm.Save(file, ImageFormat.Png);
+            }
+            FormMain form = new FormMain(new string[0]);
+            form.OpenFile(file);
+            return form;
+        }
+
+        /// <summary>
+        /// Runs the command; once a dialog of type T shows, close presses its button.
+        /// </summary>
+        static void RunClosing<T>(FormMain form, EffectType effectType, Action<T> close) where T : Form
+        {
+            Timer timer = new Timer();
+            timer.Interval = 300;
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    T t = f as T;
+                    if (t != null && t.Visible)
+                    {
+                        timer.Stop();
+                        close(t);
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+            form.Command(effectType);
+            timer.Dispose();
+        }
+
+        static void Click(Form f, string button)
+        {
+            ((Button)f.GetType().GetField(button, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).PerformClick();
+        }
+
+        [Fact]
+        public void VelnefenWarholOKPutsTheTiledPictureInTheImage()
+        {
+            using (FormMain form = OpenImage())
+            {
+                RunClosing<VelnefenWarholForm>(form, EffectType.VelnefenWarhol, f => Click(f, "btnOK"));
+                Assert.True(form.doc.Width > 2 * 120);
+            }
+        }
+
+        [Fact]
+        public void VectorizeExportAsLayersAddsAFilledLayerPerColour()
+        {
+            using (FormMain form = OpenImage())
+            {
+                RunClosing<VectorizeForm>(form, EffectType.Vectorize, f => f.DialogResult = DialogResult.Yes);
+                int painted = 0;
+                for (int i = 0; i < form.doc.lm.nodeCount; i++)
+                    painted += form.doc.lm.GetNode(i).Layer.rasterImg.GetPixel(60, 45).A > 0 ? 1 : 0;
+                Assert.True(painted > 0);
+            }
+        }
+
+        [Fact]
+        public void D3ObjectStartsOnTheSphere()
+        {
+            using (FormMain form = OpenImage())
+            {
+                RunClosing<D3ObjectForm>(form, EffectType.D3Object, f => f.DialogResult = DialogResult.OK);
+                Bitmap sphere = form.doc.lm.layer.floatingImg;
+                Assert.Equal(sphere.Width, sphere.Height);
+                Assert.True(sphere.Width < 90);
+            }
+        }
+    }
+}
