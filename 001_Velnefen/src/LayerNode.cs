@@ -753,7 +753,7 @@ namespace Velnefen
                                     g.TranslateTransform(-shadowX, -shadowY);
                                 }
                                 Region clip = g.Clip;
-                                g.SetClip(path, CombineMode.Intersect);
+                                MyGraphics.SetClip(g, path);
                                 filter.Draw(g, rect, path, Angle);
                                 g.Clip = clip;
                             }

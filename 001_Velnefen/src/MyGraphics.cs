@@ -7,6 +7,20 @@ using System.Windows.Forms;
 namespace RenleZa {
 	public static class MyGraphics {
 		/// <summary>
+		/// Intersects the clip with a closed path. libgdiplus (Mono) fails when a clip is intersected
+		/// with a path region larger than about 1400 pixels, so a rectangular path is intersected as
+		/// a rectangle.
+		/// </summary>
+		public static void SetClip(Graphics g, GraphicsPath path) {
+			RectangleF r = path.GetBounds();
+			bool rectangle = path.PointCount == 4 && Array.TrueForAll(path.PathPoints, q => (q.X == r.Left || q.X == r.Right) && (q.Y == r.Top || q.Y == r.Bottom));
+			if (rectangle)
+				g.SetClip(r, CombineMode.Intersect);
+			else
+				g.SetClip(path, CombineMode.Intersect);
+		}
+
+		/// <summary>
 		/// The int and enum overloads below form a pair of matching lists. Indices must stay in
 		/// step in both directions. Unknown indices and unlisted enum values fall back to position
 		/// 0.

@@ -204,7 +204,7 @@ namespace RenleZa
 		{
 			GraphicsState state = g.Save();
 			if (path != null && closedFigure)
-				g.SetClip(path, CombineMode.Intersect);
+				MyGraphics.SetClip(g, path);
 			Draw(g, path != null ? path.GetBounds() : rect, null, Angle);
 			g.Restore(state);
 		}
