@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using RenleZa;
 using Xunit;
@@ -33,23 +32,35 @@ namespace Velnefen.Tests
         }
 
         /// <summary>
-        /// Runs the command; once a dialog of type T shows, close presses its button.
+        /// Runs the command; while a dialog of type T shows, close presses its button.
         /// </summary>
         static void RunClosing<T>(FormMain form, EffectType effectType, Action<T> close) where T : Form
         {
+            int tries = 0;
             Timer timer = new Timer();
             timer.Interval = 300;
+            // The buttons are pressed after the tick has returned, so a message box a button
+            // raises gets ticks too. Such a box, and a dialog that does not close on its button,
+            // are closed as well, so a fault fails the test and does not hang it.
             timer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms)
                 {
-                    T t = f as T;
-                    if (t != null && t.Visible)
-                    {
-                        timer.Stop();
-                        close(t);
-                        return;
-                    }
+                    Form d = f;
+                    if (d is T && d.Visible && tries++ < 5)
+                        d.BeginInvoke((MethodInvoker)delegate { close((T)d); });
+                    else if (d is T && d.Visible)
+                        d.DialogResult = DialogResult.Cancel;
+                    else if (d != form && d.Visible && d.Modal)
+                        foreach (Control c in d.Controls)
+                        {
+                            Button b = c as Button;
+                            if (b != null && b.DialogResult != DialogResult.None)
+                            {
+                                d.BeginInvoke((MethodInvoker)delegate { b.PerformClick(); });
+                                break;
+                            }
+                        }
                 }
             };
             timer.Start();
@@ -57,17 +68,12 @@ namespace Velnefen.Tests
             timer.Dispose();
         }
 
-        static void Click(Form f, string button)
-        {
-            ((Button)f.GetType().GetField(button, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).PerformClick();
-        }
-
         [Fact]
         public void VelnefenWarholOKPutsTheTiledPictureInTheImage()
         {
             using (FormMain form = OpenImage())
             {
-                RunClosing<VelnefenWarholForm>(form, EffectType.VelnefenWarhol, f => Click(f, "btnOK"));
+                RunClosing<VelnefenWarholForm>(form, EffectType.VelnefenWarhol, f => f.DialogResult = DialogResult.OK);
                 Assert.True(form.doc.Width > 2 * 120);
             }
         }
