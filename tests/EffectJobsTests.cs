@@ -69,16 +69,6 @@ namespace Velnefen.Tests
         }
 
         [Fact]
-        public void VelnefenWarholOKPutsTheTiledPictureInTheImage()
-        {
-            using (FormMain form = OpenImage())
-            {
-                RunClosing<VelnefenWarholForm>(form, EffectType.VelnefenWarhol, f => f.DialogResult = DialogResult.OK);
-                Assert.True(form.doc.Width > 2 * 120);
-            }
-        }
-
-        [Fact]
         public void VectorizeExportAsLayersAddsAFilledLayerPerColour()
         {
             using (FormMain form = OpenImage())

@@ -94,5 +94,17 @@ namespace Velnefen.Tests
                 }
             }
         }
+
+        [Theory]
+        [InlineData(33, "AsciiArt")]
+        [InlineData(38, "BendImage")]
+        [InlineData(49, "BrooklynBridge1")]
+        [InlineData(174, "FadeToEffect")]
+        public void AnEffectReachedByNumberGetsTheClassThatNumberMeansIn001(int n, string className)
+        {
+            // the numbers and classes of the case (EffectType)(n) entries of 001's FilterCollection
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter((EffectType)n);
+            Assert.Equal(className, filter.GetType().Name);
+        }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using FractalLibrary;
 using RenleZa;
 using Xunit;
@@ -163,6 +165,31 @@ namespace Velnefen.Tests
             Assert.Equal(1, mandelbrot.hisIndex);
             Assert.Null(mandelbrot.history[2]);
             Assert.Null(mandelbrot.Back(1));
+        }
+
+        [Fact]
+        public void AFavouriteIsAddedAndFoundAgain()
+        {
+            string name = "Favourite " + Guid.NewGuid().ToString("N");
+            double realCenter, scale;
+            using (FractalLibrary.FormMain form = new FractalLibrary.FormMain(new string[0]))
+            {
+                // the name dialog answers OK with the new name, as the user does
+                FractalNameForm nameForm = new FractalNameForm();
+                nameForm.Shown += delegate { nameForm.FractalName = name; nameForm.DialogResult = DialogResult.OK; };
+                typeof(FractalLibrary.FormMain).GetField("fractalNameForm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, nameForm);
+                realCenter = form.Filter.RealCenter;
+                scale = form.Filter.Scale;
+                typeof(FractalLibrary.FormMain).GetMethod("AddToFavorites", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            }
+            using (FractalLibrary.FormMain form = new FractalLibrary.FormMain(new string[0]))
+            {
+                Favorite favorite = form.favorites.Find(delegate(Favorite f) { return f.settings.Name == name; });
+                Assert.NotNull(favorite);
+                File.Delete(favorite.path);
+                Assert.Equal(realCenter, favorite.settings.RealCenter);
+                Assert.Equal(scale, favorite.settings.Scale);
+            }
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -207,6 +209,34 @@ namespace Velnefen.Tests
                         if (bm.GetPixel(x, y).ToArgb() != Color.Gray.ToArgb()) changed++;
                 Assert.True(changed > 100, changed + " pixels changed");
             }
+        }
+
+        [Fact]
+        public void AnUnregisteredSaveIsWatermarked()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            string saved = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bm = new Bitmap(200, 100, PixelFormat.Format32bppArgb))
+            {
+                using (Graphics g = Graphics.FromImage(bm))
+                    g.Clear(Color.Gray);
+                bm.Save(file, ImageFormat.Png);
+            }
+            using (FormMain form = new FormMain(new string[0]))
+            {
+                Assert.Equal(RegistrationType.UnRegistered, ToolTipForm.staticVariables.regType);
+                form.OpenFile(file);
+                Assert.True(form.Save(saved));
+            }
+            int changed = 0;
+            using (Bitmap original = new Bitmap(file))
+            using (Bitmap bm = new Bitmap(saved))
+                for (int x = 0; x < bm.Width; x += 2)
+                    for (int y = 0; y < bm.Height; y += 2)
+                        if (bm.GetPixel(x, y).ToArgb() != original.GetPixel(x, y).ToArgb()) changed++;
+            Assert.True(changed > 100, changed + " pixels changed");
+            File.Delete(file);
+            File.Delete(saved);
         }
     }
 }

@@ -191,5 +191,41 @@ namespace Velnefen.Tests
                 Assert.False(opaque.Contains(indices[0]));
             }
         }
+
+        [Fact]
+        public void ADocumentWithTwoLayersSavedAsPsdOpensWithBothLayersAndTheirPixels()
+        {
+            string png = TempFile(".png");
+            using (Bitmap bm = new Bitmap(100, 100, PixelFormat.Format32bppArgb))
+            {
+                using (Graphics g = Graphics.FromImage(bm))
+                    g.Clear(Color.White);
+                bm.Save(png, ImageFormat.Png);
+            }
+            using (FormMain form = new FormMain(new string[0]))
+            {
+                form.OpenFile(png);
+                form.Command(RenleZa.EffectType.LayerNewRasterLayer);
+                using (Graphics g = Graphics.FromImage(form.doc.lm.CurLayer.rasterImg))
+                    g.FillRectangle(Brushes.Blue, 90, 90, 10, 10);
+                string psd = TempFile(".psd");
+                Assert.True(form.Save(psd));
+
+                // corners only: an unregistered program stamps the middle of every saved layer
+                form.OpenFile(psd);
+                Assert.Equal(1, form.doc.lm.nodeCount);
+                Assert.Equal(Color.White.ToArgb(), form.doc.lm.bgLayer.rasterImg.GetPixel(99, 99).ToArgb());
+                Bitmap layer = form.doc.lm.nodes[0].Layer.floatingImg;
+                Assert.Equal(Color.Blue.ToArgb(), layer.GetPixel(99, 99).ToArgb());
+                Assert.Equal(0, layer.GetPixel(0, 0).A);
+                using (Bitmap flat = form.doc.lm.GetFlatImage())
+                {
+                    Assert.Equal(Color.Blue.ToArgb(), flat.GetPixel(99, 99).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), flat.GetPixel(0, 0).ToArgb());
+                }
+                File.Delete(psd);
+            }
+            File.Delete(png);
+        }
     }
 }

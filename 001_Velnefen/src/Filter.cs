@@ -39,8 +39,7 @@ namespace RenleZa
 		public string          serverPath = "";
 		protected Random       rand = new Random();
 
-		// Brush indexes reach 42 (StreetArtStencil's rendering modes); the masks past the 37 the
-		// program has load as null and leave the image unbrushed.
+		// Brush indexes reach 42 (StreetArtStencil's rendering modes), one mask each.
 		private Bitmap[]        mask = new Bitmap[42];
 		protected int           frameWidth;
 		protected int           frameHeight;

@@ -1011,7 +1011,7 @@ namespace Velnefen
                     {
                         ClipArtForm f = new ClipArtForm(this);
                         f.Init();
-                        f.Filter = doc.GetFilter(effectType) as ClipArt;
+                        f.Filter = doc.GetFilter(effectType) as ClipArt ?? new ClipArt(effectType) { clipArtItems = clipArtItems };
                         f.Image = bm;
                         if (f.ShowDialog(this) == DialogResult.OK)
                             doc.Apply(f.Filter);
@@ -1023,7 +1023,7 @@ namespace Velnefen
                     {
                         ClipArtPenForm f = new ClipArtPenForm();
                         f.Init();
-                        f.Filter = doc.GetFilter(effectType) as ClipArtPen;
+                        f.Filter = doc.GetFilter(effectType) as ClipArtPen ?? new ClipArtPen(effectType == EffectType.ClipArtPen ? EffectType.CLIPART_PEN : EffectType.MAGIC_PEN, clipArtItems);
                         f.Image = bm;
                         if (f.ShowDialog(this) == DialogResult.OK)
                             doc.Apply(f.Filter);

@@ -1997,7 +1997,7 @@ namespace FractalLibrary
 
         private string FavoritesPath
         {
-            get { return Application.StartupPath + "\\Fractals\\Favorites"; }
+            get { return Path.Combine(Application.StartupPath, "Fractals", "Favorites"); }
         }
 
         /// <summary>
@@ -2109,7 +2109,7 @@ namespace FractalLibrary
                     favoritesNames[index] = fractalNameForm.FractalName;
                     // A new GUID file name means favourites with the same name never overwrite
                     // each other.
-                    string path = FavoritesPath + "\\" + Guid.NewGuid().ToString() + ".fractal";
+                    string path = Path.Combine(FavoritesPath, Guid.NewGuid().ToString() + ".fractal");
                     Filter.SaveSettings(path, favoritesNames[index]);
                     LoadFavorites();
                 }

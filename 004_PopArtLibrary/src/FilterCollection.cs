@@ -384,6 +384,7 @@ namespace PopArtLibrary
         Polaroid filter358;
         Polaroid filter359;
         Polaroid filter360;
+        FrameBrush filter361;
 
         /// <summary>
         /// Returns the stored effect for the kind, building it on first use. Returns null for kinds
@@ -2888,6 +2889,22 @@ namespace PopArtLibrary
                         filter158 = (FrameBrush)filter;
                     }
                     return filter158;
+                // FrameBrush slot for the FrameBrush command (BrushForm).
+                case EffectType.FrameBrush:
+                    if (get && filter361 == null)
+                    {
+                        filter361 = new FrameBrush(effectType);
+                    }
+                    if (!get)
+                    {
+                        if (filter361 != null && !filter361.Equals(filter))
+                        {
+                            filter361.Dispose();
+                            filter361 = null;
+                        }
+                        filter361 = (FrameBrush)filter;
+                    }
+                    return filter361;
                 // Meander serves Meander and Meander2, each with its own slot built with its kind.
                 case EffectType.Meander:
                     if (get && filter159 == null)

@@ -140,7 +140,7 @@ namespace RenleZa
         }
 
         /// <summary>
-        /// Mask image index (0 to 36) of the brushes, from the program's resources.
+        /// Mask image index (0 to 41) of the brushes, from the program's resources.
         /// </summary>
         public static Bitmap GetMaskFile(int index)
         {
