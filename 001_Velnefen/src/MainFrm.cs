@@ -1459,6 +1459,8 @@ namespace Velnefen
             picMain.VirtualLocation = location;
             picMain.Visible = doc != null;
             workspace.RePaint(updateLayers);
+            if (updateLayers && layerContainer != null)
+                layerContainer.UpdateCurrenLayerControl();
             if (doc != null)
                 SetTitle();
         }
