@@ -85,6 +85,9 @@ namespace Velnefen.Tests
             Assert.Equal("Brooklyn Bridge 1", LP.Name(language, EffectType.BrooklynBridge1));
             Assert.Equal("HSL Correction", LP.Name(language, EffectType.HSLCorrection));
             Assert.Equal("Ask save", LP.Text(language, LanguageItem.MSG_ASK_SAVE));
+            Assert.Equal("Width", LP.Text(language, LanguageItem.lblWidth_Text));
+            Assert.Equal("Raster Layer", LP.Text(language, LanguageItem.RasterLayerName));
+            Assert.Equal("Brushframe", LP.Name(language, EffectType.BRUSHFRAME));
             Assert.Equal("Hairy Potter", new LP(language).Name(EffectType.hairyPotter));
         }
 

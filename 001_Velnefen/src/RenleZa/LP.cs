@@ -157,7 +157,9 @@ namespace RenleZa
 
         public static string Text(int language, LanguageItem item)
         {
-            return SplitWords(item.ToString());
+            // A key for a name ("RasterLayerName") gives the name itself.
+            string name = item.ToString();
+            return SplitWords(name.EndsWith("Name") && name.Length > 4 ? name.Remove(name.Length - 4) : name);
         }
 
         public static string Text(int language, int item)
@@ -395,44 +397,46 @@ namespace RenleZa
         }
 
         /// <summary>
-        /// A member name in plain English: words of a name in capitals and underscores
-        /// ("MSG_ASK_SAVE") are split at the underscores, the MSG_, COMMENT_, IDM_ and TRID_
-        /// prefixes left off; other names are split where a capital, a number or a letter after
-        /// a number starts a word.
+        /// A member name in plain English: the key kind and control name parts of the names
+        /// (prefixes MSG_, COMMENT_, IDM_, TRID_, DESC_, TOOLTIP_, LP_, id_, lang_ and lbl, label,
+        /// mnu, item, chk, btn, l, m before a capital; suffixes _Text, _TT, _comment, ToolTip,
+        /// Tooltip, _TOOLTIP) left off, a name in capitals longer than three letters
+        /// ("BRUSHFRAME", "GRID_LINES") in small letters; then words are split at underscores and
+        /// where a capital, a number or a letter after a number starts a word.
         /// </summary>
         public static string SplitWords(string name)
         {
-            foreach (string prefix in new string[] { "MSG_", "COMMENT_", "IDM_", "TRID_" })
+            foreach (string prefix in new string[] { "MSG_", "COMMENT_", "IDM_", "TRID_", "DESC_", "TOOLTIP_", "LP_", "id_", "lang_", "lbl", "label", "Label", "mnu", "item", "chk", "btn", "l", "m" })
             {
-                if (name.StartsWith(prefix) && name.Length > prefix.Length)
+                if (name.StartsWith(prefix) && name.Length > prefix.Length && (prefix.EndsWith("_") || char.IsUpper(name[prefix.Length])))
                     name = name.Substring(prefix.Length);
             }
-            StringBuilder sb = new StringBuilder();
-            if (name.Contains("_") && name == name.ToUpperInvariant())
+            foreach (string suffix in new string[] { "_Text", "_TT", "_comment", "ToolTip", "Tooltip", "_TOOLTIP" })
             {
-                sb.Append(name.Replace('_', ' ').ToLowerInvariant());
+                if (name.EndsWith(suffix) && name.Length > suffix.Length)
+                    name = name.Substring(0, name.Length - suffix.Length);
             }
-            else
+            if (name == name.ToUpperInvariant() && (name.Contains("_") || name.Length > 3))
+                name = name.ToLowerInvariant();
+            StringBuilder sb = new StringBuilder();
+            for (int i = 0; i < name.Length; i++)
             {
-                for (int i = 0; i < name.Length; i++)
+                char c = name[i];
+                if (c == '_')
                 {
-                    char c = name[i];
-                    if (c == '_')
-                    {
-                        sb.Append(' ');
-                        continue;
-                    }
-                    if (i > 0 && name[i - 1] != '_')
-                    {
-                        char p = name[i - 1];
-                        bool upperStart = char.IsUpper(c) && (char.IsLower(p) || char.IsDigit(p) || (i + 1 < name.Length && char.IsUpper(p) && char.IsLower(name[i + 1])));
-                        bool digitStart = char.IsDigit(c) && char.IsLetter(p);
-                        bool afterDigit = char.IsLetter(c) && char.IsDigit(p);
-                        if (upperStart || digitStart || afterDigit)
-                            sb.Append(' ');
-                    }
-                    sb.Append(c);
+                    sb.Append(' ');
+                    continue;
                 }
+                if (i > 0 && name[i - 1] != '_')
+                {
+                    char p = name[i - 1];
+                    bool upperStart = char.IsUpper(c) && (char.IsLower(p) || char.IsDigit(p) || (i + 1 < name.Length && char.IsUpper(p) && char.IsLower(name[i + 1])));
+                    bool digitStart = char.IsDigit(c) && char.IsLetter(p);
+                    bool afterDigit = char.IsLetter(c) && char.IsDigit(p);
+                    if (upperStart || digitStart || afterDigit)
+                        sb.Append(' ');
+                }
+                sb.Append(c);
             }
             string text = sb.ToString().Trim();
             return text.Length == 0 ? text : char.ToUpperInvariant(text[0]) + text.Substring(1);
