@@ -10,7 +10,8 @@ namespace Velnefen.Tests
     /// </summary>
     public class EffectQA_AtoF
     {
-        private static Bitmap Sample(int width, int height)
+        /// <summary>A smooth two-way gradient, the photo stand-in of the effect tests.</summary>
+        internal static Bitmap Sample(int width, int height)
         {
             Bitmap bm = new Bitmap(width, height);
             for (int y = 0; y < height; y++)

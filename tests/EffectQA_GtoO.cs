@@ -10,20 +10,11 @@ namespace Velnefen.Tests
     /// </summary>
     public class EffectQA_GtoO
     {
-        private static Bitmap Sample(int width, int height)
-        {
-            Bitmap bm = new Bitmap(width, height);
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                    bm.SetPixel(x, y, Color.FromArgb(255, x * 255 / width, y * 255 / height, 40));
-            return bm;
-        }
-
         [Fact]
         public void Kaleidoscope45GivesAFullTileMirroredTopToBottom()
         {
             IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Kaleidoscope45);
-            using (Bitmap src = Sample(120, 90))
+            using (Bitmap src = EffectQA_AtoF.Sample(120, 90))
             using (Bitmap dst = filter.Apply(src))
             {
                 for (int y = 0; y < dst.Height; y++)
@@ -39,7 +30,7 @@ namespace Velnefen.Tests
         public void Horizontal2FadesThePhotoOutFromLeftToRight()
         {
             IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Horizontal2);
-            using (Bitmap src = Sample(120, 90))
+            using (Bitmap src = EffectQA_AtoF.Sample(120, 90))
             using (Bitmap dst = filter.Apply(src))
             {
                 Assert.True(dst.GetPixel(0, 45).A > 200, "left " + dst.GetPixel(0, 45));

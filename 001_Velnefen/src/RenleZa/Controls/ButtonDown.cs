@@ -1,24 +1,12 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace RenleZa.Controls
 {
 	/// <summary>
 	/// Arrow button (down).
-	/// The designer code of the forms treats it as ISupportInitialize.
 	/// </summary>
-	public class ButtonDown : Button, ISupportInitialize
+	public class ButtonDown : FlatButton
 	{
-		public ButtonDown()
+		public ButtonDown() : base("\u2193")
 		{
-			this.FlatStyle = FlatStyle.Flat;
-			this.FlatAppearance.BorderColor = SystemColors.ControlDark;
-			this.Size = new Size(28, 28);
-			this.Text = "\u2193";
 		}
-
-		public void BeginInit() { }
-		public void EndInit() { }
 	}
 }

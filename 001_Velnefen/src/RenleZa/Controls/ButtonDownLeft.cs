@@ -1,24 +1,12 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace RenleZa.Controls
 {
 	/// <summary>
 	/// Arrow button (down and left).
-	/// The designer code of the forms treats it as ISupportInitialize.
 	/// </summary>
-	public class ButtonDownLeft : Button, ISupportInitialize
+	public class ButtonDownLeft : FlatButton
 	{
-		public ButtonDownLeft()
+		public ButtonDownLeft() : base("\u2199")
 		{
-			this.FlatStyle = FlatStyle.Flat;
-			this.FlatAppearance.BorderColor = SystemColors.ControlDark;
-			this.Size = new Size(28, 28);
-			this.Text = "\u2199";
 		}
-
-		public void BeginInit() { }
-		public void EndInit() { }
 	}
 }

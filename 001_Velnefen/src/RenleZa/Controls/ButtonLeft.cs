@@ -1,24 +1,12 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace RenleZa.Controls
 {
 	/// <summary>
 	/// Arrow button (left).
-	/// The designer code of the forms treats it as ISupportInitialize.
 	/// </summary>
-	public class ButtonLeft : Button, ISupportInitialize
+	public class ButtonLeft : FlatButton
 	{
-		public ButtonLeft()
+		public ButtonLeft() : base("\u2190")
 		{
-			this.FlatStyle = FlatStyle.Flat;
-			this.FlatAppearance.BorderColor = SystemColors.ControlDark;
-			this.Size = new Size(28, 28);
-			this.Text = "\u2190";
 		}
-
-		public void BeginInit() { }
-		public void EndInit() { }
 	}
 }

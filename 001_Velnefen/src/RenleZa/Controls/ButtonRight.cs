@@ -1,24 +1,12 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace RenleZa.Controls
 {
 	/// <summary>
 	/// Arrow button (right).
-	/// The designer code of the forms treats it as ISupportInitialize.
 	/// </summary>
-	public class ButtonRight : Button, ISupportInitialize
+	public class ButtonRight : FlatButton
 	{
-		public ButtonRight()
+		public ButtonRight() : base("\u2192")
 		{
-			this.FlatStyle = FlatStyle.Flat;
-			this.FlatAppearance.BorderColor = SystemColors.ControlDark;
-			this.Size = new Size(28, 28);
-			this.Text = "\u2192";
 		}
-
-		public void BeginInit() { }
-		public void EndInit() { }
 	}
 }

@@ -1,24 +1,12 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace RenleZa.Controls
 {
 	/// <summary>
 	/// Arrow button (up).
-	/// The designer code of the forms treats it as ISupportInitialize.
 	/// </summary>
-	public class ButtonUp : Button, ISupportInitialize
+	public class ButtonUp : FlatButton
 	{
-		public ButtonUp()
+		public ButtonUp() : base("\u2191")
 		{
-			this.FlatStyle = FlatStyle.Flat;
-			this.FlatAppearance.BorderColor = SystemColors.ControlDark;
-			this.Size = new Size(28, 28);
-			this.Text = "\u2191";
 		}
-
-		public void BeginInit() { }
-		public void EndInit() { }
 	}
 }

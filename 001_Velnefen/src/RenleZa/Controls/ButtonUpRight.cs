@@ -1,24 +1,12 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace RenleZa.Controls
 {
 	/// <summary>
 	/// Arrow button (up and right).
-	/// The designer code of the forms treats it as ISupportInitialize.
 	/// </summary>
-	public class ButtonUpRight : Button, ISupportInitialize
+	public class ButtonUpRight : FlatButton
 	{
-		public ButtonUpRight()
+		public ButtonUpRight() : base("\u2197")
 		{
-			this.FlatStyle = FlatStyle.Flat;
-			this.FlatAppearance.BorderColor = SystemColors.ControlDark;
-			this.Size = new Size(28, 28);
-			this.Text = "\u2197";
 		}
-
-		public void BeginInit() { }
-		public void EndInit() { }
 	}
 }
