@@ -31,6 +31,8 @@ namespace Velnefen
         /// </summary>
         public bool updateList;
         private ColorPickerForm colorPickerForm;
+        // true while SetColor writes the row's cells, which CellValueChanged then leaves alone
+        private bool updating;
 
         public PalettesForm()
         {
@@ -298,10 +300,9 @@ namespace Velnefen
                 if (paletteList != null)
                 {
                     // create new palette with five colors
-                    txtPaletteName.Text = MyPalette.DefaultPaletteName();
                     // Five greys in steps of 64: 0, 64, 128, 192, then White (255) rather than
-                    // 256.
-                    paletteList.InsertPalette(new Color[] { Color.Black, Color.FromArgb(64, 64, 64), Color.FromArgb(128, 128, 128), Color.FromArgb(192, 192, 192), Color.White }, txtPaletteName.Text);
+                    // 256. UpdatePaletteList fills the name box once the new palette is selected.
+                    paletteList.InsertPalette(new Color[] { Color.Black, Color.FromArgb(64, 64, 64), Color.FromArgb(128, 128, 128), Color.FromArgb(192, 192, 192), Color.White }, MyPalette.DefaultPaletteName());
                     selectedIndex = 0;
                     UpdatePaletteList(true);
                 }
@@ -583,7 +584,7 @@ namespace Velnefen
             try
             {
                 // Column 0 is a read-only swatch. It is edited through the picker in CellClick.
-                if (currentPalette == null || e.ColumnIndex == 0)
+                if (updating || currentPalette == null || e.ColumnIndex == 0)
                     return;
 
                 string strValue = (string)dataGridColors.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
@@ -690,6 +691,7 @@ namespace Velnefen
         // set a new color, the monochromatic way if checked
         private void SetColor(Color newColor, int rowIndex)
         {
+            updating = true;
             try
             {
                 if (chkMonochromatic.Checked)
@@ -717,6 +719,7 @@ namespace Velnefen
             {
                 MyMsgBox.ErrorBoxDev(ex);
             }
+            updating = false;
         }
 
         private void chkMonochromatic_CheckedChanged(object sender, EventArgs e)
