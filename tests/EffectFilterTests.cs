@@ -5,7 +5,7 @@ using Xunit;
 namespace Velnefen.Tests
 {
     /// <summary>
-    /// The effect filters of issue 7, taken from PopArtLibrary.FilterCollection as Document takes
+    /// The effect filters, taken from PopArtLibrary.FilterCollection as Document takes
     /// them, each checked on the rule its group rests on.
     /// </summary>
     public class EffectFilterTests

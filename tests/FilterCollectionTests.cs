@@ -7,7 +7,7 @@ using Xunit;
 namespace Velnefen.Tests
 {
     /// <summary>
-    /// Issues 7 and 11: the effects PreviewHandler opens a dialog for and the effect browser's
+    /// The effects PreviewHandler opens a dialog for and the effect browser's
     /// entries that a class implements are built by PopArtLibrary.FilterCollection. Pow, Tada,
     /// Confetti, CustomFilter, LinearGradient, ClipArtMosaic and Expression have no class.
     /// </summary>
