@@ -1122,6 +1122,31 @@ namespace Velnefen
                 {
                     aLayer.floatingImg = floating;
                 }
+                // The text, the per-character filter of text art (with the text it edits) and the
+                // pen.
+                if (showText)
+                {
+                    aLayer.textTool.SetXML(save, xmlDoc, XML.GetElement(save, xmlDoc, element, "TextTool"));
+                }
+                if (showTextArt)
+                {
+                    xe = XML.GetElement(save, xmlDoc, element, "PerCharFilter");
+                    string style = aLayer.perCharFilter.style;
+                    XML.SetString(save, xmlDoc, xe, "Style", ref style, "Basic");
+                    if (!save)
+                    {
+                        aLayer.perCharFilter = new PopArtLibrary.WordArtFilter(style);
+                    }
+                    XML.SetFilter(save, xmlDoc, xe, "Parameters", aLayer.perCharFilter);
+                    if (aLayer.perCharFilter is PopArtLibrary.WordArtFilter)
+                    {
+                        ((PopArtLibrary.WordArtFilter)aLayer.perCharFilter).textTool.SetXML(save, xmlDoc, XML.GetElement(save, xmlDoc, xe, "TextTool"));
+                    }
+                }
+                if (aLayer.IsVector)
+                {
+                    aLayer.brushPen.SetXML(save, xmlDoc, element, "Pen");
+                }
             }
             catch (Exception e)
             {

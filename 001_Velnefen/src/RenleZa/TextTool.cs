@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
+using System.Xml;
 using Velnefen;
 
 namespace RenleZa
@@ -66,6 +67,39 @@ namespace RenleZa
 		public override IFilter Clone()
 		{
 			return new TextTool(this);
+		}
+
+		/// <summary>
+		/// Writes (save) or reads the text with its font, size, style, alignment, effects and
+		/// colours.
+		/// </summary>
+		public override void SetXML(bool save, XmlDocument xmlDoc, XmlElement xmlElement)
+		{
+			XML.SetString(save, xmlDoc, xmlElement, "Text", ref Text, "");
+			XML.SetString(save, xmlDoc, xmlElement, "FamilyName", ref FamilyName, "Arial");
+			XML.SetInt(save, xmlDoc, xmlElement, "TextSize", ref TextSize, 40);
+			XML.SetBool(save, xmlDoc, xmlElement, "Bold", ref Bold, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "Italic", ref Italic, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "Underline", ref Underline, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "Strikeout", ref Strikeout, false);
+			XML.SetEnum(save, xmlDoc, xmlElement, "Alignment", ref Alignment);
+			XML.SetEnum(save, xmlDoc, xmlElement, "LineAlignment", ref LineAlignment);
+			XML.SetBool(save, xmlDoc, xmlElement, "Outline", ref Outline, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "Border", ref Border, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "Background", ref Background, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "DropShadow", ref DropShadow, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "D3Effect", ref D3Effect, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "Vertical", ref Vertical, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "FlipX", ref FlipX, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "FlipY", ref FlipY, false);
+			XML.SetBool(save, xmlDoc, xmlElement, "GlowEffect", ref GlowEffect, false);
+			XML.SetColor(save, xmlDoc, xmlElement, "GlowColor", ref GlowColor, Color.White);
+			XML.SetInt(save, xmlDoc, xmlElement, "GlowSize", ref GlowSize, 5);
+			XML.SetEnum(save, xmlDoc, xmlElement, "WarpType", ref WarpType);
+			XML.SetInt(save, xmlDoc, xmlElement, "WarpStrength", ref WarpStrength, 50);
+			XML.SetColor(save, xmlDoc, xmlElement, "ForeColor", ref ForeColor, Color.Black);
+			XML.SetColor(save, xmlDoc, xmlElement, "BackColor", ref BackColor, Color.White);
+			XML.SetInt(save, xmlDoc, xmlElement, "Angle", ref Angle, 0);
 		}
 
 		public int Opacity
