@@ -314,11 +314,15 @@ public class LayerManager {
         }
     }
     /// <summary>
-    /// Replaces the floating layer with an empty vector layer. It keeps the old node's settings
-    /// through the copy constructor, then clears its shape, selection, background and text flags.
+    /// Replaces the floating layer with an empty vector layer that keeps the pen colour and width
+    /// (the paint tools use them). It keeps the old node's settings through the copy constructor,
+    /// then clears its shape, selection, background and text flags.
     /// </summary>
     public void UnSelectFloatingLayer() {
-        AddFloatingLayer(new Layer(doc, LayerType.Vector, null), _node, EffectType.FloatingLayer, false);
+        Layer aLayer = new Layer(doc, LayerType.Vector, null);
+        aLayer.brushPen.Color = layer.brushPen.Color;
+        aLayer.brushPen.Width = layer.brushPen.Width;
+        AddFloatingLayer(aLayer, _node, EffectType.FloatingLayer, false);
         _node.shapeType = ShapeType.None;
         _node.selected = false;
         _node.showBackground = false;

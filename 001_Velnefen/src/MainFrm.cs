@@ -164,6 +164,7 @@ namespace Velnefen
         private AnimationControl animationControl;
         public TabControl tabControlSelection;
         private TextControl textControl;
+        private FormatControl formatControl;
         public Timer timerSelection;
         private ListBox listHistory;
         private HRuler rulerH, rulerV;
@@ -319,6 +320,10 @@ namespace Velnefen
             tabControlSelection.Visible = false;
             tabControlSelection.TabPages.Add(LP.Name(language, EffectType.Text));
             tabControlSelection.TabPages[0].Controls.Add(textControl);
+            formatControl = new FormatControl(this, textControl);
+            formatControl.Dock = DockStyle.Fill;
+            tabControlSelection.TabPages.Add(LP.Text(language, LanguageItem.Format));
+            tabControlSelection.TabPages[1].Controls.Add(formatControl);
             timerSelection = new Timer();
             timerSelection.Interval = 100;
             timerSelection.Tick += new EventHandler(timerSelection_Tick);
@@ -838,13 +843,16 @@ namespace Velnefen
                     LayersChanged(effectType, lm.SendToBack());
                     break;
                 case EffectType.LayerMergeDown:
+                    CommitFloating();
                     LayersChanged(effectType, lm.MergeDown());
                     break;
                 case EffectType.LayerMergeVisible:
                 case EffectType.LayerFlattenImage:
+                    CommitFloating();
                     LayersChanged(effectType, lm.Merge(effectType == EffectType.LayerMergeVisible));
                     break;
                 case EffectType.LayerMergeGroup:
+                    CommitFloating();
                     LayersChanged(effectType, lm.MergeGroup(false));
                     break;
                 case EffectType.LayerShowAll:
@@ -872,13 +880,7 @@ namespace Velnefen
                     doc.SelectAll();
                     break;
                 case EffectType.SelectionUnselect:
-                    // A floating image or text is put down on its layer (on a new layer over the
-                    // background).
-                    if (lm.node.selected && (lm.layer.floatingImg != null || lm.node.showText))
-                    {
-                        lm.Commit(EffectType.LAYER_DESELECT, false, "", true);
-                        UpdateLayerContainer(true);
-                    }
+                    CommitFloating();
                     UnSelect(true, true);
                     break;
                 case EffectType.SelectionInvertSelection:
@@ -1238,6 +1240,8 @@ namespace Velnefen
 
         public bool Save(string fileName)
         {
+            if (CommitFloating())
+                UnSelect(true, true);
             string format = FileFormat(fileName);
             if (format == "JPG" && !MyImage.JPGQuality(this, ref jpgForm, staticVariables, doc.lm.GetFlatImage(), ref quality))
                 return false;
@@ -1268,6 +1272,20 @@ namespace Velnefen
                 Cursor = Cursors.Default;
             }
             return false;
+        }
+
+        /// <summary>
+        /// A floating image or the text being edited is put down on its layer (on a new layer over
+        /// the background), as Selection > Unselect puts it down; true when there was one.
+        /// </summary>
+        private bool CommitFloating()
+        {
+            LayerManager lm = doc.lm;
+            if (!lm.node.selected || (lm.layer.floatingImg == null && !lm.node.showText))
+                return false;
+            lm.Commit(EffectType.LAYER_DESELECT, false, "", true);
+            UpdateLayerContainer(true);
+            return true;
         }
 
         /// <summary>
@@ -1605,7 +1623,10 @@ namespace Velnefen
         {
             tabControlSelection.Visible = doc != null && doc.lm.node.selected && doc.lm.node.showText;
             if (tabControlSelection.Visible)
+            {
                 textControl.UpdateControl();
+                formatControl.UpdateControl();
+            }
             if (repaint)
                 workspace.RePaint(true);
         }
@@ -1671,6 +1692,7 @@ namespace Velnefen
             tool = EffectType.SelectionText;
             tabControlSelection.Visible = true;
             tabControlSelection.SelectedIndex = Math.Min(tabIndex, tabControlSelection.TabCount - 1);
+            formatControl.UpdateControl();
             if (repaint)
                 workspace.RePaint(true);
         }
@@ -1679,7 +1701,7 @@ namespace Velnefen
         {
             if (doc == null || doc.lm.layer.textTool == null)
                 return;
-            doc.lm.layer.textTool.RandomValues();
+            textControl.RandomValues();
             RefreshFilter(true);
         }
 

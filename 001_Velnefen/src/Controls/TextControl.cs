@@ -688,7 +688,7 @@ namespace Velnefen.Controls
         /// form or layer, it comes from textForm. Any exception yields null, and every handler
         /// returns early on null.
         /// </summary>
-        TextTool textTool
+        internal TextTool textTool
         {
             get
             {
