@@ -880,12 +880,13 @@ namespace Velnefen {
                         // example, a new width of 1500 on a 1000-wide document is 150.
                         percent = 100f * r.NewWidth / Width;
                     }
-                    lm.SetRasterNode(-1, Apply((RenleZa.Filter)filter, lm.bgLayer.rasterImg, lm.node, true, false, false, false));
+                    // The whole of every layer changes size, whatever is selected.
+                    lm.SetRasterNode(-1, Apply((RenleZa.Filter)filter, lm.bgLayer.rasterImg, lm.node, false, false, false, false));
                     for (int count = 0; count < this.lm.nodeCount; count++) {
                         Layer toLayer = lm.GetLayer(count);
                         if (toLayer != null) {
                             if (toLayer.IsRaster) {
-                                lm.SetRasterNode(count, Apply((RenleZa.Filter)filter, toLayer.rasterImg, lm.node, true, false, false, false));
+                                lm.SetRasterNode(count, Apply((RenleZa.Filter)filter, toLayer.rasterImg, lm.node, false, false, false, false));
                             } else if (vectorLayers) {
                                 if (toLayer.IsVector) {
                                     lm.GetNode(count).ScaleFilter(percent);

@@ -2506,9 +2506,10 @@ public enum LanguageItem
 	迷宮_路徑顏色填滿方式,
 	迷宮_隨機相同寬高,
 	迷宮_高度,
+	迷宮_高度說明,
 	/// <summary>
 	/// This is the last member. Adding a new key after it leaves the numbers of all existing keys
 	/// as they are.
 	/// </summary>
-	迷宮_高度說明
+	ResizeVectorLayers
 }

@@ -809,6 +809,10 @@ namespace Velnefen
                 case EffectType.FlipHorizontal:
                     doc.FlipRotate(RotateFlipType.RotateNoneFlipX);
                     break;
+                case EffectType.Resize:
+                case EffectType.CanvasSize:
+                    ResizeAll(effectType, bm);
+                    break;
                 case EffectType.LayerNewRasterLayer:
                 case EffectType.LayerNewVectorLayer:
                     NewLayer(effectType == EffectType.LayerNewRasterLayer ? LayerType.Raster : LayerType.Vector, null, effectType);
@@ -1090,6 +1094,26 @@ namespace Velnefen
             if (index != -1)
                 doc.lm.nodeIndex = index;
             LayersChanged(effectType, index != -1);
+        }
+
+        /// <summary>
+        /// Resizes the picture, or its canvas, with all its layers as one undo step, to what the
+        /// user gives in the effect's dialog; a resize starts at the picture's own size. The
+        /// dialog gets no document, so it only keeps the confirmed filter, applied here.
+        /// </summary>
+        private void ResizeAll(EffectType effectType, Bitmap bm)
+        {
+            RenleZa.Resize resize = doc.GetFilter(effectType) as RenleZa.Resize;
+            if (resize != null)
+            {
+                resize.NewWidth = doc.Width;
+                resize.NewHeight = doc.Height;
+            }
+            if (previewHandler.Preview(this, null, doc.filterCollection, effectType, bm, clipArtItems, true))
+            {
+                doc.ApplyAll(doc.GetFilter(effectType));
+                UpdateLayerContainer(true);
+            }
         }
 
         /// <summary>

@@ -9,22 +9,28 @@ namespace RenleZa
     public class Resize:Filter 
     {
         private InterpolationMode interpolationMode;
-        private int newWidth, newHeight;
         private bool useNearestNeighborTransparency;
         /// <summary>
         /// Every constructor calls this first, so its explicit arguments override these defaults.
+        /// The new width and height and whether vector layers scale are the parameters the effect
+        /// dialog shows.
         /// </summary>
         public override void Init()
         {
             effectType = EffectType.Resize;
-            NewWidth = 800;
-            NewHeight = 600;
+            info = new FilterInfo(effectType, true, false,
+                new IntParameter(LanguageItem.Width, 800, 1, 10000, LanguageItem.Width, "px"),
+                new IntParameter(LanguageItem.Height, 600, 1, 10000, LanguageItem.Height, "px"),
+                new BoolParameter(LanguageItem.ResizeVectorLayers, false),
+                null);
             UseNearestNeighborTransparency = true;
             interpolationMode = InterpolationMode.HighQualityBilinear;
         }
         public override IFilter Clone()
         {
-            return new Resize(newWidth, newHeight, interpolationMode); 
+            Resize copy = new Resize(NewWidth, NewHeight, interpolationMode);
+            copy.ResizeVectorLayers = ResizeVectorLayers;
+            return copy;
         }
         public override void Open(string file)
         {
@@ -36,14 +42,14 @@ namespace RenleZa
         }
         public int NewWidth
         {
-            get { return newWidth; }
+            get { return info.Int1; }
             // Clamps to 1..10000, e.g. 0 becomes 1 and 12000 becomes 10000.
-            set { newWidth = Math.Max(1, Math.Min(10000, value)); }
+            set { info.Int1 = value; }
         }
         public int NewHeight
         {
-            get { return newHeight; }
-            set { newHeight = Math.Max(1, Math.Min(10000, value)); }
+            get { return info.Int2; }
+            set { info.Int2 = value; }
         }
         public InterpolationMode InterpolationMode
         {
@@ -55,10 +61,9 @@ namespace RenleZa
         /// </summary>
         public bool ResizeVectorLayers
         {
-            get { return resizeVectorLayers; }
-            set { resizeVectorLayers = value; }
+            get { return info.Bool1; }
+            set { info.Bool1 = value; }
         }
-        private bool resizeVectorLayers;
         public bool UseNearestNeighborTransparency
         {
             get { return useNearestNeighborTransparency; }
@@ -144,7 +149,7 @@ namespace RenleZa
         public override Bitmap Apply(Bitmap srcImg)
         {
             int curWidth = srcImg.Width, curHeight = srcImg.Height;
-            int newWidth = this.newWidth, newHeight = this.newHeight;
+            int newWidth = NewWidth, newHeight = NewHeight;
             // An unchanged size skips resampling entirely, so the transparency setting has no
             // effect then.
             if ((newWidth == curWidth) && (newHeight == curHeight)) return MyImage.Clone(srcImg);
