@@ -70,6 +70,7 @@ namespace Velnefen
             EffectType.LayerMoveUp, EffectType.LayerMoveDown, EffectType.LayerBringToFront, EffectType.LayerSendToBack, EffectType.LayerShowAll, EffectType.LayerHideAll,
             EffectType.LayerMergeDown, EffectType.LayerMergeVisible, EffectType.LayerMergeGroup, EffectType.LayerFlattenImage, EffectType.LayerApplyToBackground,
             EffectType.CmdConvertToRasterLayer,
+            EffectType.LayerProperties,
             EffectType.SelectionRectangle, EffectType.SelectionEllipse, EffectType.SelectionSelectAll, EffectType.SelectionUnselect, EffectType.SelectionInvertSelection,
             EffectType.SelectionText, EffectType.SelectionLasso, EffectType.SelectionPolygon, EffectType.SelectionBrush, EffectType.SelectionClipArt,
             EffectType.SelectionMove, EffectType.SelectionRotate, EffectType.SelectionScale,
@@ -871,6 +872,18 @@ namespace Velnefen
                 case EffectType.CmdConvertToRasterLayer:
                     lm.ConvertToRaster();
                     LayersChanged(effectType, true);
+                    break;
+                case EffectType.LayerProperties:
+                    {
+                        LayerPropertiesForm f = new LayerPropertiesForm();
+                        f.Init(lm.nodeIndex == -1 ? lm.bgNode.Name : lm.CurNode.Name, lm.Opacity(lm.nodeIndex), lm.Visible(lm.nodeIndex));
+                        if (f.ShowDialog(this) == DialogResult.OK && lm.SetLayerProperties(lm.nodeIndex, f.LayerName, f.LayerOpacity, f.LayerVisible))
+                        {
+                            UpdateLayerContainer(true);
+                            workspace.RePaint();
+                        }
+                        f.Dispose();
+                    }
                     break;
                 case EffectType.SelectionSelectAll:
                     doc.SelectAll();
