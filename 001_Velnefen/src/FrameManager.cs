@@ -234,6 +234,11 @@ namespace Velnefen {
 			try {
 				isAnimation = true;
 				int count = lm.NodeCountNoGroups();
+				// With no layer above the background there is one frame, as AnimationInit gives.
+				if (count == 0) {
+					AnimationInit(duration);
+					return;
+				}
 				frames = new string[count];
 				for (int i = 0; i < count; i++) {
 					AddFrame(i, new AnimationFrame(duration));
