@@ -70,6 +70,7 @@ namespace Velnefen
             EffectType.LayerMoveUp, EffectType.LayerMoveDown, EffectType.LayerBringToFront, EffectType.LayerSendToBack, EffectType.LayerShowAll, EffectType.LayerHideAll,
             EffectType.LayerMergeDown, EffectType.LayerMergeVisible, EffectType.LayerMergeGroup, EffectType.LayerFlattenImage, EffectType.LayerApplyToBackground,
             EffectType.CmdConvertToRasterLayer,
+            EffectType.LayerProperties,
             EffectType.SelectionRectangle, EffectType.SelectionEllipse, EffectType.SelectionSelectAll, EffectType.SelectionUnselect, EffectType.SelectionInvertSelection,
             EffectType.SelectionText, EffectType.SelectionLasso, EffectType.SelectionPolygon, EffectType.SelectionBrush, EffectType.SelectionClipArt,
             EffectType.SelectionMove, EffectType.SelectionRotate, EffectType.SelectionScale,
@@ -814,6 +815,10 @@ namespace Velnefen
                 case EffectType.FlipHorizontal:
                     doc.FlipRotate(RotateFlipType.RotateNoneFlipX);
                     break;
+                case EffectType.Resize:
+                case EffectType.CanvasSize:
+                    ResizeAll(effectType, bm);
+                    break;
                 case EffectType.LayerNewRasterLayer:
                 case EffectType.LayerNewVectorLayer:
                     NewLayer(effectType == EffectType.LayerNewRasterLayer ? LayerType.Raster : LayerType.Vector, null, effectType);
@@ -875,6 +880,18 @@ namespace Velnefen
                 case EffectType.CmdConvertToRasterLayer:
                     lm.ConvertToRaster();
                     LayersChanged(effectType, true);
+                    break;
+                case EffectType.LayerProperties:
+                    {
+                        LayerPropertiesForm f = new LayerPropertiesForm();
+                        f.Init(lm.nodeIndex == -1 ? lm.bgNode.Name : lm.CurNode.Name, lm.Opacity(lm.nodeIndex), lm.Visible(lm.nodeIndex));
+                        if (f.ShowDialog(this) == DialogResult.OK && lm.SetLayerProperties(lm.nodeIndex, f.LayerName, f.LayerOpacity, f.LayerVisible))
+                        {
+                            UpdateLayerContainer(true);
+                            workspace.RePaint();
+                        }
+                        f.Dispose();
+                    }
                     break;
                 case EffectType.SelectionSelectAll:
                     doc.SelectAll();
@@ -1092,6 +1109,26 @@ namespace Velnefen
             if (index != -1)
                 doc.lm.nodeIndex = index;
             LayersChanged(effectType, index != -1);
+        }
+
+        /// <summary>
+        /// Resizes the picture, or its canvas, with all its layers as one undo step, to what the
+        /// user gives in the effect's dialog; a resize starts at the picture's own size. The
+        /// dialog gets no document, so it only keeps the confirmed filter, applied here.
+        /// </summary>
+        private void ResizeAll(EffectType effectType, Bitmap bm)
+        {
+            RenleZa.Resize resize = doc.GetFilter(effectType) as RenleZa.Resize;
+            if (resize != null)
+            {
+                resize.NewWidth = doc.Width;
+                resize.NewHeight = doc.Height;
+            }
+            if (previewHandler.Preview(this, null, doc.filterCollection, effectType, bm, clipArtItems, true))
+            {
+                doc.ApplyAll(doc.GetFilter(effectType));
+                UpdateLayerContainer(true);
+            }
         }
 
         /// <summary>
