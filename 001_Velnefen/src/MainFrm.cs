@@ -1700,13 +1700,15 @@ namespace Velnefen
             if (doc == null || e.Button != MouseButtons.Left || !tools.TryGetValue(tool, out kind))
                 return;
             LayerManager lm = doc.lm;
-            Point p = picMain.ScaleOffset(e.Location);
+            // With View > Snap To Grid the tools take the grid point at the pointer.
+            Point location = picMain.SnapToGrid(e.X, e.Y);
+            Point p = picMain.ScaleOffset(location);
             if (tool == EffectType.SelectionPolygon && mouseDownDraw)
             {
                 if (e.Clicks > 1)
                     EndTool();
                 else
-                    pencilPoints.Add(e.Location);
+                    pencilPoints.Add(location);
                 return;
             }
             if (tool == EffectType.CloneStampTool && ModifierKeys == Keys.Control)
@@ -1720,7 +1722,7 @@ namespace Velnefen
             workspace.Focus();
             start = end = p;
             pencilPoints.Clear();
-            pencilPoints.Add(e.Location);
+            pencilPoints.Add(location);
             if (IsPencilOrBrush || IsSelectionBrush)
                 pencilFilter.Reset(tool, new BrushPen(lm.layer.brushPen.Color, Color.White, tool == EffectType.Pencil ? 1 : brushSize, false), tool == EffectType.ToolsBrush, IsSelectionBrush);
             else if (kind == ToolKind.Frame || kind == ToolKind.Points)
@@ -1734,7 +1736,7 @@ namespace Velnefen
             }
             selection0 = lm.node.selection0;
             if (tool == EffectType.SelectionPolygon)
-                pencilPoints.Add(e.Location);
+                pencilPoints.Add(location);
             workspace_MouseMove(sender, e);
         }
 
@@ -1743,10 +1745,11 @@ namespace Velnefen
             ToolKind kind;
             if (doc == null || !tools.TryGetValue(tool, out kind))
                 return;
+            Point location = picMain.SnapToGrid(e.X, e.Y);
             if (BrushSelectionFrame != BrushTipType.None)
             {
                 int size = (int)(brushSize * doc.Scale / 100);
-                doc.clipRegion = new Rectangle(e.X - size / 2, e.Y - size / 2, size, size);
+                doc.clipRegion = new Rectangle(location.X - size / 2, location.Y - size / 2, size, size);
             }
             if (!mouseDownDraw)
             {
@@ -1754,7 +1757,7 @@ namespace Velnefen
                     workspace.RePaint(false);
                 return;
             }
-            Point p = picMain.ScaleOffset(e.Location);
+            Point p = picMain.ScaleOffset(location);
             LayerNode node = doc.lm.node;
             RectangleF r = selection0;
             switch (kind)
@@ -1765,9 +1768,9 @@ namespace Velnefen
                 case ToolKind.Points:
                     // The last corner of a polygon follows the mouse until the next click.
                     if (tool == EffectType.SelectionPolygon)
-                        pencilPoints[pencilPoints.Count - 1] = e.Location;
+                        pencilPoints[pencilPoints.Count - 1] = location;
                     else
-                        pencilPoints.Add(e.Location);
+                        pencilPoints.Add(location);
                     if (tool == EffectType.SelectionLasso || tool == EffectType.SelectionPolygon)
                     {
                         node.lasso0 = new List<PointF>(Array.ConvertAll(ImagePoints(), q => (PointF)q));
