@@ -84,7 +84,7 @@ namespace Velnefen {
         public ClipArtPen clipartPen = new ClipArtPen();
         public RetroPen retroPen = new RetroPen();
         public TetrisPen tetrisPen = new TetrisPen();
-        public bool isEffectBrush = false;      // used to prevent applying an effect from fillShape() and startFillSelection()
+        public bool isEffectBrush = false;      // set while an effect is picked for the effect brush, so that it is not applied
         /*
          * Commit
          */
@@ -979,22 +979,22 @@ namespace Velnefen {
 
         /// <summary>
         /// Path and symmetric-shape selections never take filters here. A pending effect-brush flag
-        /// swallows exactly one call and is then cleared.
+        /// swallows exactly one call and is then cleared; the filter swallowed is still the last
+        /// filter, which the effect brush paints.
         /// </summary>
         public void Apply(IFilter filter, bool useSelection, bool Antialias, bool updatePrevResult, bool waitCursor, bool useResult) {
             if (lm.node.IsPath() || lm.node.IsSymmetricShape()) {
                 return;
+            }
+            filter.IsPreview(false);
+            if (this.form != null) { 
+                this.form.SetLastFilter(filter);
             }
             if (isEffectBrush) {
                 isEffectBrush = false;
                 return;
             }
              
-            filter.IsPreview(false);
-            if (this.form != null) { 
-                this.form.SetLastFilter(filter);
-            }
-            
             Bitmap bm = null;
             bool floatingImg = false;
 

@@ -975,8 +975,10 @@ namespace Velnefen
                         EffectBrowserForm f = new EffectBrowserForm(this);
                         f.Image = bm;
                         f.BuildTree();
+                        doc.isEffectBrush = tool == EffectType.Effectbrush;
                         if (f.ShowDialog(this) == DialogResult.OK && f.Filter != null)
                             doc.Apply(f.Filter);
+                        doc.isEffectBrush = false;
                         f.Dispose();
                     }
                     break;
@@ -1074,7 +1076,11 @@ namespace Velnefen
                     }
                     break;
                 default:
+                    // With the effect brush the effect picked is not applied: Document.Apply
+                    // swallows its apply and keeps it as the last filter, which the brush paints.
+                    doc.isEffectBrush = tool == EffectType.Effectbrush;
                     previewHandler.Preview(this, doc, doc.filterCollection, effectType, IsCollage ? CollagePhoto : bm, clipArtItems, true);
+                    doc.isEffectBrush = false;
                     break;
             }
         }

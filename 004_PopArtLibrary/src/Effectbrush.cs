@@ -121,8 +121,8 @@ namespace PopArtLibrary
         }
 
         /// <summary>
-        /// Modifies srcImg in place. orgImg is the unpainted reference: liquify and non-Normal
-        /// filters sample it, and its size drives defmap and image-brush scaling.
+        /// Modifies srcImg in place. orgImg is the unpainted reference: every filter dab samples
+        /// it, and its size drives defmap and image-brush scaling.
         /// </summary>
         public override void Apply(Bitmap srcImg, Bitmap orgImg)
         {
@@ -339,15 +339,9 @@ namespace PopArtLibrary
                                 }
                             }
 
-                            Bitmap img2;
-                            // Normal filters read srcImg, so overlapping dabs apply the effect
-                            // again. Liquify and the other filters always start from orgImg.
-                            if (isLiquify)
-                                img2 = MyImage.Clone(orgImg, r1);
-                            else if (filter.GetEffectBrushType() == EffectBrushType.Normal)
-                                img2 = MyImage.Clone(srcImg, r1);
-                            else
-                                img2 = MyImage.Clone(orgImg, r1);
+                            // Every dab starts from the unpainted orgImg, so where dabs overlap
+                            // the effect is not applied again and the stroke is even.
+                            Bitmap img2 = MyImage.Clone(orgImg, r1);
 
                             if (type == EffectType.LiquifyMoveBrush)
                                 img1 = ((LiquifyMove)filter).Move(img2, orgImg, defmap, rx, ry);
