@@ -106,7 +106,8 @@ namespace Velnefen
             { EffectType.PaintBucket, ToolKind.Click }, { EffectType.SmudgeTool, ToolKind.Dab }, { EffectType.HealingBrush, ToolKind.Dab },
             { EffectType.Effectbrush, ToolKind.Dab }, { EffectType.LiquifyMoveBrush, ToolKind.Dab }, { EffectType.LiquifyPushLeftBrush, ToolKind.Dab },
             { EffectType.LiquifyBloatBrush, ToolKind.Dab }, { EffectType.LiquifyPuckerBrush, ToolKind.Dab }, { EffectType.LiquifyRotateBrush, ToolKind.Dab },
-            { EffectType.CloneStampTool, ToolKind.Dab }, { EffectType.RedEyeRemoval, ToolKind.Frame }
+            { EffectType.CloneStampTool, ToolKind.Dab }, { EffectType.RedEyeRemoval, ToolKind.Frame },
+            { EffectType.MagicPen, ToolKind.Points }, { EffectType.ClipArtPen, ToolKind.Points }
         };
 
         private static readonly float[] zoomSteps = { 5, 10, 25, 50, 75, 100, 150, 200, 300, 400, 600, 800, 1000, 1600 };
@@ -671,7 +672,8 @@ namespace Velnefen
                 BrushSelectionFrame = tools[tool] == ToolKind.Dab ? BrushTipType.Round : BrushTipType.None;
                 foreach (ToolStripItem item in toolStripTools.Items)
                     ((ToolStripButton)item).Checked = (EffectType)item.Tag == tool;
-                return;
+                if (!IsClipArtPen)
+                    return;
             }
             switch (effectType)
             {
@@ -1023,12 +1025,19 @@ namespace Velnefen
                 case EffectType.ClipArtPen:
                 case EffectType.MagicPen:
                     {
+                        // The pen's settings: on OK it stays the tool, and each stroke stamps
+                        // with it (EndTool); the dialog previews it along a test curve.
                         ClipArtPenForm f = new ClipArtPenForm();
                         f.Init();
-                        f.Filter = doc.GetFilter(effectType) as ClipArtPen ?? new ClipArtPen(effectType == EffectType.ClipArtPen ? EffectType.CLIPART_PEN : EffectType.MAGIC_PEN, clipArtItems);
+                        ClipArtPen pen = doc.GetFilter(effectType) as ClipArtPen ?? new ClipArtPen(effectType == EffectType.ClipArtPen ? EffectType.CLIPART_PEN : EffectType.MAGIC_PEN, clipArtItems);
+                        pen.Preview = true;
+                        f.Filter = pen;
                         f.Image = bm;
                         if (f.ShowDialog(this) == DialogResult.OK)
-                            doc.Apply(f.Filter);
+                            doc.clipartPen = pen;
+                        else
+                            UnSelectTools(true);
+                        pen.Preview = false;
                         f.Dispose();
                     }
                     break;
@@ -1661,6 +1670,11 @@ namespace Velnefen
             get { return tool == EffectType.Pencil || tool == EffectType.ToolsBrush; }
         }
 
+        public bool IsClipArtPen
+        {
+            get { return tool == EffectType.MagicPen || tool == EffectType.ClipArtPen; }
+        }
+
         /// <summary>
         /// The outline of a custom brush tip: none is kept, so the frame is drawn as a rectangle.
         /// </summary>
@@ -1731,7 +1745,7 @@ namespace Velnefen
             pencilPoints.Add(location);
             if (IsPencilOrBrush || IsSelectionBrush)
                 pencilFilter.Reset(tool, new BrushPen(lm.layer.brushPen.Color, Color.White, tool == EffectType.Pencil ? 1 : brushSize, false), tool == EffectType.ToolsBrush, IsSelectionBrush);
-            else if (kind == ToolKind.Frame || kind == ToolKind.Points)
+            else if ((kind == ToolKind.Frame || kind == ToolKind.Points) && !IsClipArtPen)
                 NewSelection(tool == EffectType.SelectionEllipse ? ShapeType.Ellipse : kind == ToolKind.Points ? ShapeType.Lasso : tool == EffectType.SelectionClipArt && clipArtItems.Count > 0 ? ShapeType.MagicWand : ShapeType.Rectangle);
             else if (kind == ToolKind.Dab)
             {
@@ -1855,6 +1869,12 @@ namespace Velnefen
             {
                 pencilFilter.Points = ImagePoints();
                 doc.Apply(pencilFilter);
+            }
+            else if (IsClipArtPen)
+            {
+                // The pen stamps along the stroke, or around its circle when CircularShape is on.
+                doc.clipartPen.Points = ImagePoints();
+                doc.Apply(doc.clipartPen);
             }
             else if (tool == EffectType.PaintBucket)
                 doc.Apply(new PaintBucket(end, lm.layer.brushPen.Color, FloodModeType.Contiguous, tolerance, false, true));

@@ -69,6 +69,7 @@ namespace RenleZa
 
         // Commands whose names tell no menu, each followed by the menu that holds it.
         private static readonly string[] homes = { "Template", "File", "RepeatLastAction", "Edit", "ASE_COLOR_PALETTES", "Edit", "SlideShow", "View",
+            "MagicPen", "Tools", "ClipArtPen", "Tools", "MagicDesigner", "Tools",
             "Crop", "Image", "CropNonRectangular", "Image", "Rotate90", "Image", "Rotate180", "Image", "Rotate270", "Image", "RotateByAngle", "Image",
             "FlipHorizontal", "Image", "FlipX", "Image", "FlipY", "Image", "CanvasSize", "Image", "Resize", "Image", "CmdConvertToRasterLayer", "Layers",
             "EffectBrowser", "Effects", "VelnefenWarhol", "Effects", "Multiply", "Effects", "D3Object", "Effects", "UltimateFractal", "Effects",
