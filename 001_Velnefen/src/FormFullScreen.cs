@@ -265,6 +265,7 @@ namespace Velnefen
 				}
 				else
 				{
+					g.Clear(Color.Black);
 					if(files.Count>0)
 					{
 						// The index wraps both ways, so wheel and arrow steps cycle through the
