@@ -107,7 +107,8 @@ namespace Velnefen
             { EffectType.PaintBucket, ToolKind.Click }, { EffectType.SmudgeTool, ToolKind.Dab }, { EffectType.HealingBrush, ToolKind.Dab },
             { EffectType.Effectbrush, ToolKind.Dab }, { EffectType.LiquifyMoveBrush, ToolKind.Dab }, { EffectType.LiquifyPushLeftBrush, ToolKind.Dab },
             { EffectType.LiquifyBloatBrush, ToolKind.Dab }, { EffectType.LiquifyPuckerBrush, ToolKind.Dab }, { EffectType.LiquifyRotateBrush, ToolKind.Dab },
-            { EffectType.CloneStampTool, ToolKind.Dab }, { EffectType.RedEyeRemoval, ToolKind.Frame }
+            { EffectType.CloneStampTool, ToolKind.Dab }, { EffectType.RedEyeRemoval, ToolKind.Frame },
+            { EffectType.MagicPen, ToolKind.Points }, { EffectType.ClipArtPen, ToolKind.Points }
         };
 
         private static readonly float[] zoomSteps = { 5, 10, 25, 50, 75, 100, 150, 200, 300, 400, 600, 800, 1000, 1600 };
@@ -677,7 +678,8 @@ namespace Velnefen
                 BrushSelectionFrame = tools[tool] == ToolKind.Dab ? BrushTipType.Round : BrushTipType.None;
                 foreach (ToolStripItem item in toolStripTools.Items)
                     ((ToolStripButton)item).Checked = (EffectType)item.Tag == tool;
-                return;
+                if (!IsClipArtPen)
+                    return;
             }
             switch (effectType)
             {
@@ -994,8 +996,10 @@ namespace Velnefen
                         EffectBrowserForm f = new EffectBrowserForm(this);
                         f.Image = bm;
                         f.BuildTree();
+                        doc.isEffectBrush = tool == EffectType.Effectbrush;
                         if (f.ShowDialog(this) == DialogResult.OK && f.Filter != null)
                             doc.Apply(f.Filter);
+                        doc.isEffectBrush = false;
                         f.Dispose();
                     }
                     break;
@@ -1040,12 +1044,19 @@ namespace Velnefen
                 case EffectType.ClipArtPen:
                 case EffectType.MagicPen:
                     {
+                        // The pen's settings: on OK it stays the tool, and each stroke stamps
+                        // with it (EndTool); the dialog previews it along a test curve.
                         ClipArtPenForm f = new ClipArtPenForm();
                         f.Init();
-                        f.Filter = doc.GetFilter(effectType) as ClipArtPen ?? new ClipArtPen(effectType == EffectType.ClipArtPen ? EffectType.CLIPART_PEN : EffectType.MAGIC_PEN, clipArtItems);
+                        ClipArtPen pen = doc.GetFilter(effectType) as ClipArtPen ?? new ClipArtPen(effectType == EffectType.ClipArtPen ? EffectType.CLIPART_PEN : EffectType.MAGIC_PEN, clipArtItems);
+                        pen.Preview = true;
+                        f.Filter = pen;
                         f.Image = bm;
                         if (f.ShowDialog(this) == DialogResult.OK)
-                            doc.Apply(f.Filter);
+                            doc.clipartPen = pen;
+                        else
+                            UnSelectTools(true);
+                        pen.Preview = false;
                         f.Dispose();
                     }
                     break;
@@ -1093,7 +1104,11 @@ namespace Velnefen
                     }
                     break;
                 default:
+                    // With the effect brush the effect picked is not applied: Document.Apply
+                    // swallows its apply and keeps it as the last filter, which the brush paints.
+                    doc.isEffectBrush = tool == EffectType.Effectbrush;
                     previewHandler.Preview(this, doc, doc.filterCollection, effectType, IsCollage ? CollagePhoto : bm, clipArtItems, true);
+                    doc.isEffectBrush = false;
                     break;
             }
         }
@@ -1713,6 +1728,11 @@ namespace Velnefen
             get { return tool == EffectType.Pencil || tool == EffectType.ToolsBrush; }
         }
 
+        public bool IsClipArtPen
+        {
+            get { return tool == EffectType.MagicPen || tool == EffectType.ClipArtPen; }
+        }
+
         /// <summary>
         /// The outline of a custom brush tip: none is kept, so the frame is drawn as a rectangle.
         /// </summary>
@@ -1759,13 +1779,15 @@ namespace Velnefen
             if (doc == null || e.Button != MouseButtons.Left || !tools.TryGetValue(tool, out kind))
                 return;
             LayerManager lm = doc.lm;
-            Point p = picMain.ScaleOffset(e.Location);
+            // With View > Snap To Grid the tools take the grid point at the pointer.
+            Point location = picMain.SnapToGrid(e.X, e.Y);
+            Point p = picMain.ScaleOffset(location);
             if (tool == EffectType.SelectionPolygon && mouseDownDraw)
             {
                 if (e.Clicks > 1)
                     EndTool();
                 else
-                    pencilPoints.Add(e.Location);
+                    pencilPoints.Add(location);
                 return;
             }
             if (tool == EffectType.CloneStampTool && ModifierKeys == Keys.Control)
@@ -1779,10 +1801,10 @@ namespace Velnefen
             workspace.Focus();
             start = end = p;
             pencilPoints.Clear();
-            pencilPoints.Add(e.Location);
+            pencilPoints.Add(location);
             if (IsPencilOrBrush || IsSelectionBrush)
                 pencilFilter.Reset(tool, new BrushPen(lm.layer.brushPen.Color, Color.White, tool == EffectType.Pencil ? 1 : brushSize, false), tool == EffectType.ToolsBrush, IsSelectionBrush);
-            else if (kind == ToolKind.Frame || kind == ToolKind.Points)
+            else if ((kind == ToolKind.Frame || kind == ToolKind.Points) && !IsClipArtPen)
                 NewSelection(tool == EffectType.SelectionEllipse ? ShapeType.Ellipse : kind == ToolKind.Points ? ShapeType.Lasso : tool == EffectType.SelectionClipArt && clipArtItems.Count > 0 ? ShapeType.MagicWand : ShapeType.Rectangle);
             else if (kind == ToolKind.Dab)
             {
@@ -1793,7 +1815,7 @@ namespace Velnefen
             }
             selection0 = lm.node.selection0;
             if (tool == EffectType.SelectionPolygon)
-                pencilPoints.Add(e.Location);
+                pencilPoints.Add(location);
             workspace_MouseMove(sender, e);
         }
 
@@ -1802,10 +1824,11 @@ namespace Velnefen
             ToolKind kind;
             if (doc == null || !tools.TryGetValue(tool, out kind))
                 return;
+            Point location = picMain.SnapToGrid(e.X, e.Y);
             if (BrushSelectionFrame != BrushTipType.None)
             {
                 int size = (int)(brushSize * doc.Scale / 100);
-                doc.clipRegion = new Rectangle(e.X - size / 2, e.Y - size / 2, size, size);
+                doc.clipRegion = new Rectangle(location.X - size / 2, location.Y - size / 2, size, size);
             }
             if (!mouseDownDraw)
             {
@@ -1813,7 +1836,7 @@ namespace Velnefen
                     workspace.RePaint(false);
                 return;
             }
-            Point p = picMain.ScaleOffset(e.Location);
+            Point p = picMain.ScaleOffset(location);
             LayerNode node = doc.lm.node;
             RectangleF r = selection0;
             switch (kind)
@@ -1824,9 +1847,9 @@ namespace Velnefen
                 case ToolKind.Points:
                     // The last corner of a polygon follows the mouse until the next click.
                     if (tool == EffectType.SelectionPolygon)
-                        pencilPoints[pencilPoints.Count - 1] = e.Location;
+                        pencilPoints[pencilPoints.Count - 1] = location;
                     else
-                        pencilPoints.Add(e.Location);
+                        pencilPoints.Add(location);
                     if (tool == EffectType.SelectionLasso || tool == EffectType.SelectionPolygon)
                     {
                         node.lasso0 = new List<PointF>(Array.ConvertAll(ImagePoints(), q => (PointF)q));
@@ -1905,6 +1928,12 @@ namespace Velnefen
             {
                 pencilFilter.Points = ImagePoints();
                 doc.Apply(pencilFilter);
+            }
+            else if (IsClipArtPen)
+            {
+                // The pen stamps along the stroke, or around its circle when CircularShape is on.
+                doc.clipartPen.Points = ImagePoints();
+                doc.Apply(doc.clipartPen);
             }
             else if (tool == EffectType.PaintBucket)
                 doc.Apply(new PaintBucket(end, lm.layer.brushPen.Color, FloodModeType.Contiguous, tolerance, false, true));
