@@ -18,7 +18,7 @@ namespace Velnefen.Tests
             EffectType.PictureFrame, EffectType.GalleryWrap, EffectType.GridLines, EffectType.TomSlaughtersLetterArt, EffectType.JazzLandscape,
             EffectType.ManhattanMuralArt, EffectType.TestPatternArt, EffectType.TimelessArt, EffectType.Relief3, EffectType.Relief,
             EffectType.Lichtenstein, EffectType.MazeFromClipArt, EffectType.MCEscher, EffectType.MCGradient, EffectType.MCShape, EffectType.Shape,
-            EffectType.ShapeSquares, EffectType.Kaleidoscope, EffectType.KaleidoscopeResize, EffectType.Tessellation, EffectType.Texture,
+            EffectType.ShapeSquares, EffectType.Triangles, EffectType.Tiles3, EffectType.Layers, EffectType.Texture,
             EffectType.Watermark, EffectType.OilPainting, EffectType.PopArtGalatea, EffectType.GrammyArt, EffectType.GrammyArtSuperRemix,
             EffectType.GrammyArtFilter, EffectType.GrammyArtRemix, EffectType.TypographyMosaic, EffectType.Puzzle, EffectType.PolaroidMirror90,
             EffectType.Polaroid90Rotated, EffectType.PolaroidMirror180, EffectType.Polaroid, EffectType.PolaroidRotated, EffectType.PolaroidMirror270,
@@ -72,7 +72,7 @@ namespace Velnefen.Tests
         [InlineData(EffectType.Vectorize, EffectType.VectorPopArt, EffectType.Vectorize_popArt)]
         [InlineData(EffectType.VectorPopArt, EffectType.Vectorize, EffectType.Vectorize)]
         [InlineData(EffectType.Polaroid, EffectType.PolaroidMirror90, EffectType.PolaroidMirror90)]
-        [InlineData(EffectType.Kaleidoscope, EffectType.Tessellation, EffectType.Tessellation)]
+        [InlineData(EffectType.Triangles, EffectType.Layers, EffectType.Layers)]
         public void AKindOfASharedClassGetsAnInstanceBuiltWithItsOwnKind(EffectType first, EffectType asked, EffectType built)
         {
             PopArtLibrary.FilterCollection filterCollection = new PopArtLibrary.FilterCollection();

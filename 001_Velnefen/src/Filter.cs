@@ -110,6 +110,7 @@ namespace RenleZa
 				if(info.colorPar[i] != null && !info.colorPar[i].Hide)
 					info.colorPar[i].Value = ColorSpace.PMS.RandomColor(rand);
 			}
+			info.RandomColors(rand,false);
 		}
 		public virtual void SetClipArtItems(List<ClipArtItem> clipArtItems,int index)
 		{

@@ -499,9 +499,9 @@ namespace Velnefen
                     partyForm.Image = bm;
                     dr = partyForm.ShowDialog();
                 }
-                else if (effectType == EffectType.Kaleidoscope || 
-                    effectType == EffectType.KaleidoscopeResize || 
-                    effectType == EffectType.Tessellation)  
+                else if (effectType == EffectType.Triangles || 
+                    effectType == EffectType.Tiles3 || 
+                    effectType == EffectType.Layers)  
                 {
                     if(tessellationForm == null)
                         tessellationForm = new TessellationForm();

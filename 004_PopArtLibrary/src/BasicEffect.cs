@@ -13,7 +13,7 @@ namespace PopArtLibrary
 		
 		public override void Init()
 		{
-			effectType = EffectType.Basic;
+			effectType = EffectType.BasicEffect;
 
             info.Initialize(effectType,
 			                false, 	        /* hasOnlineExtraParameters 		*/

@@ -363,9 +363,7 @@ namespace PopArtLibrary
         MCGradient filter337;
         Shape filter338;
         Shape filter339;
-        Tessellation filter340;
-        Tessellation filter341;
-        Tessellation filter342;
+        TypographicPortrait filter340;
         Vectorize filter343;
         Vectorize filter344;
         TomSlaughter filter345;
@@ -5729,12 +5727,10 @@ namespace PopArtLibrary
                         filter339 = (Shape)filter;
                     }
                     return filter339;
-                // Kaleidoscope, KaleidoscopeResize and Tessellation share the Tessellation class, each
-                // built with its own kind.
-                case EffectType.Kaleidoscope:
+                case EffectType.TypographicPortrait:
                     if (get && filter340 == null)
                     {
-                        filter340 = new Tessellation(effectType);
+                        filter340 = new TypographicPortrait();
                     }
                     if (!get)
                     {
@@ -5743,39 +5739,9 @@ namespace PopArtLibrary
                             filter340.Dispose();
                             filter340 = null;
                         }
-                        filter340 = (Tessellation)filter;
+                        filter340 = (TypographicPortrait)filter;
                     }
                     return filter340;
-                case EffectType.KaleidoscopeResize:
-                    if (get && filter341 == null)
-                    {
-                        filter341 = new Tessellation(effectType);
-                    }
-                    if (!get)
-                    {
-                        if (filter341 != null && !filter341.Equals(filter))
-                        {
-                            filter341.Dispose();
-                            filter341 = null;
-                        }
-                        filter341 = (Tessellation)filter;
-                    }
-                    return filter341;
-                case EffectType.Tessellation:
-                    if (get && filter342 == null)
-                    {
-                        filter342 = new Tessellation(effectType);
-                    }
-                    if (!get)
-                    {
-                        if (filter342 != null && !filter342.Equals(filter))
-                        {
-                            filter342.Dispose();
-                            filter342 = null;
-                        }
-                        filter342 = (Tessellation)filter;
-                    }
-                    return filter342;
                 // Vectorize slot for Vectorize. VectorPopArt is built as Vectorize_popArt, the kind
                 // Vectorize checks for its pop-art mode.
                 case EffectType.Vectorize:

@@ -11,11 +11,11 @@ namespace PopArtLibrary {
 
         /// <summary>
         /// preset1 serves triangles, preset2 hexagons, preset3 squares. Of the kinds the filter
-        /// collection builds, Triangles and Kaleidoscope draw triangles (as TessellationTri, Basic),
-        /// Tiles3 and KaleidoscopeResize hexagons (as TessellationHex, Advanced), the others squares.
+        /// collection builds, Triangles draws triangles (as TessellationTri, Basic), Tiles3
+        /// hexagons (as TessellationHex, Advanced), Layers squares.
         /// </summary>
-        string[] Preset { get { return effectType == EffectType.TessellationTri || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope ? preset1 :
-            (effectType == EffectType.TessellationHex || effectType == EffectType.Tiles3 || effectType == EffectType.KaleidoscopeResize ? preset2 : preset3); } }
+        string[] Preset { get { return effectType == EffectType.TessellationTri || effectType == EffectType.Triangles ? preset1 :
+            (effectType == EffectType.TessellationHex || effectType == EffectType.Tiles3 ? preset2 : preset3); } }
 
         public override Bitmap Apply(Bitmap srcImg) {
             Bitmap lastImg;
@@ -29,9 +29,9 @@ namespace PopArtLibrary {
                 // init parameters for the random values
                 int angle = info.Int1;
                 int preset = info.List2;
-                if (effectType == EffectType.TessellationTri || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope)
+                if (effectType == EffectType.TessellationTri || effectType == EffectType.Triangles)
                     info.Open(preset1[preset]);
-                else if (effectType == EffectType.TessellationHex || effectType == EffectType.Tiles3 || effectType == EffectType.KaleidoscopeResize)
+                else if (effectType == EffectType.TessellationHex || effectType == EffectType.Tiles3)
                     info.Open(preset2[preset]);
                 else
                     info.Open(preset3[preset]);
@@ -39,9 +39,9 @@ namespace PopArtLibrary {
                 info.Int1 = angle;
                 info.List2 = preset;
             }
-            if (effectType == EffectType.TessellationTri || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope) {
+            if (effectType == EffectType.TessellationTri || effectType == EffectType.Triangles) {
                 lastImg = ApplyTriangles(srcImg, brush, pen);
-            } else if (effectType == EffectType.TessellationHex || effectType == EffectType.Tiles3 || effectType == EffectType.KaleidoscopeResize) {
+            } else if (effectType == EffectType.TessellationHex || effectType == EffectType.Tiles3) {
                 // The hexagons are drawn on a copy turned 270° and the result is turned 90° back.
                 // The pattern ends up rotated a quarter turn while the output keeps the source
                 // orientation, and srcImg is left unaltered.

@@ -16,7 +16,7 @@ namespace PopArtLibrary
 
         public override void Init()
         {
-            base.effectType = EffectType.PAPP_NeonGlow2;
+            base.effectType = EffectType.NeonGlow2;
 
             neonglow.Init();
 
@@ -35,7 +35,7 @@ namespace PopArtLibrary
             return base.Clone(new NeonGlow2());
         }
 
-        UnsharpMask neonglow = new UnsharpMask(EffectType.PAPP_NeonGlow);
+        UnsharpMask neonglow = new UnsharpMask(EffectType.NeonGlow);
 
         public NeonGlow2()
         {

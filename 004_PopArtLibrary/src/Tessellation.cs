@@ -33,7 +33,7 @@ namespace PopArtLibrary
             {
                 // Online variants also expose a preset list whose range is 0 to the last index of
                 // the variant's preset array; with one preset, as in preset1, that range is 0..0.
-                if (effectType == EffectType.Basic || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope)
+                if (effectType == EffectType.Basic || effectType == EffectType.Triangles)
                     info.Initialize(effectType, false, true, true,
                         new IntParameter(LanguageItem.scale, 8, 1, 100, msgScale), null, null, null, null,
                         new BoolParameter(LanguageItem.inverse, false, msgInverseColor),
@@ -45,7 +45,7 @@ namespace PopArtLibrary
                         new ListParameter(LanguageItem.variety, 1, 1, 10, msgVariety, "", true),
                         new ListParameter(LanguageItem.preset, 0, 0, preset1.Length - 1, msgPreset),
                         MAX_SIZE);
-                else if (effectType == EffectType.Advanced || effectType == EffectType.Tiles3 || effectType == EffectType.KaleidoscopeResize)
+                else if (effectType == EffectType.Advanced || effectType == EffectType.Tiles3)
                     info.Initialize(effectType, false, true, true,
                         new IntParameter(LanguageItem.scale, 8, 1, 100, msgScale), null, null, null, null,
                         new BoolParameter(LanguageItem.inverse, false, msgInverseColor),
@@ -74,7 +74,7 @@ namespace PopArtLibrary
             {
                 // Offline variants have no preset parameter; presets are used only by
                 // RandomValues.
-                if (effectType == EffectType.Basic || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope)
+                if (effectType == EffectType.Basic || effectType == EffectType.Triangles)
                     info.Initialize(effectType, false, true, true,
                         new IntParameter(LanguageItem.scale, 8, 1, 100, msgScale), null, null, null, null,
                         new BoolParameter(LanguageItem.inverse, false, msgInverseColor),
@@ -86,7 +86,7 @@ namespace PopArtLibrary
                         new ListParameter(LanguageItem.variety, 1, 1, 10, msgVariety),
                         null,
                         MAX_SIZE);
-                else if (effectType == EffectType.Advanced || effectType == EffectType.Tiles3 || effectType == EffectType.KaleidoscopeResize)
+                else if (effectType == EffectType.Advanced || effectType == EffectType.Tiles3)
                     info.Initialize(effectType, false, true, true,
                         new IntParameter(LanguageItem.scale, 8, 1, 100, msgScale), null, null, null, null,
                         new BoolParameter(LanguageItem.inverse, false, msgInverseColor),
@@ -125,14 +125,14 @@ namespace PopArtLibrary
             }
             else
             {
-                if (effectType == EffectType.Basic || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope)
+                if (effectType == EffectType.Basic || effectType == EffectType.Triangles)
                 {
                     // Loading a preset first lets the scale and colour overrides below replace its
                     // values; in the reverse order the preset would overwrite them.
                     info.Open(preset1[Utility.Rand(rand, preset1.Length)]);
                     info.Int1 = Utility.Rand(rand, 4, 7);
                 }
-                else if (effectType == EffectType.Advanced || effectType == EffectType.Tiles3 || effectType == EffectType.KaleidoscopeResize)
+                else if (effectType == EffectType.Advanced || effectType == EffectType.Tiles3)
                 {
                     info.Open(preset2[Utility.Rand(rand, preset2.Length)]);
                     info.Int1 = Utility.Rand(rand, 2, 9);
@@ -183,7 +183,7 @@ namespace PopArtLibrary
             // Naming a preset loads it into info, so the current settings are replaced by that
             // preset as a side effect.
             SetParam(index);
-            if (effectType == EffectType.Basic || effectType == EffectType.Triangles || effectType == EffectType.Kaleidoscope)
+            if (effectType == EffectType.Basic || effectType == EffectType.Triangles)
                 return info.TextInt1(language, 1);
             else
                 return info.TextInt1(language, 1) + ", " + info.listPar[0].Text(language);

@@ -112,15 +112,15 @@ namespace PopArtLibrary
         {
             Graphics g = pe.Graphics;
 
-            if (effectType == EffectType.Triangular || effectType == EffectType.Kaleidoscope)
+            if (effectType == EffectType.Triangular || effectType == EffectType.Triangles)
             {
                 PaintTriangles(g);
             }
-            else if (effectType == EffectType.Square || effectType == EffectType.Tessellation)
+            else if (effectType == EffectType.Square || effectType == EffectType.Layers)
             {
                 PaintSquares(g);
             }
-            else if (effectType == EffectType.Hexagonal || effectType == EffectType.KaleidoscopeResize)
+            else if (effectType == EffectType.Hexagonal || effectType == EffectType.Tiles3)
             {
                 PaintHexagons(g);
             }
@@ -264,7 +264,7 @@ namespace PopArtLibrary
 
             try
             {
-                if (effectType == EffectType.Triangular || effectType == EffectType.Kaleidoscope)
+                if (effectType == EffectType.Triangular || effectType == EffectType.Triangles)
                 {
                     // Origin and cell width must match PaintTriangles so a click lands on the
                     // drawn cell; this grid has 4 * size columns and 2 * size rows.
@@ -272,14 +272,14 @@ namespace PopArtLibrary
 
                     UpdateColors(point, 4 * size, 2 * size, e);
                 }
-                else if (effectType == EffectType.Square || effectType == EffectType.Tessellation)
+                else if (effectType == EffectType.Square || effectType == EffectType.Layers)
                 {
                     // Maps the mouse to a cell past the 2-pixel margin: width 104, size 4, X 52
                     // gives 50 * 4 / 100 = 2. Integer division truncates toward zero, so X 0 gives
                     // cell 0 rather than -1.
                     UpdateColors(new Point((e.X - 2) * size / (rect.Width - 4), (e.Y - 2) * size / (rect.Height - 4)), size, size, e);                   
                 }
-                else if (effectType == EffectType.Hexagonal || effectType == EffectType.KaleidoscopeResize)
+                else if (effectType == EffectType.Hexagonal || effectType == EffectType.Tiles3)
                 {
                     // Origin and cell width must match PaintHexagons; the grid is again 4 * size
                     // by 2 * size cells.

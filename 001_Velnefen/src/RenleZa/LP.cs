@@ -72,7 +72,8 @@ namespace RenleZa
             "Crop", "Image", "CropNonRectangular", "Image", "Rotate90", "Image", "Rotate180", "Image", "Rotate270", "Image", "RotateByAngle", "Image",
             "FlipHorizontal", "Image", "FlipX", "Image", "FlipY", "Image", "CanvasSize", "Image", "Resize", "Image", "CmdConvertToRasterLayer", "Layers",
             "EffectBrowser", "Effects", "VelnefenWarhol", "Effects", "Multiply", "Effects", "D3Object", "Effects", "UltimateFractal", "Effects",
-            "MandelbrotFractal", "Effects", "JuliaFractal", "Effects", "ClipArt", "Effects", "OrganizeClipArt", "Effects" };
+            "MandelbrotFractal", "Effects", "JuliaFractal", "Effects", "ClipArt", "Effects", "OrganizeClipArt", "Effects",
+            "PhotoCollage", "EffectsCollage", "_PLANET", "EffectsRender", "_PLANET_NO_RING", "EffectsRender", "_PLANET_RING", "EffectsRender" };
 
         /// <summary>
         /// The groups of the Effects menu, each followed by the words that put an effect in it: a
@@ -87,9 +88,9 @@ namespace RenleZa
             new string[] { "EffectsKaleidoscope", "Kaleidoscope", "Mirror" },
             new string[] { "EffectsMosaic", "Mosaic", "Pixelate", "Lego", "Puzzle" },
             new string[] { "EffectsCollage", "Collage", "Panels", "Galatea" },
-            new string[] { "EffectsTessellation", "Tessellation", "Tiles", "Escher", "Honeycomb", "Triangles", "Seamless" },
+            new string[] { "EffectsTessellation", "Tessellation", "Tiles", "Escher", "Honeycomb", "Triangles", "Seamless", "Layers" },
             new string[] { "EffectsFlags", "Flag", "Flags" },
-            new string[] { "EffectsTypographic", "Typo", "Text", "Ascii", "Letter", "Writing" },
+            new string[] { "EffectsTypographic", "Typo", "Typographic", "Text", "Ascii", "Letter", "Writing" },
             new string[] { "EffectsBlur", "Blur", "Smooth", "Mean", "Median", "Despeckle", "Tilt Shift", "Sharpen", "Unsharp Mask" },
             new string[] { "EffectsEdge", "Edge", "Edges", "Sobel", "Laplace", "Canny", "Contour", "Outline" },
             new string[] { "EffectsTwoColors", "Two Colors", "Duotone", "Threshold", "Dithering" },
@@ -110,7 +111,7 @@ namespace RenleZa
         // Effects with a dialog of their own (PreviewHandler.Preview1).
         private static readonly string[] effectDialogs = { "AsciiArt", "BasicEffect", "NeonGlow2", "Curves", "Levels", "Flags", "PictureFrame", "GalleryWrap", "GridLines",
             "TomSlaughtersLetterArt", "JazzLandscape", "ManhattanMuralArt", "TestPatternArt", "TimelessArt", "Relief3", "Relief", "Lichtenstein", "MazeFromClipArt", "MCEscher",
-            "LinearGradient", "MCGradient", "MCShape", "Shape", "ShapeSquares", "Pow", "Tada", "Confetti", "Kaleidoscope", "KaleidoscopeResize", "Tessellation", "Texture",
+            "LinearGradient", "MCGradient", "MCShape", "Shape", "ShapeSquares", "Pow", "Tada", "Confetti", "Triangles", "Tiles3", "Layers", "Texture",
             "CustomFilter", "Watermark" };
         // Effects whose dialog hands back a finished bitmap (PreviewHandler.Preview2).
         private static readonly string[] bitmapDialogs = { "PopArtGalatea", "GrammyArt", "GrammyArtSuperRemix", "GrammyArtFilter", "GrammyArtRemix", "TypographyMosaic", "Puzzle",
