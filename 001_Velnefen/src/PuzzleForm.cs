@@ -1000,11 +1000,11 @@ namespace Velnefen
 				this.filter.info.Bool6 = this.chkGrayscale.Checked;
 				this.filter.info.Bool7 = this.chkWikipedia.Checked;
 				this.filter.info.List1 = this.cmbPuzzleStyle.SelectedIndex;
-				// The layer export stays disabled in collage mode and whenever the logo option is
-				// on. This is re-evaluated on every render, because the logo checkbox can change
-				// between renders.
-				this.btnOKExportAsLayers.Enabled = (!ToolTipForm.staticVariables.isCollage && !this.filter.info.Bool7);
 				this.dstImg = this.filter.Apply(this.orgImg);
+				// The layer export stays disabled in collage mode and whenever the render leaves no
+				// loose piece to export (the logo option, no removed or no scattered pieces). This
+				// is re-evaluated on every render, because the options can change between renders.
+				this.btnOKExportAsLayers.Enabled = (!ToolTipForm.staticVariables.isCollage && this.filter.GetLayerInfo(this.language).Count > 0);
 			}
 			catch
 			{

@@ -993,6 +993,13 @@ namespace PopArtLibrary
                         g = Graphics.FromImage(shadowBM);
                         g.SmoothingMode = SmoothingMode.AntiAlias;
                     }
+                    else
+                    {
+                        // Without shadows the pieces go straight onto the board, which is kept
+                        // first as the background the scatter layers are composed over.
+                        Utility.DisposeImage(ref bgImg);
+                        bgImg = (Bitmap)destBM.Clone();
+                    }
                     // n is scatterCount percent of the removed count, times 1.5. With 10×8 cells
                     // and 10% removed that is 8 holes; 50% of those gives 4, and ×1.5 gives 6.
                     // Removed cells are taken in column order until n is reached.
@@ -1006,7 +1013,7 @@ namespace PopArtLibrary
                         {
                             if (removedPieces[i, j] && count < n)
                             {
-                                DrawPiece(shadowBM, true, false, false, g, pieceCountX, pieceCountY, i, j, pieceSize, brush, brush3);
+                                DrawPiece(shadowBM ?? destBM, true, false, false, g, pieceCountX, pieceCountY, i, j, pieceSize, brush, brush3);
                                 count++;
                             }
                         }

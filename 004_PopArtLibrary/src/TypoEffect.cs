@@ -138,9 +138,11 @@ namespace PopArtLibrary {
             }
         }
         float w = 0;
+        // The text, font, line count, outline colour and image size the cached layers were drawn with.
+        string cacheKey = null;
         /// <summary>
-        /// The cached layers are rebuilt only when one of them is missing, so this must run after
-        /// text, font, line count or image size change.
+        /// The cached layers are rebuilt only when one of them is missing; Apply runs this when
+        /// the text, font, line count, outline colour or image size differ from the cache's.
         /// </summary>
         public void DeleteCache() {
             Utility.DisposeImage( ref blurImg );
@@ -152,6 +154,11 @@ namespace PopArtLibrary {
             int height = srcImg.Height;
             int lines = info.Int1;
             string text = info.String1;
+            string key = text + "|" + info.FamilyName + "|" + lines + "|" + info.Color1.ToArgb() + "|" + width + "x" + height;
+            if ( key != cacheKey ) {
+                DeleteCache();
+                cacheKey = key;
+            }
             Bitmap srcGray = ( new Grayscale( info.Int2 ) ).Apply( srcImg );
             ( new GammaCorrection( 140 ) ).Apply( ref srcGray );
             #region Cache
