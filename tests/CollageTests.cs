@@ -42,8 +42,8 @@ namespace Velnefen.Tests
                 Assert.False(form.IsCollage);
                 Bitmap bm = form.doc.lm.RasterImage;
                 Assert.Equal(new Size(200, 200), bm.Size);
-                Assert.Equal(Color.Cyan.ToArgb(), bm.GetPixel(10, 10).ToArgb());
-                Assert.Equal(Color.Blue.ToArgb(), bm.GetPixel(190, 190).ToArgb());
+                Assert.Equal(Color.Yellow.ToArgb(), bm.GetPixel(10, 10).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bm.GetPixel(190, 190).ToArgb());
             }
         }
     }

@@ -1332,15 +1332,16 @@ namespace Velnefen
         }
 
         /// <summary>
-        /// The flat image of every open document, for the Warhol dialog.
+        /// The flat image of every open document, for the Warhol dialog, in the order of WarholDocs.
         /// </summary>
         public Bitmap[] images
         {
             get
             {
-                Bitmap[] bms = new Bitmap[docs.Count];
-                for (int i = 0; i < docs.Count; i++)
-                    bms[i] = docs[i].lm.GetFlatImage();
+                List<Document> list = WarholDocs();
+                Bitmap[] bms = new Bitmap[list.Count];
+                for (int i = 0; i < list.Count; i++)
+                    bms[i] = list[i].lm.GetFlatImage();
                 return bms;
             }
         }
@@ -1349,19 +1350,35 @@ namespace Velnefen
         {
             get
             {
-                string[] names = new string[docs.Count];
-                for (int i = 0; i < docs.Count; i++)
-                    names[i] = DocName(docs[i]);
+                List<Document> list = WarholDocs();
+                string[] names = new string[list.Count];
+                for (int i = 0; i < list.Count; i++)
+                    names[i] = DocName(list[i]);
                 return names;
             }
         }
 
         public BasicWarhol[] GetBasicWarhol(int filter)
         {
-            BasicWarhol[] basicWarhol = new BasicWarhol[docs.Count];
-            for (int i = 0; i < docs.Count; i++)
-                basicWarhol[i] = docs[i].GetBasicWarhol(filter);
+            List<Document> list = WarholDocs();
+            BasicWarhol[] basicWarhol = new BasicWarhol[list.Count];
+            for (int i = 0; i < list.Count; i++)
+                basicWarhol[i] = list[i].GetBasicWarhol(filter);
             return basicWarhol;
+        }
+
+        /// <summary>
+        /// The open documents as the Warhol dialog reads them: the current one first (its
+        /// picture), then the others from the last opened to the first, so that a picture opened
+        /// from the dialog comes first and the one before it second.
+        /// </summary>
+        private List<Document> WarholDocs()
+        {
+            List<Document> list = new List<Document>(docs);
+            list.Reverse();
+            if (list.Remove(doc))
+                list.Insert(0, doc);
+            return list;
         }
 
         private string DocName(Document d)
