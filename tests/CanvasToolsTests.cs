@@ -16,7 +16,7 @@ namespace Velnefen.Tests
     [Collection("FormMain")]
     public class CanvasToolsTests
     {
-        static FormMain Open()
+        internal static FormMain Open()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
             using (Bitmap bm = new Bitmap(100, 100, PixelFormat.Format32bppArgb))
@@ -31,7 +31,7 @@ namespace Velnefen.Tests
             return form;
         }
 
-        static void Raise(Control control, string name, EventArgs e)
+        internal static void Raise(Control control, string name, EventArgs e)
         {
             typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
         }
@@ -39,7 +39,7 @@ namespace Velnefen.Tests
         /// <summary>
         /// Selects the tool and drags it across the image from x1, y1 to x2, y2 (image pixels).
         /// </summary>
-        static void Drag(FormMain form, EffectType tool, int x1, int y1, int x2, int y2)
+        internal static void Drag(FormMain form, EffectType tool, int x1, int y1, int x2, int y2)
         {
             form.Command(tool);
             Point origin = form.picMain.VirtualLocation;

@@ -36,7 +36,7 @@ namespace Velnefen.Tests
             return bm;
         }
 
-        private static T Find<T>(Control root, System.Predicate<T> match) where T : Control
+        internal static T Find<T>(Control root, System.Predicate<T> match) where T : Control
         {
             foreach (Control c in root.Controls)
             {

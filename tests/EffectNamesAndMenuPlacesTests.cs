@@ -45,18 +45,6 @@ namespace Velnefen.Tests
             return bm;
         }
 
-        static T Find<T>(Control root, Predicate<T> match) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                T t = c as T;
-                if (t != null && match(t)) return t;
-                t = Find<T>(c, match);
-                if (t != null) return t;
-            }
-            return null;
-        }
-
         /// <summary>
         /// Runs the command; once a dialog of type T is up, act is run on it (once).
         /// </summary>
@@ -182,7 +170,7 @@ namespace Velnefen.Tests
                 Run<PuzzleForm>(form, EffectType.Puzzle, delegate(PuzzleForm d)
                 {
                     pieces = d.Filter.GetLayerInfo(0).Count;
-                    Find<Button>(d, b => b.DialogResult == DialogResult.Yes).PerformClick();
+                    EffectDialogTests.Find<Button>(d, b => b.DialogResult == DialogResult.Yes).PerformClick();
                 });
                 Assert.True(pieces > 0);
                 Assert.Equal(layers + pieces, form.doc.lm.nodeCount);
@@ -200,7 +188,7 @@ namespace Velnefen.Tests
                 form.Filter = filter;
                 form.Image = Picture(200, 150);
                 typeof(PuzzleForm).GetMethod("RefreshFilter", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(bool) }, null).Invoke(form, new object[] { false });
-                Assert.False(Find<Button>(form, b => b.DialogResult == DialogResult.Yes).Enabled);
+                Assert.False(EffectDialogTests.Find<Button>(form, b => b.DialogResult == DialogResult.Yes).Enabled);
             }
         }
 

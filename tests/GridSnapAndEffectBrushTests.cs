@@ -17,21 +17,6 @@ namespace Velnefen.Tests
     [Collection("FormMain")]
     public class GridSnapAndEffectBrushTests
     {
-        static FormMain Open()
-        {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            using (Bitmap bm = new Bitmap(100, 100, PixelFormat.Format32bppArgb))
-            {
-                using (Graphics g = Graphics.FromImage(bm))
-                    g.Clear(Color.White);
-                bm.Save(file, ImageFormat.Png);
-            }
-            FormMain form = new FormMain(new string[0]);
-            form.OpenFile(file);
-            form.Command(EffectType.ViewActualSize);
-            return form;
-        }
-
         static void Raise(FormMain form, string name, int x, int y)
         {
             Point origin = form.picMain.VirtualLocation;
@@ -58,7 +43,7 @@ namespace Velnefen.Tests
         [Fact]
         public void WithSnapToGridARectangleSelectionRunsFromGridPointToGridPoint()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 form.Command(EffectType.ViewSnapToGrid);
                 form.Command(EffectType.SelectionRectangle);
@@ -70,7 +55,7 @@ namespace Velnefen.Tests
         [Fact]
         public void AnEffectPickedForTheEffectBrushIsPaintedEvenlyAlongTheStrokeOnly()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 form.Command(EffectType.Effectbrush);
                 form.Command(EffectType.Invert);
@@ -91,7 +76,7 @@ namespace Velnefen.Tests
         [Fact]
         public void TheMagicPenStampsAlongTheStrokeOnly()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 ClipArtPen pen = new ClipArtPen(EffectType.MAGIC_PEN, form.clipArtItems);
                 pen.ClipArt = pen.RandomColor = pen.RandomShape = pen.RandomAngle = false;

@@ -23,43 +23,14 @@ namespace Velnefen.Tests
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
         }
 
-        static FormMain Open()
-        {
-            string file = TempFile(".png");
-            using (Bitmap bm = new Bitmap(100, 100, PixelFormat.Format32bppArgb))
-            {
-                using (Graphics g = Graphics.FromImage(bm))
-                    g.Clear(Color.White);
-                bm.Save(file, ImageFormat.Png);
-            }
-            FormMain form = new FormMain(new string[0]);
-            form.OpenFile(file);
-            form.Command(EffectType.ViewActualSize);
-            return form;
-        }
-
-        static void Raise(Control control, string name, EventArgs e)
-        {
-            typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-        }
-
-        static void Drag(FormMain form, EffectType tool, int x1, int y1, int x2, int y2)
-        {
-            form.Command(tool);
-            Point origin = form.picMain.VirtualLocation;
-            Raise(form.workspace, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, origin.X + x1, origin.Y + y1, 0));
-            Raise(form.workspace, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, origin.X + (x1 + x2) / 2, origin.Y + (y1 + y2) / 2, 0));
-            Raise(form.workspace, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, origin.X + x2, origin.Y + y2, 0));
-        }
-
         /// <summary>
         /// Draws a text frame over the top of the image and types text into it.
         /// </summary>
         static void TypeText(FormMain form, string text)
         {
-            Drag(form, EffectType.SelectionText, 0, 0, 100, 50);
+            CanvasToolsTests.Drag(form, EffectType.SelectionText, 0, 0, 100, 50);
             foreach (char c in text)
-                Raise(form.workspace, "OnKeyPress", new KeyPressEventArgs(c));
+                CanvasToolsTests.Raise(form.workspace, "OnKeyPress", new KeyPressEventArgs(c));
         }
 
         static FormatControl Format(FormMain form)
@@ -70,7 +41,7 @@ namespace Velnefen.Tests
         [Fact]
         public void ARedTextTypedAndSavedAtOnceIsInThePicture()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 TypeText(form, "WW");
                 Format(form).colorText.Color = Color.Red;
@@ -91,12 +62,12 @@ namespace Velnefen.Tests
         [Fact]
         public void TheBrushColourOfTheFormatTabStaysThePaintToolsColourOnTheBackground()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 TypeText(form, "A");
                 Format(form).colorBrush.Color = Color.Blue;
                 form.doc.LayerClick(-1);
-                Drag(form, EffectType.ToolsBrush, 10, 80, 90, 80);
+                CanvasToolsTests.Drag(form, EffectType.ToolsBrush, 10, 80, 90, 80);
                 Assert.Equal(Color.Blue.ToArgb(), form.doc.lm.RasterImage.GetPixel(50, 80).ToArgb());
             }
         }
@@ -104,7 +75,7 @@ namespace Velnefen.Tests
         [Fact]
         public void RandomPicksAnotherFontForTheText()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 TypeText(form, "A");
                 string font = form.doc.lm.layer.textTool.FamilyName;
@@ -117,7 +88,7 @@ namespace Velnefen.Tests
         [Fact]
         public void APasFileKeepsTheTextAndThePenOfALayer()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 TypeText(form, "Hi");
                 form.Command(EffectType.SelectionUnselect);
@@ -146,7 +117,7 @@ namespace Velnefen.Tests
         [Fact]
         public void APasFileKeepsTheTextArtOfALayer()
         {
-            using (FormMain form = Open())
+            using (FormMain form = CanvasToolsTests.Open())
             {
                 TypeText(form, "Hi");
                 form.Command(EffectType.SelectionUnselect);
