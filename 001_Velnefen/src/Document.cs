@@ -759,7 +759,7 @@ namespace Velnefen {
                         form.UpdateLayerContainer(true);
                         form.UnSelect(true, true, false);
                     } else if (scope == History.ActionScope.Layer) {
-                        form.UpdateLayerContainer(false);
+                        form.UpdateLayerContainer(true);
                         if (lm.nodeIndex == -1) {
                             form.UnSelect(true, false);
                         } else if (lm.GetNode(lm.nodeIndex).IsRaster) {
