@@ -882,6 +882,9 @@ namespace Velnefen {
                     }
                     // The whole of every layer changes size, whatever is selected.
                     lm.SetRasterNode(-1, Apply((RenleZa.Filter)filter, lm.bgLayer.rasterImg, lm.node, false, false, false, false));
+                    // The layers above the background keep their transparency: they take no fill colour.
+                    filter = filter.Clone();
+                    filter.GetFilterInfo().Color1 = Color.Transparent;
                     for (int count = 0; count < this.lm.nodeCount; count++) {
                         Layer toLayer = lm.GetLayer(count);
                         if (toLayer != null) {
