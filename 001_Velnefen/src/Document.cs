@@ -888,6 +888,9 @@ namespace Velnefen {
                             if (toLayer.IsRaster) {
                                 lm.SetRasterNode(count, Apply((RenleZa.Filter)filter, toLayer.rasterImg, lm.node, false, false, false, false));
                             } else if (vectorLayers) {
+                                // A copy is scaled, so the undo steps, which share the layer
+                                // table, keep the layer as it was.
+                                lm.SetNode(count, toLayer.Clone(this));
                                 if (toLayer.IsVector) {
                                     lm.GetNode(count).ScaleFilter(percent);
                                 } else if (toLayer.IsGroup) {

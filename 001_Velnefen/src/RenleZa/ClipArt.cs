@@ -67,6 +67,7 @@ namespace RenleZa
 			Color1 = clipArt.Color1;
 			Color2 = clipArt.Color2;
 			opacity = clipArt.opacity;
+			scale = clipArt.scale;
 			mcGradient1 = new MCGradient(clipArt.mcGradient1);
 			mcGradient2 = new MCGradient(clipArt.mcGradient2);
 		}
@@ -96,7 +97,7 @@ namespace RenleZa
 
 		public override void ScaleFilter(float aScale, int par1)
 		{
-			scale = aScale;
+			scale *= aScale / 100;
 		}
 
 		public override void ScaleBack()

@@ -82,6 +82,7 @@ namespace RenleZa
 			clipArtItems = shape.clipArtItems;
 			Open(shape.Save());
 			brushPen = new BrushPen(shape.brushPen);
+			scale = shape.scale;
 		}
 
 		public override IFilter Clone()
@@ -103,7 +104,7 @@ namespace RenleZa
 
 		public override void ScaleFilter(float aScale, int par1)
 		{
-			scale = aScale;
+			scale *= aScale / 100;
 		}
 
 		public override void ScaleBack()

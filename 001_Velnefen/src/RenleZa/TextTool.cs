@@ -61,7 +61,7 @@ namespace RenleZa
 			Outline = t.Outline; Border = t.Border; Background = t.Background; DropShadow = t.DropShadow; D3Effect = t.D3Effect;
 			Vertical = t.Vertical; FlipX = t.FlipX; FlipY = t.FlipY;
 			GlowEffect = t.GlowEffect; GlowColor = t.GlowColor; GlowSize = t.GlowSize;
-			WarpType = t.WarpType; WarpStrength = t.WarpStrength; opacity = t.opacity;
+			WarpType = t.WarpType; WarpStrength = t.WarpStrength; opacity = t.opacity; scale = t.scale;
 		}
 
 		public override IFilter Clone()
@@ -143,7 +143,7 @@ namespace RenleZa
 
 		public override void ScaleFilter(float aScale, int par1)
 		{
-			scale = aScale;
+			scale *= aScale / 100;
 		}
 
 		public override void ScaleBack()
