@@ -1,5 +1,7 @@
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.IO;
 using System.Windows.Forms;
 using RenleZa;
 using Xunit;
@@ -8,7 +10,7 @@ namespace Velnefen.Tests
 {
     /// <summary>
     /// Image > Resize with Resize Vector Layers ticked scales a text layer by the resize's
-    /// percentage, and one undo brings the layer back as it was.
+    /// percentage, one undo brings the layer back as it was, and a .pas file keeps the scale.
     /// </summary>
     [Collection("FormMain")]
     public class ResizeVectorLayersTests
@@ -42,6 +44,11 @@ namespace Velnefen.Tests
                 Assert.Equal(box, form.doc.lm.GetNode(0).selection0);
                 Assert.Equal(height, TextHeight(form.doc), 1f);
                 form.doc.Redo();
+                Assert.Equal(height / 2, TextHeight(form.doc), 1f);
+
+                string pas = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pas");
+                form.Save(pas);
+                form.OpenFile(pas);
                 Assert.Equal(height / 2, TextHeight(form.doc), 1f);
             }
         }

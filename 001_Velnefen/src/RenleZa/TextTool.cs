@@ -70,8 +70,8 @@ namespace RenleZa
 		}
 
 		/// <summary>
-		/// Writes (save) or reads the text with its font, size, style, alignment, effects and
-		/// colours.
+		/// Writes (save) or reads the text with its font, size, style, alignment, effects,
+		/// colours and the scale of a resize.
 		/// </summary>
 		public override void SetXML(bool save, XmlDocument xmlDoc, XmlElement xmlElement)
 		{
@@ -100,6 +100,7 @@ namespace RenleZa
 			XML.SetColor(save, xmlDoc, xmlElement, "ForeColor", ref ForeColor, Color.Black);
 			XML.SetColor(save, xmlDoc, xmlElement, "BackColor", ref BackColor, Color.White);
 			XML.SetInt(save, xmlDoc, xmlElement, "Angle", ref Angle, 0);
+			XML.SetFloat(save, xmlDoc, xmlElement, "Scale", ref scale, 1);
 		}
 
 		public int Opacity
