@@ -80,14 +80,18 @@ namespace Velnefen
 				}
 				Rectangle rect = new Rectangle(0, 0, srcImg.Width, srcImg.Height);
 				BitmapData dataO = srcImg.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+				try
+				{
 				byte* ptrO = (byte*)dataO.Scan0.ToPointer();
 				for (int j = 0; j < sz; j++) // row
 				{
-					if (sy + j < 0 || sy + j >= srcImg.Height) continue;
+					bool rowOut = sy + j < 0 || sy + j >= srcImg.Height;
+					if (rowOut && !useFactor) continue;
 					double acc2 = (j - a) * (j - a);
 					for (int i = 0; i < sz; i++) // colomn
 					{
-						if (sx + i < 0 || sx + i >= srcImg.Width) continue;
+						bool outside = rowOut || sx + i < 0 || sx + i >= srcImg.Width;
+						if (outside && !useFactor) continue;
 						byte* curO = ptrO + (sy + j) * dataO.Stride + (sx + i) * 4;
 						if (ellipse)
 						{
@@ -111,6 +115,7 @@ namespace Velnefen
 							}
 							// Blends the brush colour over the pixel by factor. Alpha moves toward
 							// 255 and gets +1, so repeated dabs always reach full opacity.
+							if (outside) continue;
 							double factor1 = 1 - factor;
 							*(curO + 2) = (byte)Math.Min(255, factor * foreColor.R + factor1 * *(curO + 2));
 							*(curO + 1) = (byte)Math.Min(255, factor * foreColor.G + factor1 * *(curO + 1));
@@ -132,6 +137,7 @@ namespace Velnefen
 								}
 								else factor = factors[i, j];
 							}
+							if (outside) continue;
 							double factor1 = 1 - factor;
 							*(curO + 2) = (byte)Math.Min(255, factor * foreColor.R + factor1 * *(curO + 2));
 							*(curO + 1) = (byte)Math.Min(255, factor * foreColor.G + factor1 * *(curO + 1));
@@ -140,8 +146,12 @@ namespace Velnefen
 						}
 					}
 				}
-				// Any exception before this point skips UnlockBits and leaves the bitmap locked.
-				srcImg.UnlockBits(dataO);
+				}
+				finally
+				{
+					// The bitmap is unlocked even when the pixel loop throws.
+					srcImg.UnlockBits(dataO);
+				}
 				return;
 			}
 			catch (Exception e)
