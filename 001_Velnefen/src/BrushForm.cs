@@ -433,17 +433,18 @@ namespace Velnefen
                         if (image != null)
                         {
                             frameBrush.Image = image;
-                            // Loading an image only sets frameBrush.Image. If image mode was not
-                            // already active, Int1 is left as it was, so the preview draws with
-                            // the previous mode.
+                            // Loading an image sets frameBrush.Image. If image mode was not
+                            // already active, Int1 is switched to image mode, so the preview
+                            // draws with the new image.
                             if (!chkImage.Checked)
                             {
                                 // updating keeps the check box handlers from changing Int1 while
                                 // the boxes are reticked. It is cleared after the inner try,
                                 // whether loading failed or not.
                                 updating = true;
+                                this.frameBrush.info.Int1 = 1;
                                 chkImage.Checked = true;
-                                chkColor.Checked = chkEffect.Checked = false;
+                                chkColor.Checked = chkEffect.Checked = chkTransparent.Checked = false;
                             }
                             RefreshFilter();
                         }
