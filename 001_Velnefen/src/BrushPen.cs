@@ -276,6 +276,11 @@ namespace RenleZa
 
         public void UpdateBrush(Rectangle rect)
         {
+            if (usePattern && shape!=null && imgPattern!=null && rect.Size!=bounds.Size)
+            {
+                imgPattern.Dispose();
+                imgPattern = null;
+            }
             bounds=rect;
             UpdateBrush();
         }
@@ -607,6 +612,11 @@ namespace RenleZa
                             if (sShape.Length!=0)
                             {
                                 this.shape = new Shape(EffectType.Shape, sShape);
+                                if (this.imgPattern!=null)
+                                {
+                                    this.imgPattern.Dispose();
+                                    this.imgPattern = null;
+                                }
                                 this.usePattern = true;
                             }
                         }
@@ -675,11 +685,11 @@ namespace RenleZa
                 {
                     UpdateSolidPen();
                     g.DrawLine(this.solidPen, point1, point2);
+                    g.DrawLine(pen, point1, point2);
                 }
     
-                g.DrawLine(pen, point1, point2);
-                // The pen stroke is drawn twice here whether or not the gap stroke ran. The other
-                // Draw methods draw the pen once inside the gap branch and once after it.
+                // Like the other Draw methods, the pen is drawn once inside the gap branch and
+                // once after it.
                 g.DrawLine(pen, point1, point2);
                 if(this.stitch)
                 {
