@@ -903,6 +903,7 @@ namespace Velnefen
 					this.chkRandomAngle.Checked = clipartPen.RandomAngle;
 					this.chkRandomSpacing.Checked = clipartPen.RandomSpacing;
 					this.chkRandomShape.Checked = clipartPen.RandomShape;
+					this.chkClipArt.Checked = clipartPen.ClipArt;
 					this.btnBorderColor.BackColor = clipartPen.BorderColor;
 					this.btnGapColor.BackColor = clipartPen.GapColor;
 					this.chkRandomBorderColor.Checked = clipartPen.RandomBorderColor;
