@@ -65,7 +65,7 @@ namespace Velnefen.Controls
 			}
 			arrow=MyImage.FromResource("Velnefen.Resources.Slider.arrow.png");
 		}
-		[DefaultValue(2)]
+		[DefaultValue(10)]
 		public int W
 		{
 			set
