@@ -1236,7 +1236,7 @@ namespace Velnefen.Controls
                     }
                     else
                     {
-                        cmbTextSize.SelectedIndex = 380 + (value - 2000) / 100;
+                        cmbTextSize.SelectedIndex = 379 + (value - 2000) / 100;
                     }
                 }
                 catch
