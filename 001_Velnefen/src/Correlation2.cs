@@ -124,7 +124,7 @@ namespace RenleZa
                     // relative to x. Columns left of 0 are skipped, not padded.
                     p = radius - x;
                     r = g = b = a = s = 0;
-                    k = x + radius;
+                    k = x + radius + 1;
                     if (k > width) {
                         k = width;
                     }
@@ -273,7 +273,7 @@ namespace RenleZa
                 {
                     p = radius - y;
                     r = g = b = a = s = 0;
-                    k = y + radius;
+                    k = y + radius + 1;
                     if (k > height) {
                         k = height;
                     }
