@@ -51,9 +51,9 @@ namespace RenleZa
             Twist twist = new Twist(info.Int2);
             int w = srcImg.Width;
             int h = srcImg.Height;
-            // Int1 is the tile count along the longer side. If it exceeds that side, wn is 0 and w
-            // / wn throws.
-            int wn = Math.Max(srcImg.Width, srcImg.Height) / info.Int1;
+            // Int1 is the tile count along the longer side. If it exceeds that side, wn is kept at
+            // 1.
+            int wn = Math.Max(1, Math.Max(srcImg.Width, srcImg.Height) / info.Int1);
             int wc = w / wn;
             int hc = h / wn;
 
