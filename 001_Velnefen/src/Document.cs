@@ -1922,7 +1922,7 @@ namespace Velnefen {
                         Utility.DisposeImage(ref srcImg1);
                         int width = srcImg.Width;
                         int height = srcImg.Height;
-                        BitmapData data1 = retValue.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                        BitmapData data1 = retValue.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                         BitmapData data2 = dstImg1.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
                         // Both bitmaps have the same width and 32bpp format, so the padding from
                         // data2's stride also fits data1.
