@@ -28,7 +28,7 @@ namespace RenleZa
 		
 		/// <summary>
 		/// Only this instance's SEP array is overwritten, because SEP is an instance field. The
-		/// static sep that Split uses is left as '|'.
+		/// static sep is left as '|'.
 		/// </summary>
 		public FilterIO(char seperator) {
 			SEP[0] = seperator;
@@ -36,11 +36,11 @@ namespace RenleZa
 		}
 		
 		/// <summary>
-		/// This always splits on the static '|' array, never on the separator passed to the
-		/// constructor. Text saved with another separator comes back here as one field.
+		/// This splits on this instance's SEP array, which holds the separator passed to the
+		/// constructor, or '|' if none was given.
 		/// </summary>
 		public String[] Split(String file) {
-			return file.Split(sep);
+			return file.Split(SEP);
 		}
 		
 		public String SaveInt1(int int1) {
