@@ -13,7 +13,7 @@ namespace Velnefen
             effectType = EffectType.GALLERYWRAP;
             HorizontalPixels = 360;
             VerticalPixels = 360;
-            GalleryWrapType = GalleryWrapType.REPEAT;
+            GalleryWrapType = GalleryWrapType.Duplicate;
             FillColor = Color.FromArgb(255, 255, 255);
         }
 
@@ -48,7 +48,7 @@ namespace Velnefen
         {
             // Sets both border sizes to the same value, 5..60 for the 12 presets.
             HorizontalPixels = verticalPixels = 5 + 5 * index;
-            GalleryWrapType = GalleryWrapType.REPEAT;
+            GalleryWrapType = GalleryWrapType.Duplicate;
         }
 
         public override String GetParamName(int language, int index)
@@ -106,14 +106,14 @@ namespace Velnefen
             Bitmap dstImg = null;
             // Where the original image lands inside the enlarged canvas.
             Rectangle r = new Rectangle(deltaX, deltaY, width, height);
-            if (galleryWrapType == GalleryWrapType.REPEAT || galleryWrapType == GalleryWrapType.FILL)
+            if (galleryWrapType == GalleryWrapType.Duplicate || galleryWrapType == GalleryWrapType.MirrorDuplicate)
             {
                 dstImg = MyImage.NewImage(srcImg, width + 2 * deltaX, height + 2 * deltaY, info.Color1);
                 MyImage.Clear(dstImg, r);
                 Graphics g = Graphics.FromImage(dstImg);
                 g.DrawImage(srcImg, r, 0, 0, width, height, GraphicsUnit.Pixel);
 
-                if (galleryWrapType == GalleryWrapType.REPEAT)
+                if (galleryWrapType == GalleryWrapType.Duplicate)
                 {
                     // Each side strip is flipped so pixels at the seam match their mirror, making
                     // the fold look continuous.
@@ -138,7 +138,7 @@ namespace Velnefen
                 g.Dispose();
                 g = null;
             }
-            else if (galleryWrapType == GalleryWrapType.TILE)
+            else if (galleryWrapType == GalleryWrapType.Stretch)
                 dstImg = new Resize(width + 2 * horizontalPixels, height + 2 * verticalPixels, InterpolationMode.Bicubic).Apply(srcImg);
             else
                 dstImg = (Bitmap)srcImg.Clone();
