@@ -29,10 +29,9 @@ namespace RenleZa {
 		  }
 		  int width = srcImg.Width;
 		  int height = srcImg.Height;
-		  Bitmap dstImg = (Bitmap)srcImg.Clone();
+		  Bitmap dstImg = MyImage.Clone(srcImg, PixelFormat.Format32bppArgb);
 		  BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);
-		  // The clone is still indexed, so locking it as 32bpp has GDI+ hand over a converted
-		  // buffer that is written back on UnlockBits.
+		  // The clone is already 32bpp ARGB, so locking it as 32bpp gives its own pixel buffer.
 		  BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 		  // Stride can contain row padding, so after each row the pointers skip whatever lies past
 		  // the pixel bytes.
