@@ -173,7 +173,7 @@ namespace RenleZa
 
         public override IFilter Clone()
         {
-            return new BrightnessCorrection();
+            return new BrightnessCorrection(this.AdjustValue);
         }
 
         public override void Open(string file)
