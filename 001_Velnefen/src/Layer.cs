@@ -443,6 +443,7 @@ namespace Velnefen
             if ((aLayer.Type == LayerType.Raster) && (aLayer.rasterImg != null))
             {
                 Init(document, aLayer, r, null);
+                Utility.DisposeImage(ref r);
             }
             else
             {
