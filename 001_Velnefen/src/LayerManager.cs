@@ -869,8 +869,8 @@ public class LayerManager {
             }
             else {
                 if (nodes[index].Name != name) {
-                    // This also renames the floating node, even when it is not editing this slot.
-                    nodes[index].Name = _node.Name = name;
+                    // The floating node is renamed only when it is editing this slot.
+                    nodes[index].Name = name;
                     layerChanged = true;
                     if (node.selected && nodeIndex == index) {
                         _node.Name = name;
@@ -2408,7 +2408,7 @@ public class LayerManager {
                     if (nodes[i].IsVector && nodes[i].InGroup == nodeIndex) {
                         if ((nodes[i].showText && aLayer.textTool != null) || (nodes[i].showBackground && (aLayer.clipArt1 != null || aLayer.clipArt2 != null))) {
                             if (horizontal) {
-                                nodes[i].UpdateSelection(false, node.selection0.X + node.selection0.Right - nodes[i].selection0.Right, node.selection0.Y);
+                                nodes[i].UpdateSelection(false, node.selection0.X + node.selection0.Right - nodes[i].selection0.Right, nodes[i].selection0.Y);
                                 if (nodes[i].showText && aLayer.textTool != null) {
                                     aLayer.textTool.FlipX = !aLayer.textTool.FlipX;
                                 }
@@ -2475,11 +2475,11 @@ public class LayerManager {
                 for (int i = 0; i < nodeIndex; ++i) {
                     if (nodes[i].IsVector && nodes[i].InGroup == nodeIndex && nodes[i].IsPolygon()) {
                         if (horizontal) {
-                            nodes[i].UpdateSelection(false, node.selection0.X + node.selection0.Right - nodes[i].selection0.Right, node.selection0.Y);
+                            nodes[i].UpdateSelection(false, node.selection0.X + node.selection0.Right - nodes[i].selection0.Right, nodes[i].selection0.Y);
                             nodes[i].polygon.FlipX();
                         }
                         else {
-                            nodes[i].UpdateSelection(false, node.selection0.X, node.selection0.Y + node.selection0.Bottom - nodes[i].selection0.Bottom);
+                            nodes[i].UpdateSelection(false, nodes[i].selection0.X, node.selection0.Y + node.selection0.Bottom - nodes[i].selection0.Bottom);
                             nodes[i].polygon.FlipY();
                         }
                     }
