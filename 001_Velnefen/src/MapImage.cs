@@ -342,7 +342,7 @@ namespace Velnefen
 						double t = Math.Atan2((double)yy, (double)xx);
 						double	x3	= r + radian2 * Math.Cos(t) - minX;
 						double	y3	= r + radian2 * Math.Sin(t) - minY;
-						ClampBilinear(oldWidth, oldHeight, x3, y3, p, s, srcData.Stride);
+						ClampBilinear(srcWidth, srcHeight, x3, y3, p, s, srcData.Stride);
 						// In the outermost one pixel ring, alpha is scaled by the fractional part
 						// of the distance. This gives the disc an antialiased edge.
 						if (r2 >= rr2)
