@@ -52,6 +52,7 @@ namespace RenleZa
             }
             grp.Dispose();
             grp = null;
+            srcImg2.Dispose();
             return dstImg;
         }
 
