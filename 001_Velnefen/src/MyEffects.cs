@@ -397,7 +397,7 @@ namespace Velnefen
                     float y = k * d - slant;
                     // Point spacing is Int4: a 500 px diagonal with Int4 = 100 gives 6 points,
                     // alternating +slant and -slant.
-                    PointF[] pts = new PointF[(int)(diagonal_length / info.Int4 + 1)];
+                    PointF[] pts = new PointF[Math.Max(2, (int)(diagonal_length / info.Int4 + 1))];
                     for (int m = 0; m < pts.Length; m++)
                     {
                         pts[m] = new PointF((m * diagonal_length) / (pts.Length - 1), y + (m % 2 == 0 ? slant : -slant));
