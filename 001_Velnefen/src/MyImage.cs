@@ -101,11 +101,12 @@ namespace RenleZa
 				
 				// https://msdn.microsoft.com/en-us/library/system.drawing.imaging.colorpalette.aspx
 				ColorPalette cp = bmp.Palette;
-				for (int i=0; i<256; i++)
+				isGrayscale = cp.Entries.Length >= 256;
+				for (int i=0; isGrayscale && i<256; i++)
 				{
 					Color c = cp.Entries[i];
 					// Only an exact ramp (entry i equals i,i,i) counts as grayscale. Alpha is not
-					// checked, and 256 entries are assumed.
+					// checked, and a palette with fewer than 256 entries does not count.
 					if (c.R != i || c.G != i || c.B != i)
 					{
 						isGrayscale = false;
@@ -828,7 +829,7 @@ namespace RenleZa
 			// gets the full image rectangle.
 			if(maxX>minX && maxY>minY)
 			{
-				return new Rectangle(minX,minY,maxX-minX,maxY-minY);
+				return new Rectangle(minX,minY,maxX-minX+1,maxY-minY+1);
 			}
 			return rect;
 		}
