@@ -171,6 +171,11 @@ namespace RenleZa
 		
 		public void UpdateBrush(Rectangle rect)
 		{
+			if (usePattern && (shape != null) && (imgPattern != null) && (rect.Size != bounds.Size))
+			{
+				imgPattern.Dispose();
+				imgPattern = null;
+			}
 			bounds = rect;
 			UpdateBrush();
 		}
@@ -333,6 +338,11 @@ namespace RenleZa
 							if (str.Length > 0)
 							{			
 								shape = new Shape(EffectType.Shape, str);
+								if (imgPattern != null)
+								{
+									imgPattern.Dispose();
+									imgPattern = null;
+								}
 								usePattern = true;
 							}
 						}
