@@ -155,8 +155,8 @@ public class NeonGlow2 : Filter {
         // maxImageSize caps the total output pixel count; 0 disables the cap. Example: cap
         // 1,000,000, 2x2 grid, 1000x1000 source gives 4,000,000, rate = sqrt(0.25) = 0.5, so each
         // tile is 500x500 and the output 1000x1000.
-        if (maxImageSize!=0 && w*invertedImg.Width*h*invertedImg.Height>maxImageSize) {
-            double rate = (float)Math.Sqrt((double)maxImageSize / (w*invertedImg.Width*h*invertedImg.Height));
+        if (maxImageSize!=0 && (long)w*invertedImg.Width*h*invertedImg.Height>maxImageSize) {
+            double rate = (float)Math.Sqrt((double)maxImageSize / ((double)w*invertedImg.Width*h*invertedImg.Height));
             Resize resizeFilter = new Resize((int)(rate*invertedImg.Width), (int)(rate*invertedImg.Height), InterpolationMode.Bilinear);
             resultImg = resizeFilter.Apply(invertedImg);
             bFree2 = true;
