@@ -11,7 +11,7 @@ namespace RenleZa
 
         public override IFilter Clone()
         {
-            return new OrderedDithering();
+            return new OrderedDithering((byte[,])matrix.Clone());
         }
 
         public override void Open(string file) { }
