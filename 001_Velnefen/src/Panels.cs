@@ -174,8 +174,8 @@ namespace Velnefen
 			for(int i=0; i<m; i++)
 				for(int j=0; j<n; j++)
 				{
-					int width = j == n-1 ? srcImg.Width - j * x1 : x1;
-					int height = i == m-1 ? srcImg.Height - i * y1 : y1;
+					int width = j == n-1 ? srcImg.Width - j * x1 : Math.Min(x1, srcImg.Width - j * x1);
+					int height = i == m-1 ? srcImg.Height - i * y1 : Math.Min(y1, srcImg.Height - i * y1);
 					// On very small images the remainder can be zero or negative, e.g. width 5
 					// with n=4 gives x1=2 and a last width of -1. Such tiles are skipped.
 					if(width <= 0 || height <= 0)
