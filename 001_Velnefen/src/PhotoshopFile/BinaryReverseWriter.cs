@@ -36,7 +36,10 @@ namespace PhotoshopFile
             this.Write((byte)(characterData.Length));
             // Length byte plus data is padded to an even total: "ab" gives 1+2 = 3 bytes and one
             // zero byte, while "abc" gives 4 bytes and no padding.
-            this.Write(characterData);
+            // One byte per character, as the length byte counts them: Latin-1, as a reader takes
+            // it, and '?' for a character beyond it.
+            for (int i = 0; i < characterData.Length; i++)
+                this.Write((byte)(characterData[i] < 256 ? characterData[i] : '?'));
 
             // 패딩을 해줌. 
 
