@@ -190,9 +190,8 @@ namespace RenleZa
 						g.FillRectangle(sb, ibw*blockSize, ibh*blockSize, blockSize, blockSize);		
 						if (info.Bool1)
 						{
-							// Sampled at a block corner, which always lies inside the image
-							// because the block count is rounded up.
-							pen.Color = srcImg.GetPixel((blockWidth-1-ibw)*blockSize, (blockHeight-1-ibh)*blockSize);
+							// Outlines are drawn in the chosen outline colour.
+							pen.Color = info.Color1;
 							g.DrawLine(pen, ibw*blockSize, ibh*blockSize, (ibw+1)*blockSize, ibh*blockSize);
 							g.DrawLine(pen, ibw*blockSize, ibh*blockSize, ibw*blockSize, (ibh+1)*blockSize);
 						}
