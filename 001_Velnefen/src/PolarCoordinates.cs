@@ -105,11 +105,13 @@ namespace Velnefen {
                             double xPointFromCenter = x - centerX;
                             double radi = MyMath.Pythagoras(xPointFromCenter, yPointFromCenter); // Hypotenus
                             if (radi <= radius) {
-                                // Atan2 ranges from -pi to pi; the correction gives 0 to 2 pi only
-                                // when Int1 is 0, and a larger Int1 can carry the angle past 2 pi.
+                                // Atan2 ranges from -pi to pi; the corrections keep the offset
+                                // angle within 0 to 2 pi.
                                 double angleToXAxisWithOffSet = angleRAD + Math.Atan2(yPointFromCenter, xPointFromCenter);
                                 if (angleToXAxisWithOffSet < 0) {
                                     angleToXAxisWithOffSet += 2 * Math.PI;
+                                } else if (angleToXAxisWithOffSet > 2 * Math.PI) {
+                                    angleToXAxisWithOffSet -= 2 * Math.PI;
                                 }
 
                                 // Maps the full turn onto columns 0 to width - 1 and the radius
