@@ -115,8 +115,8 @@ namespace Velnefen
 							sy = h + sy;
 						}
 						
-						float x0 = (nx * a) - (float) Math.Floor( nx * a );
-						float y0 = (ny * a) - (float) Math.Floor( ny * a );
+						float x0 = (nx * a + cx) - (float) Math.Floor( nx * a + cx );
+						float y0 = (ny * a + cy) - (float) Math.Floor( ny * a + cy );
 						float x1 = 1.0f - x0;
 						float y1 = 1.0f - y0;
 						
