@@ -156,11 +156,10 @@ namespace RenleZa
 				if(aPolygon == null)
 					return false;
 
-				// These are static object.Equals calls, so the arrays are compared by reference
-				// and not by content.
-				if(!Equals(points, aPolygon.points))
+				// The arrays are compared by content.
+				if(!SameItems(points, aPolygon.points))
 					return false;
-				if(!Equals(types, aPolygon.types))
+				if(!SameItems(types, aPolygon.types))
 					return false;
 				if(!bounds.Equals(aPolygon.bounds))
 					return false;
@@ -179,6 +178,19 @@ namespace RenleZa
 				MyMessageBox.ErrorBoxDev(ex);
 			}
 			return false;
+		}
+		private static bool SameItems<T>(T[] a, T[] b)
+		{
+			if(a == null || b == null)
+				return a == b;
+			if(a.Length != b.Length)
+				return false;
+			for(int i = 0; i < a.Length; i++)
+			{
+				if(!a[i].Equals(b[i]))
+					return false;
+			}
+			return true;
 		}
 		// initialize the polygon
 		private void Init(PointF[] p, int[] t, RectangleF rect, float a, bool c, bool cl, bool b)
@@ -618,7 +630,7 @@ namespace RenleZa
 							types[i] = 1;
 					}
 				}
-				if(before)
+				if(before && nodeIndex != 0)
 					NodeIndex = nodeIndex - 2;
 				CheckNodeTypes();
 				UpdateBounds();
