@@ -72,9 +72,9 @@ namespace Velnefen
 				Color color2 = ColorSpace.PMS.RandomColor(rand);
 
 				int count = 4 + rand.Next(9);
-				// The ring width is chosen so that count rings span half the diagonal. Example:
-				// 800x600 with count 10 gives 1000 / 20 = 50 px.
-				int size = (int)Math.Floor(MyMath.Pythagoras(width, height) / (2 * count));
+				// The ring width is chosen so that count rings span half the diagonal, at most
+				// 2000 px in total. Example: 800x600 with count 10 gives 1000 / 20 = 50 px.
+				int size = (int)Math.Floor(Math.Min(MyMath.Pythagoras(width, height) / 2, 2000) / count);
 
 				insideCircles1 = new InsideCircles(EffectType.INSIDECIRCLES, count, size, color1, color2);
 
@@ -83,7 +83,7 @@ namespace Velnefen
 			}
 			else
 			{
-				insideCircles1.info.Int2 = (int)Math.Floor(Math.Sqrt(width * width + height * height) / (2 * insideCircles1.info.Int1));
+				insideCircles1.info.Int2 = (int)Math.Floor(Math.Min(Math.Sqrt(width * width + height * height) / 2, 2000) / insideCircles1.info.Int1);
 				if (insideCircles2 != null)
 				{
 					insideCircles2.info.Int2 = insideCircles1.info.Int2;
@@ -364,9 +364,10 @@ namespace Velnefen
 			m_Filter = new FrameParty(effectType, shapeType, devider);
 
 			// The copy takes its settings through the saved text, so Open and Save must keep the
-			// same field order.
+			// same field order. The frame shape is copied directly.
 			string s = Save();
 			m_Filter.Open(s);
+			m_Filter.frameShapeType = frameShapeType;
 			return m_Filter;
 		}
 
