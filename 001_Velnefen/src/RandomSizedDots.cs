@@ -205,7 +205,7 @@ namespace Velnefen
 							}
 							if (fit)
 							{
-								size--;
+								size = Math.Max(1, size - 1);
 							}
 						}
 						br.Color = colors[rand.Next(colors.Length)];
