@@ -46,11 +46,19 @@ namespace Velnefen
 
 
         /// <summary>
-        /// Grows the mask from (x, y) along a cross of straight runs, then recurses on unvisited
-        /// red neighbours of those runs; deep recursion on large regions can exhaust the stack.
+        /// Grows the mask from (x, y) along a cross of straight runs, then queues unvisited
+        /// red neighbours of those runs on an explicit stack and grows from each in turn.
         /// </summary>
         private void LinearFloodFill4(int x, int y)
         {
+            Stack<Point> pending = new Stack<Point>();
+            pending.Push(new Point(x, y));
+            while (pending.Count > 0)
+            {
+            Point p = pending.Pop();
+            x = p.X;
+            y = p.Y;
+            if (visited[x, y]) continue;
             mask[x, y] = rTest[x, y];
             visited[x, y] = true;
             int west = x;
@@ -58,7 +66,7 @@ namespace Velnefen
             {
                 west--;
                 // Stopping at visited pixels keeps a pixel from being claimed twice and ends the
-                // recursion.
+                // fill.
                 if (west < 0 || visited[west, y]) break;
                 mask[west, y] = rTest[west, y];
                 visited[west, y] = true;
@@ -100,13 +108,13 @@ namespace Velnefen
             while (mask[x, south]);
             south--;
             // Only the row and column through (x, y) are scanned for neighbours; other red pixels
-            // are reached through the recursive calls.
+            // are reached through the queued points.
             for (int i = west; i <= east; i++)
             {
                 if (y > 0 && !visited[i, y - 1])
                 {
                     if (rTest[i, y - 1])
-                        LinearFloodFill4(i, y - 1); //recurse
+                        pending.Push(new Point(i, y - 1)); //queue
 
                     else
                         visited[i, y - 1] = true;
@@ -114,7 +122,7 @@ namespace Velnefen
                 if (y < height - 1 && !visited[i, y + 1])
                 {
                     if (rTest[i, y + 1])
-                        LinearFloodFill4(i, y + 1);//recurse
+                        pending.Push(new Point(i, y + 1));//queue
                     else
                         visited[i, y + 1] = true;
                 }
@@ -124,17 +132,18 @@ namespace Velnefen
                 if (x > 0 && !visited[x - 1, i])
                 {
                     if (rTest[x - 1, i])
-                        LinearFloodFill4(x - 1, i);//recurse
+                        pending.Push(new Point(x - 1, i));//queue
                     else
                         visited[x - 1, i] = true;
                 }
                 if (x < width - 1 && !visited[x + 1, i])
                 {
                     if (rTest[x + 1, i])
-                        LinearFloodFill4(x + 1, i);//recurse
+                        pending.Push(new Point(x + 1, i));//queue
                     else
                         visited[x + 1, i] = true;
                 }
+            }
             }
             return;
         }
@@ -426,8 +435,8 @@ namespace Velnefen
                             else { b = q; g = q; s = q; }
                             // Brighter pixels keep more of their own luminance: above 200 two
                             // thirds, above 180 half, above 160 one third.
-                            if (r > 200) { dstptr[2] = (byte)((2 * r + b) / 3); dstptr[1] = (byte)((2 * r + g) / 3); dstptr[0] = (byte)((2 * r + s) / 3); }
-                            else if (r > 180) { dstptr[2] = (byte)((r + b) / 2); dstptr[1] = (byte)((r + g) / 2); dstptr[0] = (byte)((r + s) / 2); }
+                            if (r > 200) { dstptr[2] = (byte)Math.Min(255f, (2 * r + b) / 3); dstptr[1] = (byte)Math.Min(255f, (2 * r + g) / 3); dstptr[0] = (byte)Math.Min(255f, (2 * r + s) / 3); }
+                            else if (r > 180) { dstptr[2] = (byte)Math.Min(255f, (r + b) / 2); dstptr[1] = (byte)Math.Min(255f, (r + g) / 2); dstptr[0] = (byte)Math.Min(255f, (r + s) / 2); }
                             else if (r > 160) { dstptr[2] = (byte)((r + 2 * b) / 3); dstptr[1] = (byte)((r + 2 * g) / 3); dstptr[0] = (byte)((r + 2 * s) / 3); }
                             else { dstptr[2] = (byte)b; dstptr[1] = (byte)g; dstptr[0] = (byte)s; }
                         }
