@@ -58,7 +58,10 @@ namespace RenleZa
       
         public override IFilter Clone()
         {
-            return info.Clone(new ReplaceColor());
+            ReplaceColor clone = new ReplaceColor();
+            oldColor.CopyTo(clone.oldColor, 0);
+            newColor.CopyTo(clone.newColor, 0);
+            return info.Clone(clone);
         }
      
         private Color[] oldColor = new Color[4];
