@@ -204,7 +204,7 @@ namespace Velnefen
 								if (bad) gr--;
 							}
 
-							if (bad == false)
+							if (bad == false || gr == 1)
 							{
 								// The block is offset by half the gap and shrinks by the full gap,
 								// which leaves equal spacing between neighbours.
