@@ -85,15 +85,15 @@ namespace Velnefen
 						// is at least 1 and the divisor is never zero.
 						if (d < wavelength) d = wavelength;
 						t = d + wavelength * Math.Sin(d / wavelength);
-						// The scale is capped at 1, so samples are only pulled toward the origin
+						// The scale is capped at 1, so samples are only pulled toward the centre
 						// and never pushed out.
 						scale = Math.Min(1.0, Math.Abs(t / d));
 
-						dx = x * scale;
+						dx = centreX + xorg * scale;
 						// Out-of-range sample coordinates fall back to the unmoved pixel.
 						if (dx < 0 || dx >= width)
 							dx = x;
-						dy = y * scale;
+						dy = centreY + yorg * scale;
 						if (dy < 0 || dy >= height)
 							dy = y;
 
