@@ -227,6 +227,7 @@ namespace RenleZa
 
             switch (method)
             {
+                default:
                 case InterpolationMode.Bilinear:
                     {
                         int hh = h1 - 1;
@@ -312,6 +313,7 @@ namespace RenleZa
                     }
                     break;
 
+                case InterpolationMode.HighQualityBicubic:
                 case InterpolationMode.Bicubic:
                     {
                         int hh = h1 - 1;
