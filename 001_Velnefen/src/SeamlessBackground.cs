@@ -66,9 +66,9 @@ namespace Velnefen
 			seamlessTile.info.Int1 = info.Int1;
 			seamlessTile.info.Int2 = info.Int2;
 			
-			// The tile side shrinks with the grid: 1000x800 with a 4x4 grid gives a 500x400 tile,
-			// and 4x4 of those is 2000x1600, twice the source.
-			Bitmap resize = new Resize( 4 * w / (count + count2), 4 * h / (count + count2), InterpolationMode.Bicubic ).Apply( srcImg );
+			// The tile side shrinks with the grid: 1000x800 with a 4x4 grid gives a 250x200 tile,
+			// and 4x4 of those is 1000x800, the source size.
+			Bitmap resize = new Resize( 2 * w / (count + count2), 2 * h / (count + count2), InterpolationMode.Bicubic ).Apply( srcImg );
 			
 			Bitmap background = seamlessTile.Apply( resize );
 			
