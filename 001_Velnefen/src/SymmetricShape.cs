@@ -140,6 +140,17 @@ namespace Velnefen
 			points = GetPoints(pcenter, r);
 		}
 
+		private static bool PointsEqual(PointF[] p1, PointF[] p2)
+		{
+			if (p1 == p2) return true;
+			if (p1 == null || p2 == null || p1.Length != p2.Length) return false;
+			for (int i = 0; i < p1.Length; i++)
+			{
+				if (!p1[i].Equals(p2[i])) return false;
+			}
+			return true;
+		}
+
 		/// <summary>
 		/// Exceptions are reported and then treated as not equal.
 		/// </summary>
@@ -156,7 +167,7 @@ namespace Velnefen
 				if (r != aSymmetricShape.r) return false;
 				if (angle0 != aSymmetricShape.angle0) return false;
 				if (angle1 != aSymmetricShape.angle1) return false;
-				if (!object.Equals(points, aSymmetricShape.points)) return false;
+				if (!PointsEqual(points, aSymmetricShape.points)) return false;
 
 				if (fs != aSymmetricShape.fs) return false;
 
