@@ -72,7 +72,8 @@ namespace Velnefen
                 if (!Directory.Exists(path))
                 {
                     MyMsgBox.ErrorBoxNoImages(this, path, ToolTipForm.staticVariables);
-                    Close();
+                    updating = false;
+                    return;
                 }
 
                 // The load order must match the combo box items and TemplateType values, because
