@@ -151,9 +151,9 @@ namespace Velnefen
 
 		public override void SetParam(int index)
 		{
-			// SetParam stores the index unclamped, so it can exceed the list. Drawing methods
+			// SetParam clamps the index against the list through ClipArtIndex. Drawing methods
 			// index clipIndex directly and not through ClipArtIndex.
-			clipIndex = index;
+			ClipArtIndex = index;
 		}
 
 		public override Bitmap Apply(Bitmap srcImg)
