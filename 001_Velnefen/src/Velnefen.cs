@@ -691,6 +691,7 @@ public class Pointillism : Filter {
     g.Dispose(); g = null;
     brush.Dispose(); brush = null;
     pen.Dispose(); pen = null;
+    Utility.DisposeImage(ref grImg);
 
     GaussianBlur gaussianBlur = new GaussianBlur(5);
     Bitmap tmpImg = gaussianBlur.Apply(bitmap);
@@ -763,6 +764,7 @@ public class WillyBrandt : Filter {
     threshold.info.Color2 = invert ? Color.Black : Color.White;
     Bitmap bitmap2 = threshold.Apply(info.Bool1 ? smoothImg : srcImg);
     threshold.Dispose(); threshold = null;
+    Utility.DisposeImage(ref smoothImg);
 
     Graphics g = Graphics.FromImage(bitmap1);
     // The overlay is drawn shifted right by Int2 percent of the width, which gives the offset
