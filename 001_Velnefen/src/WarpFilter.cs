@@ -203,7 +203,10 @@ namespace RenleZa
 				// The last turn restores the orientation.
 				srcImg = ApplyX(srcImg);
 				srcImg.RotateFlip(RotateFlipType.Rotate90FlipNone);
+				Bitmap firstPass = srcImg;
 				srcImg = ApplyX(srcImg);
+				if (!ReferenceEquals(firstPass, srcImg))
+					firstPass.Dispose();
 				srcImg.RotateFlip(RotateFlipType.Rotate270FlipNone);
 			}
 			catch (Exception e)
