@@ -108,7 +108,7 @@ namespace RenleZa
                 for (int x = 0; x < width; ++x)
                 {
                     ka = start;
-                    if (y > ka)
+                    if (ka > 0 && y > ka)
                     {
 
                         // The wave scale grows with distance below the water line, starting at 0
