@@ -178,7 +178,7 @@ namespace RenleZa
 				{
 					// Amplitude is in pixels and frequency is the wave period in pixels, so with
 					// the defaults (20, 50) a row shifts by up to 20 px and repeats every 50 rows.
-					yOffset = AmplitudeV * Math.Sin(2 * Math.PI * (float)j / frequencyV);
+					yOffset = (symmetric ? AmplitudeH : AmplitudeV) * Math.Sin(2 * Math.PI * (float)j / (symmetric ? frequencyH : frequencyV));
 					xOffset = AmplitudeH * Math.Cos(2 * Math.PI * (float)(i) / frequencyH);
 					
 					// The horizontal shift comes from the row's sine and the vertical shift from
