@@ -587,8 +587,8 @@ namespace FractalLibrary
             imaginaryCTextBox.Text = fractalSet.ImgC.ToString();
 
             // Inverse of the mapping in SetFractalParams. A = 0.75 gives (0.75 - 0.5) / 0.05,
-            // which is index 5. The cast truncates toward zero.
-            cmbA.SelectedIndex = (int)Math.Max(0, ((fractalSet.A-0.5) / 0.05));
+            // which is index 5. The quotient is rounded to the nearest index.
+            cmbA.SelectedIndex = (int)Math.Max(0, Math.Round((fractalSet.A-0.5) / 0.05));
 
             this.Text = settings.NAME_VERSION + (fractalSet.filename == "" ? "" : (" - " + fractalSet.filename));
             UpdateUndoRedo();
@@ -1239,7 +1239,10 @@ namespace FractalLibrary
                 // The size dialog is created once and reinitialised for each use.
                 newImageForm.Init();
                 if (newImageForm.ShowDialog() != DialogResult.OK)
+                {
+                    Utility.DisposeImage(ref saveImg);
                     return;
+                }
                 Utility.DisposeImage(ref saveImg);
                 saveImg = new Bitmap(newImageForm.ImageWidth, newImageForm.ImageHeight, PixelFormat.Format32bppArgb);
                 saveImg.SetResolution(newImageForm.ImageResolution, newImageForm.ImageResolution);
