@@ -110,7 +110,7 @@ namespace FractalLibrary
                 {
                     Rectangle cr = this.ClientRectangle;
 
-                    int sp = 6;
+                    int sp = 2;
 
                     int y = cr.Y + sp;
 
