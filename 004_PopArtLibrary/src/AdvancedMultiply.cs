@@ -135,6 +135,7 @@ namespace PopArtLibrary
                 {
                     g.DrawImage(bm, i * orgImg.Width, j * orgImg.Height);
                 }
+                bm.Dispose();
             }
             else
             {
@@ -160,14 +161,14 @@ namespace PopArtLibrary
             // The output is shrunk to about maxImageSize pixels. For example, a 2x2 grid of
             // 2000x1500 is 12,000,000 pixels against a limit of 4,000,000. The factor is sqrt(1/3)
             // = 0.577, giving a 1154x866 tile and a 2308x1732 output.
-            if (maxImageSize != 0 && w * srcImg.Width * h * srcImg.Height > maxImageSize)
+            if (maxImageSize != 0 && (long)w * srcImg.Width * h * srcImg.Height > maxImageSize)
             {
                 /*
                  * If the output image (width * w) * (height * h) is greater than the MaximumImageSize.
                  * Then we calculate a factor such that given srcImg is resized to (factor * width, factor * height)
                  * Such that the multiplied result be of MaximumImageSize.
                  */
-                double factor = (float)Math.Sqrt((double)maxImageSize / (double)(w * srcImg.Width * h * srcImg.Height));
+                double factor = (float)Math.Sqrt((double)maxImageSize / ((double)w * srcImg.Width * h * srcImg.Height));
                 image = new Resize((Int32)((double)factor * srcImg.Width), (Int32)((double)factor * srcImg.Height), InterpolationMode.Bilinear).Apply(srcImg);
             }
             else
