@@ -102,6 +102,7 @@ namespace PopArtLibrary
                 double hmul = hardness * Math.Sqrt((double)hardness) / 1000.0;
 
                 bool bCreateFactors = false;
+                bool bClipped = false;
 
                 if (brushTip == BrushTipType.Custom && brushFactors != null)
                 {
@@ -138,6 +139,7 @@ namespace PopArtLibrary
                     // the image edge.
                     if (y + k < 0 || y + k >= srcImg.Height)
                     {
+                        bClipped = true;
                         continue;
                     }
 
@@ -147,6 +149,7 @@ namespace PopArtLibrary
                     {
                         if (x + m < 0 || x + m >= srcImg.Width)
                         {
+                            bClipped = true;
                             continue;
                         }
 
@@ -246,6 +249,12 @@ namespace PopArtLibrary
                 }
 
                 Utility.UnlockBits(srcImg, srcData);
+
+                // A cache filled by a clipped dab is incomplete, so it is rebuilt on the next dab.
+                if (bCreateFactors && bClipped)
+                {
+                    factors = null;
+                }
             }
             catch (Exception e)
             {
