@@ -146,9 +146,9 @@ namespace PopArtLibrary
                 {
                     // Preview replaces any stored points with a fixed test curve on every call.
                     this.p = new System.Drawing.Point[200];
-                    // This is integer division. A 350-wide image steps 3 per point, so the 200
-                    // points reach x = 597, past the right edge.
-                    double num6 = srcImg.Width / 100;
+                    // The 200 points are spread evenly over the width: a 350-wide image steps
+                    // 1.75 per point, so they reach x = 348.
+                    double num6 = srcImg.Width / (double)this.p.Length;
                     // Each point advances the cosine by about 0.0209 radians, so the 200 points
                     // cover about 4.19 radians. y swings between Height/4 and 3*Height/4, for
                     // example 100 to 300 for a 400-high image.
@@ -473,8 +473,9 @@ namespace PopArtLibrary
             this.RandomAngle = true;
             this.RandomSpacing = false;
             this.Color1 = Color.FromArgb(0, 0x80, 0xff);
+            float borderWidth = this.BorderWidth;
             this.brushPen.Dispose();
-            this.brushPen = new RenleZa.BrushPen(System.Drawing.Color.Black, System.Drawing.Color.White, 0f, false);
+            this.brushPen = new RenleZa.BrushPen(System.Drawing.Color.Black, System.Drawing.Color.White, borderWidth, false);
             this.Fill = true;
             this.preview = false;
             this.shadow = false;
