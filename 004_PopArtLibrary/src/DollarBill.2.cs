@@ -56,11 +56,11 @@ namespace PopArtLibrary
 			{
 				db = MyImage.FromFile(FullPath("\\Resources\\Images\\100-Dollar-Bill.jpg"));
 				if (dbmask == null) { dbmask = MyImage.FromFile(FullPath("\\Resources\\Images\\100-Dollar-Bill-mask.png")); }
-				if (db == null || dbmask == null) { return (Bitmap) srcImg.Clone(); }
+				if (db == null || dbmask == null) { Utility.DisposeImage(ref db); return (Bitmap) srcImg.Clone(); }
 				int width = dbmask.Width;
 				int height = dbmask.Height;
 				BitmapData dbmaskData = Utility.LockBits(dbmask, width, height, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-				BitmapData dbData = Utility.LockBits(db, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+				BitmapData dbData = Utility.LockBits(db, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 				// Padding bytes at the end of each mask row, skipped after every row.
 				int delta = dbmaskData.Stride - width * 4;
 				unsafe
