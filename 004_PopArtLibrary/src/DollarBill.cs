@@ -72,7 +72,7 @@ namespace PopArtLibrary
                     // template must therefore be at least 900 + mask width wide and as tall as the
                     // mask.
                     BitmapData bitmapdata = Utility.LockBits(this.dbmask, width, height, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-                    BitmapData bitmapdata2 = Utility.LockBits(this.db, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                    BitmapData bitmapdata2 = Utility.LockBits(this.db, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                     // offset skips the mask's row padding. Template addresses are rebuilt from its
                     // stride for every pixel.
                     int offset = bitmapdata.Stride - (width * 4);
@@ -92,6 +92,7 @@ namespace PopArtLibrary
                 }
                 else
                 {
+                    Utility.DisposeImage(ref this.db);
                     return (Bitmap) srcImg.Clone();
                 }
             }
