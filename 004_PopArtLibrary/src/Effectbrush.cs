@@ -245,6 +245,25 @@ namespace PopArtLibrary
                     {
                         factors = new double[r.Width, r.Height];
                         calc = true;
+                        for (int fx = 0; fx < r.Width; fx++)
+                        {
+                            for (int fy = 0; fy < r.Height; fy++)
+                            {
+                                if (brushTip == BrushTipType.Circle || brushFactors == null)
+                                {
+                                    double fdis = (fx - rWidth) * (fx - rWidth) + (fy - rWidth) * (fy - rWidth);
+                                    double frad = Math.Sqrt(fdis);
+                                    double fv = Math.Min(1.0, h - h * fdis / radius2);
+                                    if (frad > rWidth - 1)
+                                        fv *= rWidth - frad;
+                                    factors[fx, fy] = fv;
+                                }
+                                else
+                                {
+                                    factors[fx, fy] = Math.Min(1.0, h - h * Math.Max(Math.Abs(fx - rWidth), Math.Abs(fy - rWidth)) / rWidth);
+                                }
+                            }
+                        }
                     }
                 }
 
