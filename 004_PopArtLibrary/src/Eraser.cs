@@ -42,6 +42,11 @@ namespace PopArtLibrary
             if (size.Width == 1)
             {
                 Color c = Utility.GetPixel(srcImg, size.X, size.Y);
+                if (base.effectType == EffectType.ColorEraser &&
+                    (c.R < color.R - tolerance || c.R > color.R + tolerance ||
+                    c.G < color.G - tolerance || c.G > color.G + tolerance ||
+                    c.B < color.B - tolerance || c.B > color.B + tolerance))
+                    return;
                 Utility.SetPixel(srcImg, size.X, size.Y, Color.FromArgb(Math.Min((int)c.A, hardness * 255 / 100), (int)c.R, (int)c.G, (int)c.B));
                 return;
             }
