@@ -222,11 +222,14 @@ namespace PopArtLibrary
                     textTool.GlowSize = 2 + (destImg.Width + destImg.Height) / 800;
                     textTool.Text = info.String1;
                     textTool.TextSize = font != null ? (int)font.Size : destImg.Width / 8;
-                    textTool.FamilyName = font.FontFamily.Name;
-                    textTool.Bold = font.Bold;
-                    textTool.Italic = font.Italic;
-                    textTool.Strikeout = font.Strikeout;
-                    textTool.Underline = font.Underline;
+                    if (font != null)
+                    {
+                        textTool.FamilyName = font.FontFamily.Name;
+                        textTool.Bold = font.Bold;
+                        textTool.Italic = font.Italic;
+                        textTool.Strikeout = font.Strikeout;
+                        textTool.Underline = font.Underline;
+                    }
                     textTool.Opacity = 90;
 
                     // The caption band is the bottom quarter when Bool5 is set, otherwise the top
