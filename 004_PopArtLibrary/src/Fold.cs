@@ -89,7 +89,7 @@ namespace PopArtLibrary
 
             double shift = (double)height * (double)info.Int2 / 100;
             // For example, width 1000 and Int1 4 give panes 250 wide.
-            int pane = width / info.Int1;
+            int pane = Math.Max(1, width / info.Int1);
 
             // The source is drawn at the top, and the extra shift rows below give the slope room.
             Bitmap temp = RenleZa.MyImage.NewImage(srcImg, width, height + (int)shift);
