@@ -326,8 +326,8 @@ namespace PopArtLibrary
 		{
 			for (int i = 0; i < pos.Length; ++i)
 			{
-				if (y <= pos[i] && y + w - w / info.Int2 >= pos[i] ||
-					pos[i] <= y && pos[i] + width[i] - width[i] / info.Int2 >= y)
+				if (y <= pos[i] && y + w - (info.Int2 == 0 ? 0 : w / info.Int2) >= pos[i] ||
+					pos[i] <= y && pos[i] + width[i] - (info.Int2 == 0 ? 0 : width[i] / info.Int2) >= y)
 				{
 					return true;
 				}
