@@ -351,6 +351,7 @@ namespace PopArtLibrary
 			}
 			g.Dispose();
 			g = null;
+			if (bitmap != null) Utility.DisposeImage(ref bitmap);
 			// The returned bitmap is also kept as bgImg, and the previous one is disposed.
 			if (info.ExportAsLayers && exportLayers && !isPreview)
 			{
