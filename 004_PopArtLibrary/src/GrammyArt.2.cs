@@ -87,7 +87,7 @@ namespace PopArtLibrary {
 		}
 
 		public string[] Text {
-			get => Split(info.String1, info.Bool1);
+			get => Split(info.String1, info.Bool2);
 
 			// A null array or a null element throws inside the try, so String1 keeps its old
 			// value.
@@ -227,7 +227,7 @@ namespace PopArtLibrary {
 				for (int l = 0; l < text.Length; l++) {
 					// The paths are built once per size and word and reused for every placement.
 					// The trailing space leaves a gap after each word.
-					using (Font font = Fonts.GetFont(info.Bool2 ? Fonts.RandomFontFamily(fontFamilies, rand).Name : info.FamilyName, fontSizes[k], FontStyle.Bold, GraphicsUnit.Pixel)) {
+					using (Font font = Fonts.GetFont(info.Bool1 ? Fonts.RandomFontFamily(fontFamilies, rand).Name : info.FamilyName, fontSizes[k], FontStyle.Bold, GraphicsUnit.Pixel)) {
 						graphicsPaths[k, l] = MyGraphics.GetNormalizedGraphicsPath(text[l] + " ", font, stringFormat);
 						sizes[k, l] = graphicsPaths[k, l].GetBounds();
 					}
