@@ -174,7 +174,7 @@ namespace PopArtLibrary {
 			}
 			// Puts a band flush against the bottom edge (centre at Height minus half the width),
 			// continuing the colour alternation from the loop's last index.
-			if(invert) { // Anti-aliasing fix
+			if(invert && info.Bool2) { // Anti-aliasing fix
 				pen.Color = (i % 2 == intervalBegin) ? Color1 : Color2;
 				shift = Height - intervalShift;
 				g.DrawLine(pen, X, Y + shift, X + Width, Y + shift);
@@ -189,7 +189,7 @@ namespace PopArtLibrary {
 				}
 			}
 			// Same closing band for the right edge, using the vertical loop's last index.
-			if(invert) { // Anti-aliasing fix
+			if(invert && info.Bool3) { // Anti-aliasing fix
 				pen.Color = (i % 2 == intervalBegin) ? Color3 : Color4;
 				shift = Width - intervalShift;
 				g.DrawLine(pen, X + shift, Y, X + shift, Y + Height);
