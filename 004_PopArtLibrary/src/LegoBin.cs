@@ -185,6 +185,8 @@ namespace PopArtLibrary
 
 						//get width
 						int _width = GetX(i2, j, max);
+						if (effectType == EffectType.Bricks)
+							for (int i = 0; i < _width; i++) done[i2 + i, j] = true;
 
 						//set max height
 						int _height = 1;
