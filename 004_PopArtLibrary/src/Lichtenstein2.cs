@@ -25,7 +25,12 @@ namespace PopArtLibrary
 		#region Clone
         public override IFilter Clone()
         {
-            return new Lichtenstein2();
+            Lichtenstein2 filter = new Lichtenstein2();
+            filter.RedStyle = RedStyle;
+            filter.RedSize = RedSize;
+            filter.RedColor = RedColor;
+            filter.Red = Red;
+            return filter;
         }
         #endregion
 		
