@@ -58,9 +58,9 @@ namespace PopArtLibrary
             double cy = H / 2.0;
 
             double r = Math.Min(cx, cy);
-            // Bool1 makes p negative, so q > 1 and points read from further out. With Int1 at 10
-            // and Bool1 set, q is 1.1 at the centre and 1.025 at half radius.
-            double p = info.Bool1 ? -info.Int1 / 100.0 : info.Int1 / 100.0;
+            // Bool1 keeps p positive, so q < 1 and points read from nearer the centre. With Int1 at 10
+            // and Bool1 set, q is 0.9 at the centre and 0.975 at half radius.
+            double p = info.Bool1 ? info.Int1 / 100.0 : -info.Int1 / 100.0;
 
             int max_x = defmap.GetLength(0);
             int max_y = defmap.GetLength(1);
