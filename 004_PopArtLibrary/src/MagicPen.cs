@@ -75,7 +75,7 @@ namespace PopArtLibrary
                 // vertically, and they stay replaced afterwards.
                 p = new Point[200];
 
-                double cx = srcImg.Width / 100;
+                double cx = srcImg.Width / (double)p.Length;
                 
                 double w = 2 * Math.PI / 300;
 
