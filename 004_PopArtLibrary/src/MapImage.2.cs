@@ -242,7 +242,7 @@ namespace PopArtLibrary
 						double scaledX = pi + sr * System.Math.Cos(angle) - masksx;
 						double scaledY = pi + sr * System.Math.Sin(angle) - masksy;
 
-						ClampBilinear(width, height, scaledX, scaledY, dst, src, srcData.Stride);
+						ClampBilinear(radius, radius, scaledX, scaledY, dst, src, srcData.Stride);
 						// Only the outermost one-pixel ring, between ipi-1 and ipi, has its alpha
 						// scaled by the uncovered part of the pixel. This gives a smooth edge.
 						if (r2 >= piMinus1)
