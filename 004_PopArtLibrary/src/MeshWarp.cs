@@ -82,7 +82,7 @@ namespace PopArtLibrary {
 					SetPointF2(k, j, 1-x, y);
 				if(info.Bool3 && n != j)
 					SetPointF2(i, n, x, 1-y);
-				if(info.Bool2 && info.Bool3 && (k != i || n != j))
+				if(info.Bool2 && info.Bool3 && k != i && n != j)
 					SetPointF2(k, n, 1-x, 1-y);
 			}
 			isClean = false;
