@@ -123,14 +123,19 @@ namespace PopArtLibrary
 		        maxcolor[2]=startColor.B+tolerance;
                 maxcolor[3]=startColor.A+tolerance;
 		        // Only RGB is tested here. When the window spans 0..255 on all three channels,
-		        // every pixel is marked and filled without flooding.
+		        // every pixel is marked without flooding, and filled in fill mode.
 		        if (mincolor[0]<=0 && mincolor[1]<=0 && mincolor[2]<=0 &&
 			        maxcolor[0]>=255 && maxcolor[1]>=255 && maxcolor[2]>=255)
 		        {
 			        // tolerance covers every color: flood everything - trivial
 			        for (y=0; y<hgt; y++)
 				        for (x=0; x<wdt; x++)
+				        {
 					        pixelsChecked[x, y] = 2;
+					        if (pixelsX != null) { pixelsX.Add(x); pixelsY.Add(y); }
+				        }
+			        if (effectType == EffectType.PaintBucket)
+				        return null;
 			        FillBitmap(srcImg, dstImg);
 			        return dstImg;
 		        }
@@ -167,7 +172,7 @@ namespace PopArtLibrary
                 // This mode marks every matching pixel in the image, whether or not it is
                 // connected to the start point.
                 bmData = Utility.LockBits(dstImg, wdt, hgt, 
-                    ImageLockMode.WriteOnly, 
+                    ImageLockMode.ReadOnly, 
                     PixelFormat.Format32bppArgb);
                     
                 // Row padding in bytes, skipped after each row.
@@ -228,7 +233,7 @@ namespace PopArtLibrary
 	        if (brush == null || makeTransparent)
 	        {
                 BitmapData bmData = Utility.LockBits(dstImg, wdt, hgt, 
-		            ImageLockMode.WriteOnly, 
+		            ImageLockMode.ReadWrite, 
 		            PixelFormat.Format32bppArgb);
 
 		        int offset=bmData.Stride-wdt*4;
@@ -275,7 +280,7 @@ namespace PopArtLibrary
 		        gr.Dispose();
                 gr = null;
 		        // copy the pixels
-                BitmapData bmData2 = Utility.LockBits(dstImg, wdt, hgt,	ImageLockMode.WriteOnly, 
+                BitmapData bmData2 = Utility.LockBits(dstImg, wdt, hgt,	ImageLockMode.ReadWrite, 
                     PixelFormat.Format32bppArgb);
 
                 BitmapData bmData1 = Utility.LockBits(aBmp, wdt, hgt, ImageLockMode.ReadOnly, 
