@@ -168,9 +168,17 @@ namespace PopArtLibrary
                         {
 
                             pixelsChecked[j, i] = 2;
+
+                            if (pixelsX != null)
+                            {
+                                pixelsX.Add(j);
+                                pixelsY.Add(i);
+                            }
                         }
 
                     }
+                    if (effectType == EffectType.PaintBucketInt) return null;
+
                     FillBitmap(srcImg, dstimg);
 
                     return dstimg;
@@ -213,7 +221,7 @@ namespace PopArtLibrary
             {
 
                 Utility.UnlockBits(dstimg, dstimgdata);
-                dstimgdata = Utility.LockBits(dstimg, width, height, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                dstimgdata = Utility.LockBits(dstimg, width, height, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 
                 // Bytes past the last pixel of each row. Example: width 10 gives 40 pixel bytes,
                 // so a stride of 40 means padding 0.
@@ -291,7 +299,7 @@ namespace PopArtLibrary
             {
 
                 //read and write to image
-                BitmapData dstimgdata = Utility.LockBits(dstImg, width, height, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                BitmapData dstimgdata = Utility.LockBits(dstImg, width, height, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
                 int dstOffset = dstimgdata.Stride - width * 4;
 
@@ -367,7 +375,7 @@ namespace PopArtLibrary
 
 
                 //read and write to image
-                BitmapData dstimgdata = Utility.LockBits(dstImg, width, height, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                BitmapData dstimgdata = Utility.LockBits(dstImg, width, height, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
                 //read only for brush bitmap
                 BitmapData brushdata = Utility.LockBits(brushbmp, width, height, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
