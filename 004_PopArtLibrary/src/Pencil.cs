@@ -235,7 +235,7 @@ namespace PopArtLibrary
 
 
 
-                    Pen selectionPen = new Pen(color, scale * brushPen.Width / 100f);
+                    Pen selectionPen = brushPen != null ? new Pen(color, scale * brushPen.Width / 100f) : new Pen(color);
                     selectionPen.StartCap = selectionPen.EndCap = LineCap.Round;
                     selectionPen.LineJoin = LineJoin.Round;
                     selectionPen.DashStyle = DashStyle.Solid;
