@@ -122,6 +122,10 @@ namespace PopArtLibrary
                             {
                                 t += 2 * Math.PI;
                             }
+                            else if (t >= 2 * Math.PI)
+                            {
+                                t -= 2 * Math.PI;
+                            }
                             dx = t * (width - 1) / (2 * Math.PI);
                             // Distance maps to a source row: 0 at the centre and height-1 on the
                             // rim.
