@@ -117,6 +117,7 @@ namespace PopArtLibrary
                             double theta = shift + Math.Atan2(dy, dx);
                             // Negative atan2 angles are moved up by one full turn.
                             if (theta < 0) theta += 2 * Math.PI;
+                            if (theta >= 2 * Math.PI) theta -= 2 * Math.PI;
                             // For example, with width 401, theta π gives x = 200.
                             x = theta * (width - 1) / (2 * Math.PI);
                             // The centre maps to the top source row, and the rim maps to the
