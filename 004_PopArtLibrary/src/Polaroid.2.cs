@@ -1082,7 +1082,8 @@ namespace PopArtLibrary
           {
             // img is disposed only when square, as it is then a bitmap made by SquareImage;
             // otherwise it is a cached file bitmap.
-            Utility.DisposeImage(ref polaroidImg);
+            // The previous frame belongs to its layer, which disposes it.
+            polaroidImg = null;
             if (square)
               Utility.DisposeImage(ref img);
             img = img2;
@@ -1730,7 +1731,7 @@ namespace PopArtLibrary
         int remainder = h%dh;
         if (remainder > dh/2)
         {
-          m = Math.Max(1, m - (dh - remainder)/(h/dh));
+          m = Math.Max(1, m - (dh - remainder)/Math.Max(1, h/dh));
         }
       }
       // d, dw and dh must be recomputed after m changes; the frame below is built from them.
@@ -1920,13 +1921,10 @@ namespace PopArtLibrary
       if (effectType == EffectType.Abstract ||
           effectType == EffectType.Envelope)
       {
-        // The sepia cache is keyed on size alone.
+        // The sepia image is rebuilt from the source on every run.
         if (sepiaImg != null)
         {
-          if (sepiaImg.Width != srcImg.Width || sepiaImg.Height != srcImg.Height)
-          {
-            Utility.DisposeImage(ref sepiaImg);
-          }
+          Utility.DisposeImage(ref sepiaImg);
         }
         if (sepiaImg == null)
         {
@@ -2273,11 +2271,8 @@ namespace PopArtLibrary
         {
           if (blurImg != null)
           {
-            // The cache is keyed on size alone.
-            if (blurImg.Width != dw || blurImg.Height != dh)
-            {
-              Utility.DisposeImage(ref blurImg);
-            }
+            // The shadow follows the current shape, so it is rebuilt on every run.
+            Utility.DisposeImage(ref blurImg);
           }
           if (blurImg == null)
           {
