@@ -650,7 +650,7 @@ namespace PopArtLibrary {
                             fileIndex++;
                         }
                         if (stampImg2 != null) {
-                            Utility.DisposeImage(ref polaroidImg);
+                            polaroidImg = null;
                             if (square) {
                                 Utility.DisposeImage(ref stampImg);
                             }
@@ -1248,7 +1248,7 @@ namespace PopArtLibrary {
                 // 46/2 = 23 to 204, s3 becomes 254, and three rows take 762.
                 int m = (h) % s3;
                 if (m > s3 / 2) {
-                    s = Math.Max(1, s - (s3 - m) / (h / s3));
+                    s = Math.Max(1, s - (s3 - m) / Math.Max(1, h / s3));
                 }
             }
             // d, s2 and s3 depend on s and must be worked out again after it shrinks.
