@@ -1117,7 +1117,7 @@ namespace PopArtLibrary
 						{
 							if (removedPieces[i, j] && ic < tt)
 							{
-								DrawPiece(shadowImg, true,
+								DrawPiece(shadowImg != null ? shadowImg : resultImg, true,
 									false, false,
 									g, piecesX, piecesY, i, j, w,
 									brush, dark2Brush);
