@@ -80,10 +80,21 @@ namespace PopArtLibrary
         /// <summary>
         /// Marks in antiAliasingMask the 4-connected red region that contains (x, y). The row and
         /// column through the seed are walked first, then every red, unvisited neighbour of that
-        /// cross starts another fill. Recursion depth grows with the size of the region.
+        /// cross is pushed as a seed for another fill, kept on an explicit stack.
         /// </summary>
         private void LinearFloodFill4(int x, int y)
         {
+            Stack<Point> pending = new Stack<Point>();
+            pending.Push(new Point(x, y));
+            while (pending.Count > 0)
+            {
+            Point seed = pending.Pop();
+            x = seed.X;
+            y = seed.Y;
+            if (visited[x, y])
+            {
+                continue;
+            }
             antiAliasingMask[x, y] = red[x, y];
             visited[x, y] = true;
             // Move left
@@ -148,7 +159,7 @@ namespace PopArtLibrary
                 {
                     if (red[i, y - 1])
                     {
-                        LinearFloodFill4(i, y - 1);
+                        pending.Push(new Point(i, y - 1));
                     }
                     else
                     {
@@ -159,7 +170,7 @@ namespace PopArtLibrary
                 {
                     if (red[i, y + 1])
                     {
-                        LinearFloodFill4(i, y + 1);
+                        pending.Push(new Point(i, y + 1));
                     }
                     else
                     {
@@ -173,7 +184,7 @@ namespace PopArtLibrary
                 {
                     if (red[x - 1, i])
                     {
-                        LinearFloodFill4(x - 1, i);
+                        pending.Push(new Point(x - 1, i));
                     }
                     else
                     {
@@ -184,13 +195,14 @@ namespace PopArtLibrary
                 {
                     if (red[x + 1, i])
                     {
-                        LinearFloodFill4(x + 1, i);
+                        pending.Push(new Point(x + 1, i));
                     }
                     else
                     {
                         visited[x + 1, i] = true;
                     }
                 }
+            }
             }
         }
         #endregion
@@ -531,15 +543,15 @@ namespace PopArtLibrary
                             // 200, 1:1 above 180, 1:2 above 160, pure tint below that.
                             if (gray > 200)
                             {
-                                *(bdp + 2) = (byte)((2.0f * gray + r) / 3.0f);
-                                *(bdp + 1) = (byte)((2.0f * gray + g) / 3.0f);
-                                *(bdp) = (byte)((2.0f * gray + b) / 3.0f);
+                                *(bdp + 2) = (byte)Math.Min(255f, (2.0f * gray + r) / 3.0f);
+                                *(bdp + 1) = (byte)Math.Min(255f, (2.0f * gray + g) / 3.0f);
+                                *(bdp) = (byte)Math.Min(255f, (2.0f * gray + b) / 3.0f);
                             }
                             else if (gray > 180)
                             {
-                                *(bdp + 2) = (byte)((gray + r) / 2.0f);
-                                *(bdp + 1) = (byte)((gray + g) / 2.0f);
-                                *(bdp) = (byte)((gray + b) / 2.0f);
+                                *(bdp + 2) = (byte)Math.Min(255f, (gray + r) / 2.0f);
+                                *(bdp + 1) = (byte)Math.Min(255f, (gray + g) / 2.0f);
+                                *(bdp) = (byte)Math.Min(255f, (gray + b) / 2.0f);
                             }
                             else if (gray > 160)
                             {
