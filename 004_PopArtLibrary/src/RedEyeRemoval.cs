@@ -34,11 +34,17 @@ namespace PopArtLibrary
         /// <summary>
         /// Four-connected fill of the region of r pixels around (x, y), recording it in m. It first
         /// walks left, right, up and down from the seed until a non-red, already checked or
-        /// off-image pixel. It then recurses from every unchecked red neighbour of the horizontal
+        /// off-image pixel. It then fills from every unchecked red neighbour of the horizontal
         /// run above and below, and of the vertical run left and right. Non-red neighbours are
         /// marked in c so they are never tested again.
         /// </summary>
         void LinearFloodFill4(int x, int y) {
+            Stack<Point> pending = new Stack<Point>();
+            pending.Push(new Point(x, y));
+            while (pending.Count > 0) {
+            Point p = pending.Pop();
+            x = p.X;
+            y = p.Y;
             m[x, y] = r[x, y];
             c[x, y] = true;
 
@@ -127,7 +133,8 @@ namespace PopArtLibrary
             for (int i = l; i <= right; i++) {
                 if (y > 0 && !c[i, y - 1]) {
                     if (this.r[i, y - 1]) {
-                        LinearFloodFill4(i, y - 1);
+                        c[i, y - 1] = true;
+                        pending.Push(new Point(i, y - 1));
                     }
                     else {
                         c[i, y - 1] = true;
@@ -135,7 +142,8 @@ namespace PopArtLibrary
                 }
                 if (y < height - 1 && !c[i, y + 1]) {
                     if (this.r[i, y + 1]) {
-                        LinearFloodFill4(i, y + 1);
+                        c[i, y + 1] = true;
+                        pending.Push(new Point(i, y + 1));
                     }
                     else {
                         c[i, y + 1] = true;
@@ -146,7 +154,8 @@ namespace PopArtLibrary
             for (int j = t; j <= b; j++) {
                 if (x > 0 && !c[x - 1, j]) {
                     if (this.r[x - 1, j]) {
-                        LinearFloodFill4(x - 1, j);
+                        c[x - 1, j] = true;
+                        pending.Push(new Point(x - 1, j));
                     }
                     else {
                         c[x - 1, j] = true;
@@ -154,12 +163,14 @@ namespace PopArtLibrary
                 }
                 if (x < width - 1 && !c[x + 1, j]) {
                     if (this.r[x + 1, j]) {
-                        LinearFloodFill4(x + 1, j);
+                        c[x + 1, j] = true;
+                        pending.Push(new Point(x + 1, j));
                     }
                     else {
                         c[x + 1, j] = true;
                     }
                 }
+            }
             }
         }
         #endregion
@@ -429,14 +440,14 @@ namespace PopArtLibrary
 							// The brighter the pixel, the more of its own luminance is kept: 2/3
 							// above 200, 1/2 above 180, 1/3 above 160.
 							if (avg > 200) {
-								dst[2] = (byte)((2 * avg + red) / 3);
-								dst[1] = (byte)((2 * avg + g) / 3);
-								dst[0] = (byte)((2 * avg + b8) / 3);
+								dst[2] = (byte)Math.Min(255f, (2 * avg + red) / 3);
+								dst[1] = (byte)Math.Min(255f, (2 * avg + g) / 3);
+								dst[0] = (byte)Math.Min(255f, (2 * avg + b8) / 3);
 							}
 							else if (avg > 180) {
-								dst[2] = (byte)((avg + red) / 2);
-								dst[1] = (byte)((avg + g) / 2);
-								dst[0] = (byte)((avg + b8) / 2);
+								dst[2] = (byte)Math.Min(255f, (avg + red) / 2);
+								dst[1] = (byte)Math.Min(255f, (avg + g) / 2);
+								dst[0] = (byte)Math.Min(255f, (avg + b8) / 2);
 							}
 							else if (avg > 160) {
 								dst[2] = (byte)((avg + 2 * red) / 3);
