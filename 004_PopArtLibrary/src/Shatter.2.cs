@@ -99,7 +99,7 @@ namespace PopArtLibrary
             Bitmap img1 = gammaCorrection1.Apply(srcImg), img2 = gammaCorrection2.Apply(srcImg);
             TextureBrush brush = new TextureBrush(img1);
             SolidBrush solidBrush = new SolidBrush(info.Color1);
-            for (int i = 0; i < w ; i++)
+            for (int i = 0; i < Math.Max(w, h); i++)
             {
                 g.FillRectangle(brush, i * wh, (float)0, (float)reduce, (float)height);
                 g.FillRectangle(brush, (float)0, i * wh, (float)width, (float)reduce);
