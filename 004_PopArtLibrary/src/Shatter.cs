@@ -127,7 +127,7 @@ namespace PopArtLibrary
             TextureBrush brush = new TextureBrush(tmpImg);
             SolidBrush brush2 = new SolidBrush(info.Color1);
 
-            for (int i = 0; i < bw; i++)
+            for (int i = 0; i < Math.Max(bw, bw2); i++)
             {
                 g.FillRectangle(brush, i * n, 0, bh, height);
                 g.FillRectangle(brush, 0, i * n, width, bh);
