@@ -88,9 +88,9 @@ public class Shift : Filter
 			int a = (i / of) % 2 == 0 ? sh : -sh;
 			for (int j = 0; j < width; j++)
 			{
-				x = j + a;
-				// Horizontal wrap; one correction each way keeps x in range while sh does not
-				// exceed the width.
+				x = (j + a) % width;
+				// Horizontal wrap; the remainder plus one correction each way keeps x in range
+				// for any sh.
 				if (x < 0) x = width + x;
 				if (x > width - 1) x -= width;
 				p[j, i].X = x;
