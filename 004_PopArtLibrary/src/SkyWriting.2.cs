@@ -71,7 +71,7 @@ namespace PopArtLibrary {
 					Bitmap img = MyImage.NewImage(srcImg, r.Width, r.Height, Color.White);
 					Graphics g = Graphics.FromImage(img); g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 					StringFormat fmt = Fonts.GetStringFormat(StringAlignment.Center, StringAlignment.Near);
-					g.DrawString(info.String1, fontDummy, Brushes.Black, r, fmt);
+					g.DrawString(info.String1, fontDummy, Brushes.Black, new Rectangle(0, 0, r.Width, r.Height), fmt);
 					g.Dispose(); g = null;
 					// The font is in pixels, so the blur grows with the text size, e.g. 120 px
 					// gives 10 + 54 = 64, clamped to 10..100.
