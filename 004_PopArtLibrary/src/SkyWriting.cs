@@ -109,7 +109,7 @@ namespace PopArtLibrary
 						Graphics g2 = Graphics.FromImage(srcImg2);
 						g2.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 						StringFormat format = Fonts.GetStringFormat(StringAlignment.Center, StringAlignment.Near);
-						g2.DrawString(info.String1, font, Brushes.Black, rect, format);
+						g2.DrawString(info.String1, font, Brushes.Black, new Rectangle(0, 0, rect.Width, rect.Height), format);
 						g2.Dispose();
 						g2 = null;
 
