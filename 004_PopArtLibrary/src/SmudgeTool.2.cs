@@ -102,8 +102,8 @@ namespace PopArtLibrary
                 // the neighbour outright.
                 if (size.Width == 2)
                 {
-                    dx = dx / Math.Abs(dx);
-                    dy = dy / Math.Abs(dy);
+                    dx = Math.Sign(dx);
+                    dy = Math.Sign(dy);
                     Color c0 = Utility.GetPixel(srcImg, x0 + (int)dx, y0 + (int)dy);
                     Color c1 = Utility.GetPixel(srcImg, x0, y0);
                     double a0 = hardness, a1 = 100 - hardness;
@@ -191,11 +191,12 @@ namespace PopArtLibrary
                                 p[2] = (byte)Math.Min(255.0, depth * p0[2] + md * p[2]);
                                 p[1] = (byte)Math.Min(255.0, depth * p0[1] + md * p[1]);
                                 p[0] = (byte)Math.Min(255.0, depth * p0[0] + md * p[0]);
-                                p[3] = (byte)Math.Min(255.0, depth * p0[3] + md * p[3] + 1);
+                                p[3] = (byte)Math.Min(255.0, depth * p0[3] + md * p[3] + 0.5);
                             }
                         }
                     }
                     Utility.UnlockBits(srcImg, bmData);
+                    if (newFactors && (x0 < 0 || y0 < 0 || x0 + size.Width > srcImg.Width || y0 + size.Height > srcImg.Height)) factors = null;
                 }
             }
             catch (Exception e)
