@@ -152,6 +152,7 @@ namespace PopArtLibrary
                     }
                     else {
                         bool needInit = false;
+                        bool clipped = false;
 						if (factors == null) {
 							factors = new double[size.Width, size.Height];
 							needInit = true;
@@ -182,12 +183,16 @@ namespace PopArtLibrary
 						byte* p = (byte*)data.Scan0.ToPointer();
 							
 						for (int i = 0; i < size.Height; i++) {
-							if (y + i < 0 || y + i >= srcImg.Height)
+							if (y + i < 0 || y + i >= srcImg.Height) {
+								clipped = true;
 								continue;
+							}
 							double yy = (i - r) * (i - r);
 							for (int j = 0; j < size.Width; j++) {
-								if (x + j < 0 || x + j >= srcImg.Width)
+								if (x + j < 0 || x + j >= srcImg.Width) {
+									clipped = true;
 									continue;
+								}
 								byte* dst = p + data.Stride * (y + i) + (x + j) * 4;
 									
 								double rad = (j - r) * (j - r) + yy;
@@ -252,11 +257,13 @@ namespace PopArtLibrary
 									dst[2] = (byte)Math.Min(255, curF * p8[2] + curO * dst[2]);
 		                                dst[1] = (byte)Math.Min(255, curF * p8[1] + curO * dst[1]);
 		                                dst[0] = (byte)Math.Min(255, curF * p8[0] + curO * dst[0]);
-										dst[3] = (byte)Math.Min(255, curF * p8[3] + curO * dst[3] + 1.0);															
+										dst[3] = (byte)Math.Min(255, curF * p8[3] + curO * dst[3] + 0.5);
 								}
 							}
 						}
 						Utility.UnlockBits(srcImg, data);
+						if (needInit && clipped)
+							factors = null;
                     }
                 }
                 catch (Exception ex) {
