@@ -17,6 +17,7 @@ namespace PopArtLibrary
             effectType = EffectType.SolidColor;
             List<string> hatchList = new List<string>();
             int backwardDiagonal = 0;
+            hatchItems.Clear();
             foreach (HatchStyle item in Enum.GetValues(typeof(HatchStyle)))
             {
                 // Remembers where BackwardDiagonal falls in enum order so the list can select it
