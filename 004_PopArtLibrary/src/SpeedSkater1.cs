@@ -124,6 +124,9 @@ namespace PopArtLibrary
 				bgImg = (Bitmap)bgBmp.Clone();
 			}
 
+			// The threshold was drawn offset inside the canvas, so the whole canvas is processed.
+			w = bgBmp.Width;
+			h = bgBmp.Height;
 			BitmapData data1 = Utility.LockBits(bgBmp, w, h);
 			BitmapData data2 = Utility.LockBits(finalImg, w, h, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			// Both pointers advance by this padding. This relies on finalImg, made from bgBmp,
