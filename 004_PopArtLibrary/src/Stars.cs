@@ -94,7 +94,7 @@ namespace PopArtLibrary
 
 			// Star count scales with the image area; for example, density 100 on 1000x1000 px
 			// gives 100 * 1,000,000 / 100000 = 1000 stars.
-			int total = info.Int2 * width * height / 100000;
+			int total = (int)((long)info.Int2 * width * height / 100000);
 			for (int i = 0; i < total; i++)
 			{
 				int x = Utility.Rand(rand, width);
@@ -109,8 +109,8 @@ namespace PopArtLibrary
 				if (rSize < 4)
 				{
 					solidBrush.Color = Color.FromArgb((byte)Math.Min(255, 192 + Utility.Rand(rand, 128)),
-													  (byte)(info.Color2.R - Utility.Rand(rand, 8)),
-													  (byte)(info.Color2.G - Utility.Rand(rand, 8)),
+													  (byte)Math.Max(0, info.Color2.R - Utility.Rand(rand, 8)),
+													  (byte)Math.Max(0, info.Color2.G - Utility.Rand(rand, 8)),
 													  info.Color2.B);
 					gDst.FillRectangle(solidBrush, x, y, 1, 1);
 				}
