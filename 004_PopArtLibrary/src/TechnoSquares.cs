@@ -92,7 +92,7 @@ namespace PopArtLibrary {
             RandomValues();
             info.Bool1 = false;
             info.Int1 = 4 + index % 15;
-            info.Int2 = 220;
+            info.Int2 = effectType == EffectType.TechnoSquares2 ? 220 : 0;
             info.Int3 = 0;
             info.List1 = index / 15;
         }
