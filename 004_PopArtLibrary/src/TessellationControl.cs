@@ -274,10 +274,12 @@ namespace PopArtLibrary
                 }
                 else if (effectType == EffectType.Square || effectType == EffectType.Layers)
                 {
-                    // Maps the mouse to a cell past the 2-pixel margin: width 104, size 4, X 52
-                    // gives 50 * 4 / 100 = 2. Integer division truncates toward zero, so X 0 gives
-                    // cell 0 rather than -1.
-                    UpdateColors(new Point((e.X - 2) * size / (rect.Width - 4), (e.Y - 2) * size / (rect.Height - 4)), size, size, e);                   
+                    // Maps the mouse to a cell past the 2-pixel margin using PaintSquares' whole-pixel
+                    // cell size: width 104, size 4, X 52 gives 50 / 25 = 2. Integer division
+                    // truncates toward zero, so X 0 gives cell 0 rather than -1.
+                    int cellWidth = (rect.Width - 4) / size;
+                    int cellHeight = (rect.Height - 4) / size;
+                    UpdateColors(new Point((e.X - 2) / cellWidth, (e.Y - 2) / cellHeight), size, size, e);                   
                 }
                 else if (effectType == EffectType.Hexagonal || effectType == EffectType.Tiles3)
                 {
