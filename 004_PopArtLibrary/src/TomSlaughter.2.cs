@@ -75,8 +75,8 @@ namespace PopArtLibrary
 
 		public override int GetParamCount()
 		{
-			// SetParam stores the index as given. It is clamped only the next time ClipArtIndex or
-			// ClipArtName is read.
+			// SetParam stores the index as given. It is clamped the next time ClipArtIndex or
+			// ClipArtName is read, or when Apply runs.
 			return 60;
 		}
 
@@ -141,6 +141,7 @@ namespace PopArtLibrary
 		{
 			if (clipArtItems == null)
 				return (Bitmap)srcImg.Clone();
+			SetClipIndex(clipIndex);
 			if (this.effectType == EffectType.CutOut1)
 				return CutOut1(srcImg);
 			if (this.effectType == EffectType.CutOut2)
