@@ -351,6 +351,7 @@ namespace PopArtLibrary
                             0, 0, bmp2.Width, bmp2.Height, GraphicsUnit.Pixel);
             }
 
+            bmp2.Dispose();
             return retImg;
         }
 
