@@ -303,6 +303,7 @@ namespace PopArtLibrary
 					g.DrawImage(threshold, new Rectangle(0, 0, result.Width, result.Height), 0, 0, threshold.Width, threshold.Height, GraphicsUnit.Pixel, attributes);
 				else
 					g.DrawImage(threshold, new Rectangle(0, 0, result.Width, result.Height), 0, 0, threshold.Width, threshold.Height, GraphicsUnit.Pixel);
+				threshold.Dispose();
 				return result;
 			}
 		}
