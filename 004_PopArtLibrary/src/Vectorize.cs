@@ -348,7 +348,7 @@ namespace PopArtLibrary
             {
                 bool finished;
                 if (img != null)
-                    this.Step2_ColorSegments(img, -1, out finished);
+                    using (this.Step2_ColorSegments(img, -1, out finished)) { }
             }
             this.Step3_Polygons(srcImg);
             Bitmap bm = Step4_DrawPolygons(srcImg);
