@@ -11,7 +11,7 @@ namespace PopArtLibrary {
             base.InitParams( Color.FromArgb( 255, 102, 0 ), Color.FromArgb( 153, 15, 30 ), Color.FromArgb( 0, 128, 0 ), Color.FromArgb( 22, 68, 153 ), Color.White );
             // The shape parameter ranges over the clip-art list filled here.
             ClipArtLight.InitClipArt( gp );
-            info.intPar[3] = new IntParameter( LanguageItem.Shape, 0, 0, gp.Count, LanguageItem.FileImageSource, "" );
+            info.intPar[3] = new IntParameter( LanguageItem.Shape, 0, 0, gp.Count - 1, LanguageItem.FileImageSource, "" );
         }
         public override IFilter Clone() {
             // The clone shares the same clip-art list object.
