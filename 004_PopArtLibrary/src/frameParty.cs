@@ -373,9 +373,9 @@ public class FrameParty : Filter
 		{
 			// Two spans overlap if either start lies inside the other. Each span is shortened by
 			// size / Int2, so neighbours may overlap by that much; size 40 with Int2 4 spans 30.
-			if (y <= pos[i] && y + w - w / info.Int2 >= pos[i] )
+			if (y <= pos[i] && y + w - (info.Int2 == 0 ? 0 : w / info.Int2) >= pos[i] )
 				return true;
-			if (pos[i] <= y && pos[i] + width[i] - width[i]/info.Int2 >= y)
+			if (pos[i] <= y && pos[i] + width[i] - (info.Int2 == 0 ? 0 : width[i]/info.Int2) >= y)
 				return true;
 		}
 		return false;
