@@ -45,6 +45,11 @@ namespace PopArtLibrary
             if (wd == 1)
             {
                 pixel = Utility.GetPixel(srcImg, x0, y0);
+                if (effectType == EffectType.Magic &&
+                    !(pixel.R >= color.R - tolerance && pixel.R <= color.R + tolerance &&
+                    pixel.G >= color.G - tolerance && pixel.G <= color.G + tolerance &&
+                    pixel.B >= color.B - tolerance && pixel.B <= color.B + tolerance))
+                    return;
                 Utility.SetPixel(srcImg, x0, y0, Color.FromArgb(
                     Math.Min((int)pixel.A, (int)(((double)hardness * 255) / 100)), 
                     (int)pixel.R, (int)pixel.G,(int)pixel.B));
