@@ -93,8 +93,8 @@ using RenleZa;
 				// = 2π/300, so 200 samples cover two thirds of a cosine period. For height 400, y
 				// starts at 200 - 100 = 100.
 				p = new Point[200];
-				// Width / 100 is integer division before widening, so a width of 250 gives dx = 2.
-				double dx = srcImg.Width / 100;
+				// The 200 points are spread evenly over the width: a width of 250 gives dx = 1.25.
+				double dx = srcImg.Width / (double)p.Length;
 				double f = 2 * Math.PI / 300;
 				for (int i = 0; i < 200; i++)
 				{
