@@ -142,7 +142,7 @@ namespace Velnefen {
                 if (selection) {
 					// Selection strokes use half-transparent black with round caps and joins.
 					Color color = Color.FromArgb(128, 0, 0, 0);
-					Pen pen = new Pen(color, scale * brushPen.Width / 100);
+					Pen pen = brushPen != null ? new Pen(color, scale * brushPen.Width / 100) : new Pen(color);
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     pen.LineJoin = LineJoin.Round;
                     pen.DashStyle = DashStyle.Solid;                    
