@@ -162,6 +162,7 @@ namespace PopArtLibrary
             g.Dispose(); g = null;
             br.Dispose(); br = null;
             pen.Dispose(); pen = null;
+            Utility.DisposeImage(ref mapImg);
 
             // The blur returns a new bitmap, so the drawn one is freed here. CopyAlpha then
             // restores the source transparency.
