@@ -148,7 +148,7 @@ namespace PopArtLibrary
           try
           {
             float y1 = i * WaveLength - c;
-            PointF[] list = new PointF[(int)(diagonal / info.Int4 + 1)];
+            PointF[] list = new PointF[Math.Max(2, (int)(diagonal / info.Int4 + 1))];
             for (int k = 0; k < list.Length; k++)
             {
               list[k] = new PointF(k * diagonal / (list.Length - 1), y1 + ((k % 2 == 0) ? c : -c));
