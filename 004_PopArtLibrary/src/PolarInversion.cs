@@ -167,10 +167,10 @@ public class PolarInversion : Filter
 						srcY = h + srcY;
 
 					// Get +x and +y pixels for interpolation
-					float dx1 = (newx * zoomSquare) - (float)System.Math.Floor(newx * zoomSquare);
+					float dx1 = (newx * zoomSquare + w2) - (float)System.Math.Floor(newx * zoomSquare + w2);
 					// Fractional parts become the bilinear weights of the right and lower
 					// neighbours.
-					float dy1 = (newy * zoomSquare) - (float)System.Math.Floor(newy * zoomSquare);
+					float dy1 = (newy * zoomSquare + h2) - (float)System.Math.Floor(newy * zoomSquare + h2);
 
 					float dx2 = (1 - dx1);
 					float dy2 = (1 - dy1);
