@@ -102,8 +102,8 @@ namespace PopArtLibrary {
 
 						if (y < 0) y = height + y;
 
-						float fx = testX * scale - (float)System.Math.Floor(testX * scale);
-						float fy = ty * scale - (float)System.Math.Floor(ty * scale);
+						float fx = testX * scale + cx - (float)System.Math.Floor(testX * scale + cx);
+						float fy = ty * scale + cy - (float)System.Math.Floor(ty * scale + cy);
 
 						float gx = 1f - fx;
 						float gy = 1f - fy;
