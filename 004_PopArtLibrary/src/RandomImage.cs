@@ -57,9 +57,9 @@ namespace PopArtLibrary
                 Color col1 = ColorSpace.PMS.RandomColor(rand, false);
                 Color col2 = ColorSpace.PMS.RandomColor(rand, false);
                 int pos1 = Utility.Rand(rand, 4, 9);
-                // Half the diagonal divided by the count, e.g. 800x600 has diagonal 1000 and a
-                // count of 4 gives 125.
-                int pos2 = (int)Math.Floor((double)(MyMath.Pythagoras(width, height) / (2*pos1)));
+                // Half the diagonal, at most 2000, divided by the count, e.g. 800x600 has diagonal
+                // 1000 and a count of 4 gives 125.
+                int pos2 = (int)Math.Floor((double)(Math.Min(MyMath.Pythagoras(width, height) / 2, 2000) / pos1));
                 insideCircles1 = new InsideCircles(EffectType.EFFECT_INSIDE_CIRCLES, pos1, pos2, col1, col2);
                 pos1 = Utility.Rand(rand, 9);
                 insideCircles2 = new InsideCircles(EffectType.EFFECT_INSIDE_CIRCLES, pos1, pos2, ColorSpace.PMS.RandomColor(rand, false), ColorSpace.PMS.RandomColor(rand, false));
@@ -67,7 +67,7 @@ namespace PopArtLibrary
             else
             {
                 // Recomputed for each image so cached circles still fit a different size.
-                insideCircles1.info.Int2 = (int)Math.Floor(Math.Sqrt(width * width + height*height) / (2 * insideCircles1.info.Int1));
+                insideCircles1.info.Int2 = (int)Math.Floor(Math.Min(Math.Sqrt(width * width + height*height) / 2, 2000) / insideCircles1.info.Int1);
                 if (insideCircles2 != null)
                     insideCircles2.info.Int2 = insideCircles1.info.Int2;
             }
