@@ -62,9 +62,9 @@ namespace PopArtLibrary
 				Color c1 = ColorSpace.PMS.RandomColor(rand, false);
 				Color c2 = ColorSpace.PMS.RandomColor(rand, false);
 				int x = Utility.Rand(rand, 4, 9);
-				// The value is half the diagonal divided by x. For 800x600 (diagonal 1000) and x =
-				// 5, the result is 100.
-				int y = (int)Math.Floor(MyMath.Pythagoras(w, h) / (2 * x));
+				// The value is half the diagonal, at most 2000, divided by x. For 800x600 (diagonal
+				// 1000) and x = 5, the result is 100.
+				int y = (int)Math.Floor(Math.Min(MyMath.Pythagoras(w, h) / 2, 2000) / x);
 				insideCircles1 = new InsideCircles(EffectType.InsideCircles1, x, y, c1, c2);
 
 				x = Utility.Rand(rand, 9);
@@ -74,7 +74,7 @@ namespace PopArtLibrary
 			{
 				// A reused layout is rescaled to the current image size with the same formula and
 				// the stored Int1.
-				insideCircles1.info.Int2 = (int)Math.Floor(Math.Sqrt(w * w + h * h) / (2 * insideCircles1.info.Int1));
+				insideCircles1.info.Int2 = (int)Math.Floor(Math.Min(Math.Sqrt(w * w + h * h) / 2, 2000) / insideCircles1.info.Int1);
 				if (insideCircles2 != null)
 					insideCircles2.info.Int2 = insideCircles1.info.Int2;
 			}
