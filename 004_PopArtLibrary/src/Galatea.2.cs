@@ -391,6 +391,7 @@ namespace PopArtLibrary
             }
             g.Dispose();
             g = null;
+            Utility.DisposeImage(ref mapImg);
             // The returned image and bgImg are the same instance after a layer export.
             if (info.ExportAsLayers && exportLayers && !isPreview)
             {
