@@ -206,9 +206,9 @@ namespace PopArtLibrary
                     g.DrawLine(myPen, x, y + d, x + width, y + d);
                 }
             }
-            // The closing edge line is drawn even when this direction is off. Its colour continues
-            // the alternation from where the loop ended.
-            if (fill)
+            // The closing edge line of this direction. Its colour continues the alternation from
+            // where the loop ended.
+            if (fill && info.Bool2)
             {
                 myPen.Color = i % 2 == start ? Color1 : Color2;
                 int d = height - ostart;
@@ -226,7 +226,7 @@ namespace PopArtLibrary
                     g.DrawLine(myPen, x + d, y, x + d, y + height);
                 }
             }
-            if (fill)
+            if (fill && info.Bool3)
             {
                 myPen.Color = i % 2 == start ? Color3 : Color4;
                 int d = width - ostart;
