@@ -65,7 +65,7 @@ namespace Velnefen
       int squares = info.Int1-2;
       // newH is the cell size. For example, 600x450 with Int1=5 gives squares=3, newH=200 and
       // newV=2, so the output is 1000x800.
-      int newH = srcImg.Width/squares;      
+      int newH = System.Math.Max(1, srcImg.Width/squares);      
       int newV = srcImg.Height/newH;
       Bitmap dstImg = MyImage.NewImage(srcImg,
       (squares+2)*newH,
