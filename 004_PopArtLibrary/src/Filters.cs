@@ -762,7 +762,7 @@ namespace PopArtLibrary
             RandomValues();
             info.Bool1 = false; // invert
             info.Int1 = 4 + index % 15;
-            info.Int2 = 220;
+            info.Int2 = effectType == EffectType.TechnoSquaresRotate ? 220 : 0;
             info.Int3 = 0;
             info.List1 = index / 15;
         }
