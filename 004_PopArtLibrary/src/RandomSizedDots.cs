@@ -191,7 +191,7 @@ namespace PopArtLibrary
                             }
                             if (overlap)
                             {
-                                size -= 1f;
+                                size = Math.Max(1f, size - 1f);
                             }
                         }
                         solidBrush.Color = colors[Utility.Rand(base.rand, colors.Length)];
