@@ -168,10 +168,9 @@ namespace PopArtLibrary
                         // grid. In the last column or row this leaves n at 1.
                         if (ww + n > wid) n = wid - ww;
                         if (hh + n > hgt) n = hgt - hh;
-                        // Shrink the block one step at a time until all its n×n cells are free. It
-                        // is drawn only if a free size of at least 2 is found. Because retry
-                        // starts true, a block already clipped to 1 is not drawn either, and that
-                        // cell stays undrawn.
+                        // Shrink the block one step at a time until all its n×n cells are free. A
+                        // single cell is always free here, so a block shrunk or clipped to 1 is
+                        // drawn too.
                         bool retry = true;
                         while (n > 1 && retry)
                         {
@@ -190,7 +189,7 @@ namespace PopArtLibrary
                             if (retry)
                                 n--;
                         }
-                        if (retry)
+                        if (retry && n > 1)
                         {
                             continue;
                         }
