@@ -175,7 +175,8 @@ namespace PopArtLibrary
                             }
                             bool work = true;
                             // Shrinks the count x count block while any of its cells is taken. A
-                            // shape is drawn only when the last check found every cell free.
+                            // shape is drawn when the last check found every cell free, or as a
+                            // single cell.
                             while (count > 1 && work != false)
                             {
                                 work = false;
@@ -195,7 +196,7 @@ namespace PopArtLibrary
                                     count--;
                                 }
                             }
-                            if (!work)
+                            if (!work || count == 1)
                             {
                                 // The shape is inset by half the gap on each side, so neighbouring
                                 // shapes are separated by the full gap.
