@@ -100,12 +100,12 @@ public class Ripple : Filter
 				// distance 10, period 5 gives wave about 14.5, ratio 1.45, clamped to 1.
 				double d = System.Math.Min(1.0f, System.Math.Abs(wave / distanceFromCenter));
 
-				// Absolute x and y are scaled, so pixels move toward the top-left corner.
-				src_x = x * d;
+				// The offsets from the centre are scaled, so pixels move toward the centre.
+				src_x = cx + xx * d;
 				if (src_x < 0 || src_x >= w)
 					src_x = x;
 
-				src_y = y * d;
+				src_y = cy + yy * d;
 				if (src_y < 0 || src_y >= h)
 					src_y = y;
 
