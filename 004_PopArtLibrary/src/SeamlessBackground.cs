@@ -43,9 +43,9 @@ namespace PopArtLibrary
             seamlessTile.info.Int1 = info.Int1;
             seamlessTile.info.Int2 = info.Int2;
 
-            // The scale 4/(x+y) equals 1/n when both counts are n, so the mosaic stays near the
-            // source size: 1000×800 with 4×4 gives 250×200 tiles. With 1×1 the tile is doubled.
-            Bitmap bmpTemp = new Resize(4 * sw / (widthMosaic + heightMosaic), 4 * sh / (widthMosaic + heightMosaic), InterpolationMode.Bicubic).Apply(srcImg);
+            // The scale 2/(x+y) equals 1/n when both counts are n, so the mosaic stays near the
+            // source size: 1000×800 with 4×4 gives 250×200 tiles.
+            Bitmap bmpTemp = new Resize(2 * sw / (widthMosaic + heightMosaic), 2 * sh / (widthMosaic + heightMosaic), InterpolationMode.Bicubic).Apply(srcImg);
 
             Bitmap temp = seamlessTile.Apply(bmpTemp);
 
