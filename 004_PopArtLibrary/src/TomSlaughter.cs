@@ -135,6 +135,8 @@ namespace PopArtLibrary
             // new bitmap.
             if (clipArtItems == null)
                 return (Bitmap)srcImg.Clone();
+            // SetParam stores the index unclamped; clamp it to the list before drawing.
+            SetClipIndex(clipIndex);
 
             if (effectType == EffectType.PopArt_CutOut_1)
                 return CutOut1(srcImg);
