@@ -94,5 +94,48 @@ namespace Velnefen.Tests
                 Assert.Equal("Hi", layer.textTool.Text);
             }
         }
+
+        [Fact]
+        public void ASoftAirbrushWhoseFirstDabIsCutByTheEdgePaintsItsWholeTipLaterOn()
+        {
+            using (Bitmap bm = new Bitmap(60, 60, PixelFormat.Format32bppArgb))
+            {
+                using (Graphics g = Graphics.FromImage(bm))
+                    g.Clear(Color.White);
+                PopArtLibrary.Airbrush airbrush = new PopArtLibrary.Airbrush(BrushTipType.Circle, 50, new Rectangle(-10, 20, 20, 20), Color.Black, null);
+                airbrush.Start = true;
+                airbrush.Apply(bm, bm);
+                airbrush.FillSize = new Rectangle(20, 20, 20, 20);
+                airbrush.Apply(bm, bm);
+                Assert.NotEqual(Color.White.ToArgb(), bm.GetPixel(25, 30).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void TheBloatBrushEnlargesWhatLiesUnderIt()
+        {
+            using (FormMain form = Open())
+            {
+                form.brushSize = 10;
+                Drag(form, EffectType.ToolsBrush, 46, 50, 54, 50);
+                Assert.Equal(Color.White.ToArgb(), form.doc.lm.RasterImage.GetPixel(60, 50).ToArgb());
+                form.brushSize = 40;
+                Drag(form, EffectType.LiquifyBloatBrush, 50, 50, 50, 50);
+                Assert.True(form.doc.lm.RasterImage.GetPixel(60, 50).R < 128);
+            }
+        }
+
+        [Fact]
+        public void AMagicWandWithAToleranceCoveringEveryColourSelectsTheWholeImageAndLeavesItUnchanged()
+        {
+            using (FormMain form = Open())
+            {
+                Drag(form, EffectType.ToolsBrush, 10, 50, 90, 50);
+                form.tolerance = 255;
+                Drag(form, EffectType.MagicWand, 20, 20, 20, 20);
+                Assert.Equal(Color.Black.ToArgb(), form.doc.lm.RasterImage.GetPixel(50, 50).ToArgb());
+                Assert.Equal(new RectangleF(0, 0, 100, 100), form.doc.lm.node.selection0);
+            }
+        }
     }
 }

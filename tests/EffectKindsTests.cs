@@ -69,5 +69,16 @@ namespace Velnefen.Tests
                 Assert.Equal(new Size(240, 180), form.Filter.Apply(bm).Size);
             }
         }
+
+        /// <summary>
+        /// A picture whose diagonal is shorter than the wave's point spacing still gets its waves.
+        /// </summary>
+        [Fact]
+        public void WavesKindDrawsItsLinesOnAThumbnail()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Waves);
+            using (Bitmap bm = new Bitmap(60, 40))
+                Assert.True(Shows(filter.Apply(bm), Color.FromArgb(8, 8, 8)));
+        }
     }
 }

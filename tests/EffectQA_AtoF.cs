@@ -45,5 +45,29 @@ namespace Velnefen.Tests
                 Assert.Equal(new Size(220, 190), dst.Size);
             }
         }
+
+        [Fact]
+        public void CurlsWithMoreTilesThanTheSmallPhotoIsWideStillGivesThePhoto()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Curls);
+            ((Filter)filter).info.Int1 = 100;
+            using (Bitmap src = Sample(30, 20))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Assert.Equal(src.Size, dst.Size);
+            }
+        }
+
+        [Fact]
+        public void FoldWorksOnAnImageNarrowerThanItsPaneCount()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Fold);
+            ((Filter)filter).info.Int1 = 25;
+            using (Bitmap src = Sample(20, 15))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Assert.Equal(20, dst.Width);
+            }
+        }
     }
 }

@@ -37,5 +37,26 @@ namespace Velnefen.Tests
                 Assert.True(dst.GetPixel(119, 45).A < 50, "right " + dst.GetPixel(119, 45));
             }
         }
+
+        [Fact]
+        public void GridLinesWithEdgeLinesDrawNoBandForADirectionThatIsOff()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.GridLines);
+            FilterInfo info = ((Filter)filter).info;
+            info.Int1 = 2;
+            info.Int2 = 20;
+            info.Bool1 = true;
+            info.Bool2 = false;
+            info.Bool3 = true;
+            using (Bitmap src = new Bitmap(120, 90))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.Clear(Color.White);
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(Color.White.ToArgb(), dst.GetPixel(10, 89).ToArgb());
+                }
+            }
+        }
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using RenleZa;
 using Xunit;
 
@@ -37,6 +39,165 @@ namespace Velnefen.Tests
                 {
                     Assert.Equal(((Filter)filter).info.Color1.ToArgb(), dst.GetPixel(30, 45).ToArgb());
                 }
+            }
+        }
+
+        [Fact]
+        public void WaterReflectionOfSizeZeroLeavesThePhotoAsItIs()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.WaterReflection);
+            ((Filter)filter).info.Int1 = 0;
+            using (Bitmap src = EffectQA_AtoF.Sample(30, 20))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                for (int y = 0; y < src.Height; y++)
+                    for (int x = 0; x < src.Width; x++)
+                        Assert.Equal(src.GetPixel(x, y).ToArgb(), dst.GetPixel(x, y).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void PolarCoordinatesTurnsTheDiscByAShiftPastHalfATurn()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.PolarCoordinates);
+            ((Filter)filter).info.Int1 = 270;
+            using (Bitmap src = new Bitmap(101, 101))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.Blue);
+                    g.FillRectangle(Brushes.Red, 0, 0, 50, 101);
+                }
+                // Below left of the centre the angle is about 136 degrees; shifted by 270 it
+                // turns to 46 degrees, an eighth of the width, in the red half.
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), dst.GetPixel(30, 70).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
+        public void RedEyeRemovalGetsThroughALongWindingRedLine()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.RedEyeRemoval);
+            using (Bitmap src = new Bitmap(600, 600))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.White);
+                    // One red line winding up and down along each band of three rows, the bands
+                    // joined at their ends in turn.
+                    for (int y = 0; y + 3 <= src.Height; y += 4)
+                    {
+                        for (int x = 0; x < src.Width; x += 2)
+                        {
+                            g.FillRectangle(Brushes.Red, x, y, 1, 3);
+                            g.FillRectangle(Brushes.Red, x + 1, x % 4 == 0 ? y : y + 2, 1, 1);
+                        }
+                        g.FillRectangle(Brushes.Red, y % 8 == 0 ? src.Width - 2 : 0, y + 3, 1, 1);
+                    }
+                }
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(src.Size, dst.Size);
+                }
+            }
+        }
+
+        [Fact]
+        public void RippleKeepsTheRightHalfOfThePhotoOnTheRight()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Ripple);
+            using (Bitmap src = new Bitmap(200, 200))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.White);
+                    g.FillRectangle(Brushes.Black, 0, 0, 100, 200);
+                }
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    for (int y = 0; y < 200; y++)
+                        for (int x = 110; x < 200; x++)
+                            Assert.True(dst.GetPixel(x, y).R > 128, "dark at " + x + ", " + y);
+                }
+            }
+        }
+
+        [Fact]
+        public void TomSlaughterDrawsTheClipArtForAPresetPastTheEndOfTheList()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.TomSlaughterInverted);
+            GraphicsPath gp = new GraphicsPath();
+            gp.AddEllipse(0, 0, 40, 30);
+            filter.SetClipArtItems(new List<ClipArtItem> { new ClipArtItem(gp, "Arial", "A", Color.Red) }, 0);
+            using (Bitmap src = new Bitmap(120, 90))
+            {
+                filter.SetParam(0);
+                using (Bitmap first = filter.Apply(src))
+                {
+                    filter.SetParam(59);
+                    using (Bitmap last = filter.Apply(src))
+                    {
+                        Assert.Equal(first.GetPixel(first.Width / 6, first.Height / 6), last.GetPixel(last.Width / 6, last.Height / 6));
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void ShiftWiderThanThePictureWrapsAround()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Shift);
+            filter.info.Int1 = 25;
+            filter.info.Int2 = 4;
+            using (Bitmap src = new Bitmap(10, 4))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.Blue);
+                    g.FillRectangle(Brushes.Red, 0, 0, 5, 4);
+                }
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(Color.Blue.ToArgb(), dst.GetPixel(0, 0).ToArgb());
+                    Assert.Equal(Color.Red.ToArgb(), dst.GetPixel(9, 0).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
+        public void SkyWritingAtAnOffsetWritesTheText()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.SkyWriting);
+            filter.info.Int1 = 50;
+            filter.info.Int2 = 0;
+            filter.info.List1 = 20;
+            using (Bitmap src = new Bitmap(200, 100))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.Clear(Color.Black);
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    int written = 0;
+                    for (int y = 0; y < 100; y++)
+                        for (int x = 100; x < 200; x++)
+                            if (dst.GetPixel(x, y).R > 0) written++;
+                    Assert.True(written > 0);
+                }
+            }
+        }
+
+        [Fact]
+        public void SquaresWithMoreSquaresThanPixelsAcrossGivesOnePixelSquares()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Squares);
+            filter.info.Int1 = 100;
+            using (Bitmap src = new Bitmap(40, 30))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Assert.Equal(new Size(100, 32), dst.Size);
             }
         }
     }

@@ -191,5 +191,17 @@ namespace Velnefen.Tests
                 Assert.Equal(scale, favorite.settings.Scale);
             }
         }
+
+        [Fact]
+        public void TheNewtonAShownInItsListIsReadBackUnchanged()
+        {
+            using (FractalLibrary.FormMain form = new FractalLibrary.FormMain(new string[0]))
+            {
+                form.Filter.A = 0.95;
+                typeof(FractalLibrary.FormMain).GetMethod("GetFractalParams", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                typeof(FractalLibrary.FormMain).GetMethod("SetFractalParams", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                Assert.Equal(0.95, form.Filter.A, 9);
+            }
+        }
     }
 }

@@ -33,5 +33,23 @@ namespace Velnefen.Tests
                 Assert.Equal("Strokes 50", Row(form));
             }
         }
+
+        [Fact]
+        public void RenamingAnotherLayerLeavesTheTextBeingEditedItsName()
+        {
+            using (FormMain form = CanvasToolsTests.Open())
+            {
+                form.Command(EffectType.LayerNewRasterLayer);
+                CanvasToolsTests.Drag(form, EffectType.SelectionText, 10, 10, 90, 40);
+                CanvasToolsTests.Raise(form.workspace, "OnKeyPress", new System.Windows.Forms.KeyPressEventArgs('H'));
+                LayerManager lm = form.doc.lm;
+                int text = lm.nodeIndex;
+                string name = lm.GetNode(text).Name;
+                Assert.True(lm.SetLayerProperties(0, "Sky", 100, true));
+                form.Command(EffectType.SelectionUnselect);
+                Assert.Equal("Sky", lm.GetNode(0).Name);
+                Assert.Equal(name, lm.GetNode(text).Name);
+            }
+        }
     }
 }
