@@ -420,7 +420,7 @@ namespace Velnefen {
 
 			new SortTabIndex().Sort(this);
 
-			Utility.GetIcon(ToolTipForm.staticVariables, this, (EffectType)185);
+			Utility.GetIcon(ToolTipForm.staticVariables, this, EffectType.Watermark_185_ID);
 
 			Utility.SetWindowSize(this, false);
 
@@ -459,7 +459,7 @@ namespace Velnefen {
 			radioText.Text = LP.Text(language, (LanguageItem)602);
 			lblFormat.Text = LP.Text(language, (LanguageItem)309);
 
-			Text = LP.Name(language, (EffectType)185);
+			Text = LP.Name(language, EffectType.Watermark_185_ID);
 
 			// Replacing the items and selection would otherwise raise SelectedIndexChanged before
 			// a filter is assigned.
@@ -742,7 +742,7 @@ namespace Velnefen {
 			updating = false;
 		}
 		private void preview_Help(object sender, EventArgs e) {
-			FormMain.ShowHelp((EffectType)185);
+			FormMain.ShowHelp(EffectType.Watermark_185_ID);
 		}
 
 		/// <summary>

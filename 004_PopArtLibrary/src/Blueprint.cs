@@ -17,7 +17,7 @@ namespace PopArtLibrary
 
         public override void Init()
         {
-            base.effectType = (EffectType)0x209;
+            base.effectType = EffectType.Blueprint;
             info.Initialize(base.effectType, false, false, true, new BoolParameter[] { new BoolParameter((LanguageItem)0x365, true, (LanguageItem)0x14d) }, new ColorParameter[] { new ColorParameter((LanguageItem)0x2ca, (Color)Color.FromArgb(0, 0x48, 0x99), (LanguageItem)150) });
         }
 

@@ -20,7 +20,7 @@ namespace PopArtLibrary
 
         public override void Init()
         {
-            base.effectType = (EffectType)0x20c;
+            base.effectType = EffectType.DollarBill;
             info.Initialize(base.effectType, false, true, false, new IntParameter((LanguageItem)0x4cf, 40, 0, 100, (LanguageItem)0x274, ""));
         }
 
@@ -182,7 +182,7 @@ namespace PopArtLibrary
             float y = 0f;
             float degree = 0f;
             // This is the type DollarBillsInACircle sets; any other type scatters the bills.
-            if (type == ((EffectType)0x20d))
+            if (type == EffectType.DollarBillsInACircle)
             {
                 float num5 = 0f;
                 if (info.Int2 > 1)
@@ -207,7 +207,7 @@ namespace PopArtLibrary
                             x = (x - (num / 2f)) + rand.Next(num);
                             y = (y - (num / 2f)) + rand.Next(num);
                         }
-                        layerInfo.Add(new LayerInfo((Bitmap) image.Clone(), LP.Name((int) language, (EffectType) 0x20c) + " " + (layerInfo.Count + 1), (int) x, (int) y, degree, 100));
+                        layerInfo.Add(new LayerInfo((Bitmap) image.Clone(), LP.Name((int) language, EffectType.DollarBill) + " " + (layerInfo.Count + 1), (int) x, (int) y, degree, 100));
                     }
                     else
                     {
@@ -238,7 +238,7 @@ namespace PopArtLibrary
                     degree = (degree + rand.Next(90)) % 360f;
                     if ((info.ExportAsLayers && filter.exportLayers) && !filter.isPreview)
                     {
-                        layerInfo.Add(new LayerInfo((Bitmap) image.Clone(), LP.Name((int) language, (EffectType) 0x20c) + " " + (layerInfo.Count + 1), (int) (x - ((image.Width + image.Height) / 4)), (int) (y - ((image.Width + image.Height) / 4)), degree, 100));
+                        layerInfo.Add(new LayerInfo((Bitmap) image.Clone(), LP.Name((int) language, EffectType.DollarBill) + " " + (layerInfo.Count + 1), (int) (x - ((image.Width + image.Height) / 4)), (int) (y - ((image.Width + image.Height) / 4)), degree, 100));
                     }
                     else
                     {

@@ -13,7 +13,7 @@ namespace PopArtLibrary
 
         public override void Init()
         {
-            base.effectType = (EffectType)0x20d;
+            base.effectType = EffectType.DollarBillsInACircle;
             // Int2 is the bill count (1 to 100), Int3 the total fan angle (0 to 360, default 315),
             // and Bool2 adds random shifts along each ray.
             info.Initialize(base.effectType, false, true, false, new IntParameter((LanguageItem)0x4cf, 40, 0, 100, (LanguageItem)0x274, ""), new IntParameter((LanguageItem)0x5f7, 20, 1, 100, (LanguageItem)0xe4, ""), new IntParameter((LanguageItem)0x5f8, 0x13b, 0, 360, (LanguageItem)0x87, ""), null, new BoolParameter((LanguageItem)0x3ef, false, (LanguageItem)0x286), new BoolParameter((LanguageItem)0x5fa, true, (LanguageItem)0x5f9), null, null, new ColorParameter((LanguageItem)0x2ca, Color.FromArgb(0x20, 0x5a, 0x20), (LanguageItem)150), null, null, null, null);

@@ -4,7 +4,7 @@ namespace PopArtLibrary {
     using RenleZa;
 	public class MoneySky : Filter {
         public override void Init() {
-            effectType = (EffectType)(512 + 16); // money_sky
+            effectType = EffectType.MoneySky;
             info.Initialize(effectType, false, true,  false,
                 new IntParameter[] {
                     new IntParameter(LanguageItem.distortion, 40, 0, 100, LanguageItem.levelOfDistortion_comment),

@@ -7,7 +7,7 @@ namespace PopArtLibrary {
     using RenleZa;
 	public class PhotosInTheSky : Filter {
         public override void Init() {
-            effectType = (EffectType)(512 + 21); // photos_in_the_sky
+            effectType = EffectType.PhotosInTheSky;
             info.Initialize(effectType, false, true, false,
                 new IntParameter(LanguageItem.layer_distance, 20, 1, 100, LanguageItem.countPixels_comment), null, null, null,
                 new BoolParameter(LanguageItem.only_largest, false, LanguageItem.onlyLargest_comment),

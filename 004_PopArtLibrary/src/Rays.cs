@@ -33,8 +33,8 @@ namespace PopArtLibrary
                 new ColorParameter((LanguageItem)775, Color.FromArgb(0, 64, 128), (LanguageItem)307),
                 new ColorParameter((LanguageItem)714, Color.FromArgb(192, 224, 255), (LanguageItem)150)
             }, (ListParameter[])null);
-            this.shape.Type = (ShapeType)6;
-            this.shape.mcGradient3.GradientType = (GradientType)2;
+            this.shape.Type = ShapeType.SquarePie2;
+            this.shape.mcGradient3.GradientType = GradientType.Radial;
             this.shape.mcGradient3.Count = 2;
         }
 
@@ -164,7 +164,7 @@ namespace PopArtLibrary
             }
             else
             {
-                this.shape.Type = (ShapeType)6;
+                this.shape.Type = ShapeType.SquarePie2;
             }
             ((Filter)this.shape).Color1 = base.info.Color4;
             ((Filter)this.shape).Color3 = base.info.Color5;

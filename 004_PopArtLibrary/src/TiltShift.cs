@@ -9,7 +9,7 @@ namespace PopArtLibrary {
     using RenleZa;
     public class TiltShift : Filter {
         public override void Init() {
-            effectType = (EffectType)(512 + 24); // tilt_shift
+            effectType = EffectType.TiltShift;
             info.Initialize(effectType, false, false, true,
                 new IntParameter(LanguageItem.position, 50, 1, 100, LanguageItem.blurPosition_comment, "%"),
                 new IntParameter(LanguageItem.strength, 10, 1, 100, LanguageItem.blurStrength_comment, "%"),
