@@ -319,6 +319,6 @@ namespace PopArtLibrary
             catch { }
         }
 
-    } // class ColoredCircless 
+    } // class ColoredCircles
 
 } // namespace PopArtLibrary
