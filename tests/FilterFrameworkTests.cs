@@ -6,7 +6,7 @@ using Xunit;
 namespace Velnefen.Tests
 {
     /// <summary>
-    /// The one filter framework of 001 and 004: parameters set through Initialize, saved and
+    /// The one filter framework of Velnefen and PopArtLibrary: parameters set through Initialize, saved and
     /// opened as text, and pixels addressed by the R, G, B, A offsets of Filter.
     /// </summary>
     public class FilterFrameworkTests
@@ -102,7 +102,7 @@ namespace Velnefen.Tests
         [InlineData(174, "FadeToEffect")]
         public void AnEffectReachedByNumberGetsTheClassThatNumberMeansIn001(int n, string className)
         {
-            // the numbers and classes of the case (EffectType)(n) entries of 001's FilterCollection
+            // the numbers and classes of the case (EffectType)(n) entries of Velnefen's FilterCollection
             IFilter filter = new PopArtLibrary.FilterCollection().GetFilter((EffectType)n);
             Assert.Equal(className, filter.GetType().Name);
         }

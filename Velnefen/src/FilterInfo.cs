@@ -530,7 +530,7 @@ namespace RenleZa
         }
         /// <summary>
         /// The colour grid colors1 is made maxSize by maxSize and filled with white before the
-        /// first snapshot, as the 001 constructor with maxSize does.
+        /// first snapshot, as the constructor with maxSize does.
         /// </summary>
         public void Initialize(EffectType effectType, bool isFast, bool previewSingle, bool fill20, IntParameter int1, IntParameter int2, IntParameter int3, IntParameter int4, IntParameter int5,
             BoolParameter bool1, BoolParameter bool2, BoolParameter bool3, BoolParameter bool4, BoolParameter bool5,
