@@ -200,5 +200,21 @@ namespace Velnefen.Tests
                 Assert.Equal(new Size(100, 32), dst.Size);
             }
         }
+
+        [Fact]
+        public void SquaresWithThreeAcrossOnAWidePhotoKeepsThePhotoInTheMiddle()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Squares);
+            filter.info.Int1 = 3;
+            using (Bitmap src = new Bitmap(120, 90))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.Clear(Color.Red);
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), dst.GetPixel(dst.Width / 2, dst.Height / 2).ToArgb());
+                }
+            }
+        }
     }
 }

@@ -67,7 +67,8 @@ namespace PopArtLibrary
             // Int1 counts the squares along the top including both corners, so width is the number
             // spanning the picture. The minimum of 3 keeps it at least 1.
             int width = info.Int1 - 2;
-            int squareWidth = System.Math.Max(1, srcImg.Width / width);
+            // A square is no taller than the picture, so at least one row of squares fits down it.
+            int squareWidth = System.Math.Max(1, System.Math.Min(srcImg.Width / width, srcImg.Height));
             // squareHeight is the number of whole squares that fit down the picture.
             int squareHeight = srcImg.Height / squareWidth;
             // The canvas holds whole squares only, so the picture's right and bottom remainder is

@@ -65,7 +65,8 @@ namespace Velnefen
       int squares = info.Int1-2;
       // newH is the cell size. For example, 600x450 with Int1=5 gives squares=3, newH=200 and
       // newV=2, so the output is 1000x800.
-      int newH = System.Math.Max(1, srcImg.Width/squares);      
+      // A cell is no taller than the picture, so newV is at least 1.
+      int newH = System.Math.Max(1, System.Math.Min(srcImg.Width/squares, srcImg.Height));      
       int newV = srcImg.Height/newH;
       Bitmap dstImg = MyImage.NewImage(srcImg,
       (squares+2)*newH,
