@@ -216,5 +216,21 @@ namespace Velnefen.Tests
                 }
             }
         }
+
+        [Fact]
+        public void VectorPopArtSettingsKeepTheTilePalettesOfColumn1Row12AndColumn11Row2Apart()
+        {
+            Vectorize saved = new Vectorize(EffectType.Vectorize_popArt);
+            saved.SetPopArtPalette(1, 12, new Color[] { Color.Red, Color.Red, Color.Red });
+            saved.SetPopArtPalette(11, 2, new Color[] { Color.Blue, Color.Blue, Color.Blue });
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            System.Xml.XmlElement data = doc.CreateElement("CustomData");
+            doc.AppendChild(data);
+            saved.SetXML(true, doc, data);
+            Vectorize loaded = new Vectorize(EffectType.Vectorize_popArt);
+            loaded.SetXML(false, doc, data);
+            Assert.Equal(Color.Red.ToArgb(), loaded.GetPopArtPalette(1, 12)[0].ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), loaded.GetPopArtPalette(11, 2)[0].ToArgb());
+        }
     }
 }

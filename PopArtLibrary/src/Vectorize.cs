@@ -174,7 +174,10 @@ namespace PopArtLibrary
                     {
                         if (papal[i, j] != null)
                         {
-                            int count = XML.SetColors(save, xmlDoc, el, String.Format("PopArtPalette{0}{1}", i, j), papal[i, j]);
+                            // From the eleventh column or row on, "_" follows each index, as column 1 row
+                            // 12 and column 11 row 2 would otherwise share a name; tiles within the first
+                            // ten columns and rows keep the names that earlier files used.
+                            int count = XML.SetColors(save, xmlDoc, el, String.Format(i < 10 && j < 10 ? "PopArtPalette{0}{1}" : "PopArtPalette{0}_{1}_", i, j), papal[i, j]);
                             // The first tile's count is recorded; 0 makes GetPopArtPalettes start
                             // over with fresh palettes.
                             if (i == 0 && j == 0) initialPopArtColorCount = count;
