@@ -254,10 +254,9 @@ namespace Velnefen
 						g.DrawLine(pen, x0, y0 + y, x0+width, y0 + y);
 				}
 			}
-			if (OnOutside)
+			if (OnOutside && info.Bool2)
 			{	// EINDE deel
-				// This uses i as left by the horizontal loop, and it stays 0 when horizontal lines
-				// are off.
+				// This uses i as left by the horizontal loop.
 				pen.Color = (i%2 == black) ? Color1 : Color2;
 				int y = height-correction;
 				g.DrawLine(pen, x0, y0 +y, x0+width, y0 +y);
@@ -276,7 +275,7 @@ namespace Velnefen
 				}
 			}
 
-			if (OnOutside)
+			if (OnOutside && info.Bool3)
 			{	// EINDE deel
 				pen.Color = (i%2 == black) ? Color3 : Color4;
 				int y = width-correction;
