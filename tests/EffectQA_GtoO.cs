@@ -58,5 +58,24 @@ namespace Velnefen.Tests
                 }
             }
         }
+
+        [Fact]
+        public void MovieWithTheHotOptionWarmsAGreyPhoto()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Movie);
+            filter.info.Int1 = 0;
+            filter.info.Bool1 = false;
+            filter.info.Bool2 = true;
+            using (Bitmap src = new Bitmap(60, 40))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.Clear(Color.Gray);
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Color c = dst.GetPixel(30, 20);
+                    Assert.True(c.R > c.B, "hot gives " + c);
+                }
+            }
+        }
     }
 }

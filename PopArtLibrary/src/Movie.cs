@@ -75,7 +75,7 @@ namespace PopArtLibrary {
             if (info.Int1 > 0) new AddNoise(info.Int1, true).Apply(ref dst);
 
             if (info.Bool2) {
-                new RedGreenBlue(-5, 25, 25).Apply(ref dst);
+                new RedGreenBlue(25, 25, -5).Apply(ref dst);
 
                 new BrightnessContrast(-5, 120).Apply(ref dst);
             }

@@ -106,7 +106,7 @@ namespace Velnefen
 			if (info.Bool2)
 			{
 				// Hot option: warm colour shift plus a little extra contrast.
-				RedGreenBlue redgreenblue = new RedGreenBlue(-5, 25, 25);
+				RedGreenBlue redgreenblue = new RedGreenBlue(25, 25, -5);
 				redgreenblue.Apply(ref blueShiftImg);
 				BrightnessContrast brightcontr = new BrightnessContrast(-5, 120);
 				brightcontr.Apply(ref blueShiftImg);
