@@ -14,8 +14,8 @@ namespace Velnefen
 			info = new FilterInfo(effectType, false, false, true,
 				new IntParameter(LanguageItem.Width, 4, 0, 100, LanguageItem.Pixel, ""),
 				new IntParameter(LanguageItem.Height, 10, 0, 100, LanguageItem.Percent, "%"),
-				new BoolParameter(LanguageItem.ShowShadow, false, LanguageItem.DropShadow),
-				new BoolParameter(LanguageItem.OuterBackground, true, LanguageItem.CanvasEffects),
+				new BoolParameter(LanguageItem.OuterBackground, false, LanguageItem.CanvasEffects),
+				new BoolParameter(LanguageItem.ShowShadow, true, LanguageItem.DropShadow),
 				new ColorParameter(LanguageItem.BackgroundColor, ColorSpace.PMS.RandomColor(rand), LanguageItem.Background),
 				null);
 		}
