@@ -200,5 +200,31 @@ namespace Velnefen.Tests
                 Assert.Equal(new Size(100, 32), dst.Size);
             }
         }
+
+        [Fact]
+        public void WillyBrandtWithInvertPrintsTheOverlayOverTheBrightPart()
+        {
+            // RenleZa's two-tone WillyBrandt: the black overlay, not shifted, lies over the dark
+            // half, or over the bright half when inverted.
+            Filter filter = new WillyBrandt();
+            filter.info.Int2 = 0;
+            filter.info.Bool1 = true;
+            filter.info.Color1 = Color.Red;
+            filter.info.Color2 = Color.Lime;
+            using (Bitmap src = new Bitmap(120, 90))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.White);
+                    g.FillRectangle(Brushes.Black, 0, 0, 60, 90);
+                }
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), dst.GetPixel(30, 45).ToArgb());
+                    Assert.NotEqual(Color.Lime.ToArgb(), dst.GetPixel(90, 45).ToArgb());
+                }
+            }
+        }
+
     }
 }

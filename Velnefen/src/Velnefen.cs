@@ -749,6 +749,7 @@ public class WillyBrandt : Filter {
     int width = srcImg.Width;
     int height = srcImg.Height;
     Bitmap smoothImg = null;
+    invert = info.Bool1;
   
     // 地図には境界を残す
     if (info.Bool1) {
