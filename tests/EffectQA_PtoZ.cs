@@ -226,5 +226,24 @@ namespace Velnefen.Tests
             }
         }
 
+        [Fact]
+        public void SmoothCloneKeepsTheRadiusAndGivesTheSamePicture()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Smooth);
+            filter.info.Int1 = 5;
+            IFilter copy = filter.Clone();
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.FillRectangle(Brushes.White, 20, 10, 20, 20);
+                using (Bitmap dst = filter.Apply(src))
+                using (Bitmap dstCopy = copy.Apply(src))
+                {
+                    for (int y = 0; y < src.Height; y++)
+                        for (int x = 0; x < src.Width; x++)
+                            Assert.Equal(dst.GetPixel(x, y).ToArgb(), dstCopy.GetPixel(x, y).ToArgb());
+                }
+            }
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace RenleZa
 			base.Init();
 		}
 		public override IFilter Clone(){
-			return new Smooth();
+			return info.Clone(new Smooth());
 		}
 		public Smooth() {
 			Init();
