@@ -216,5 +216,50 @@ namespace Velnefen.Tests
                 }
             }
         }
+
+        [Fact]
+        public void WillyBrandtWithInvertPrintsTheOverlayOverTheBrightPart()
+        {
+            // RenleZa's two-tone WillyBrandt: the black overlay, not shifted, lies over the dark
+            // half, or over the bright half when inverted.
+            Filter filter = new WillyBrandt();
+            filter.info.Int2 = 0;
+            filter.info.Bool1 = true;
+            filter.info.Color1 = Color.Red;
+            filter.info.Color2 = Color.Lime;
+            using (Bitmap src = new Bitmap(120, 90))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.White);
+                    g.FillRectangle(Brushes.Black, 0, 0, 60, 90);
+                }
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), dst.GetPixel(30, 45).ToArgb());
+                    Assert.NotEqual(Color.Lime.ToArgb(), dst.GetPixel(90, 45).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
+        public void SmoothCloneKeepsTheRadiusAndGivesTheSamePicture()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Smooth);
+            filter.info.Int1 = 5;
+            IFilter copy = filter.Clone();
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.FillRectangle(Brushes.White, 20, 10, 20, 20);
+                using (Bitmap dst = filter.Apply(src))
+                using (Bitmap dstCopy = copy.Apply(src))
+                {
+                    for (int y = 0; y < src.Height; y++)
+                        for (int x = 0; x < src.Width; x++)
+                            Assert.Equal(dst.GetPixel(x, y).ToArgb(), dstCopy.GetPixel(x, y).ToArgb());
+                }
+            }
+        }
     }
 }
