@@ -106,5 +106,21 @@ namespace Velnefen.Tests
             IFilter filter = new PopArtLibrary.FilterCollection().GetFilter((EffectType)n);
             Assert.Equal(className, filter.GetType().Name);
         }
+
+        [Fact]
+        public void ATextEffectKeepsItsTextWhenClonedAndAnOlderTextStillOpens()
+        {
+            PopArtLibrary.SkyWriting a = new PopArtLibrary.SkyWriting();
+            a.GetFilterInfo().String1 = "Happy|Birthday";
+            a.GetFilterInfo().Int1 = 40;
+            Assert.Equal("Happy|Birthday", a.Clone().GetFilterInfo().String1);
+
+            // a text saved without the string opens with the effect's own string
+            string saved = a.Save();
+            PopArtLibrary.SkyWriting b = new PopArtLibrary.SkyWriting();
+            b.Open(saved.Substring(0, saved.LastIndexOf('|')));
+            Assert.Equal(40, b.GetFilterInfo().Int1);
+            Assert.Equal("Thank You", b.GetFilterInfo().String1);
+        }
     }
 }

@@ -1049,8 +1049,8 @@ namespace RenleZa
                     }
                 }
                 // The order here (ints, bools, colours, lists, family name, size, style, then grid
-                // size and cells column by column) must match Open exactly, because fields carry
-                // no names and are read back by position only.
+                // size and cells column by column, then texts) must match Open exactly, because
+                // fields carry no names and are read back by position only.
                 str += (str == "" ? "" : this.filterIO.SEPERATOR) + this.familyName;
                 // Once the family name is written, str is never empty, so the later fields always
                 // need a leading separator.
@@ -1065,6 +1065,15 @@ namespace RenleZa
                         {
                             str += this.filterIO.SEPERATOR + this.filterIO.SaveColor1(this.colors1[x, y]);
                         }
+                    }
+                }
+                // The texts come last, so a string saved before they were written still opens;
+                // a separator inside a text is kept as "<pipe/>".
+                for (int i = 0; i < this.stringPar.Length; i++)
+                {
+                    if (this.stringPar[i] != null)
+                    {
+                        str += this.filterIO.SEPERATOR + this.stringPar[i].Value.Replace(this.filterIO.SEPERATOR, "<pipe/>");
                     }
                 }
             }
@@ -1167,6 +1176,13 @@ namespace RenleZa
                             {
                             }
                         }
+                    }
+                }
+                for (int i = 0; i < this.stringPar.Length; i++)
+                {
+                    if (this.stringPar[i] != null && index < stack.Length)
+                    {
+                        this.stringPar[i].Value = stack[index++].Replace("<pipe/>", this.filterIO.SEPERATOR);
                     }
                 }
 
