@@ -50,5 +50,22 @@ namespace Velnefen.Tests
                 Assert.Equal(list.GetPalette(0).Groupname, ((TextBox)Member(form, "txtPaletteName")).Text);
             }
         }
+
+        [Fact]
+        public void RemovingAPaletteWithMonochromaticCheckedLeavesTheNextOnesColours()
+        {
+            MyPaletteList list = new MyPaletteList();
+            using (PalettesForm form = new PalettesForm())
+            {
+                form.Init(list, 1);
+                form.Show();
+                ((CheckBox)Member(form, "chkMonochromatic")).Checked = true;
+                typeof(PalettesForm).GetMethod("btnRemove_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                // the Rainbow palette, seven colours, follows the five greys that were removed
+                Assert.Equal("Rainbow", list.GetPalette(1).Groupname);
+                Assert.Equal(7, list.GetPalette(1).Count);
+                Assert.Equal(Color.Orange.ToArgb(), list.GetPalette(1).Colors[1].ToArgb());
+            }
+        }
     }
 }

@@ -255,7 +255,7 @@ namespace Velnefen
         {
             try
             {
-                if (currentPalette == null)
+                if (updating || currentPalette == null)
                     return;
 
                 // The slider range is 1 to 100 (see Init), so the palette is resized within that
@@ -424,7 +424,11 @@ namespace Velnefen
                 {
                     UpdateColorsAndNames();
                     txtPaletteName.Text = currentPalette.Groupname;
+                    // The slider shows the selected palette's count; that is no resize, so a
+                    // checked Monochromatic box does not rebuild the palette.
+                    updating = true;
                     trackColorCount.Value = currentPalette.Count;
+                    updating = false;
                     colorPaletteLinear.Palette = currentPalette;
                     colorPaletteLinear.Invalidate();
                 }
