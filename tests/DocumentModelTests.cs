@@ -201,5 +201,20 @@ namespace Velnefen.Tests
                 Assert.Equal(Color.Lime.ToArgb(), bm.GetPixel(6, 6).ToArgb());
             }
         }
+
+        [Fact]
+        public void AFlagsLayerTakesTheOpacityOfItsNode()
+        {
+            Document doc = WhiteDocument();
+            Layer vector = new Layer(doc, LayerType.Vector, null, null);
+            Flags flags = new Flags(EffectType.Flags);
+            vector.SetFilter(EffectType.Flags, flags);
+            LayerNode node = doc.lm.NewNodeOnTop(vector, "flag", false, -1, true, 40);
+            node.showBackground = true;
+            node.showEffect = EffectType.Flags;
+            node.UpdateSelection(new RectangleF(0, 0, 8, 8), false);
+            doc.lm.GetFlatImage().Dispose();
+            Assert.Equal(40, flags.opacity);
+        }
     }
 }

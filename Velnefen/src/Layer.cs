@@ -361,6 +361,10 @@ namespace Velnefen
                 {
                     circularShape.Opacity = value;
                 }
+                if (flags != null)
+                {
+                    flags.opacity = value;
+                }
                 if (solidColor != null)
                 {
                     solidColor.Opacity = value;
