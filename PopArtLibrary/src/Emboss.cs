@@ -109,8 +109,8 @@ namespace PopArtLibrary
 			int width=srcImg.Width;
 			int height=srcImg.Height;
 
-			BitmapData srcData=Utility.LockBits(srcImg,width,height,ImageLockMode.ReadOnly);
 			Bitmap dstBitmap=(Bitmap)srcImg.Clone();
+			BitmapData srcData=Utility.LockBits(srcImg,width,height,ImageLockMode.ReadOnly);
 			BitmapData dstData=Utility.LockBits(dstBitmap,width,height);
 
 			int scanline=srcData.Stride;

@@ -564,11 +564,11 @@ namespace PopArtLibrary {
             // image size
             int width = srcImg.Width;
             int height = srcImg.Height;
-            // lock bitmap data
-            System.Drawing.Imaging.BitmapData srcData = FV.Utility.LockBits(srcImg, width, height, System.Drawing.Imaging.ImageLockMode.ReadOnly);
             // Reads come from srcImg and writes go to the clone, so no neighbour is read after it
             // has been changed.
             Bitmap dstImg = (Bitmap)srcImg.Clone();
+            // lock bitmap data
+            System.Drawing.Imaging.BitmapData srcData = FV.Utility.LockBits(srcImg, width, height, System.Drawing.Imaging.ImageLockMode.ReadOnly);
             System.Drawing.Imaging.BitmapData dstData = FV.Utility.LockBits(dstImg, width, height);
             int stride = srcData.Stride;
             // Pixels are 4 bytes, and offset skips row padding. pDst advances with the source
