@@ -200,5 +200,19 @@ namespace Velnefen.Tests
                 Assert.Equal(new Size(100, 32), dst.Size);
             }
         }
+
+        [Fact]
+        public void TripleElvisThirdOptionIsNamedForTheGreyItGives()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.TripleElvisOne);
+            filter.info.Bool3 = true;
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Color c = dst.GetPixel(dst.Width / 2, dst.Height / 2);
+                Assert.True(c.R == c.G && c.G == c.B, c.ToString());
+                Assert.Equal("Grayscale", filter.info.boolPar[2].Name(0));
+            }
+        }
     }
 }

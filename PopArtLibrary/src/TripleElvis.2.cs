@@ -66,7 +66,7 @@ namespace PopArtLibrary
         {
             info.intPar[2] = new IntParameter(LanguageItem.Distance, effectType == EffectType.Pollock ? 20 : 25, 0, 50, LanguageItem.PercentOfImageWidth, "%");
 
-            info.boolPar[2] = new BoolParameter(LanguageItem.Vertical, false, LanguageItem.horizontal);
+            info.boolPar[2] = new BoolParameter(LanguageItem.Grayscale, false);
             info.Color1 = Color.FromArgb(32, 32, 32);
             info.colorPar[1] = new ColorParameter(Color.FromArgb(229, 4, 118), LanguageItem.MainColor);
             info.colorPar[2] = new ColorParameter(Color.FromArgb(255, 233, 0), LanguageItem.SpaceColor);

@@ -55,7 +55,7 @@ namespace PopArtLibrary
 		{
 			info.intPar[2] = new IntParameter(LanguageItem.ShadowDifference, 
 				effectType == EffectType.TripleElvis2 ? 20 : 25, 0, 50, LanguageItem.Percent, "%");
-			info.boolPar[2] = new BoolParameter(LanguageItem.LightSource, false, LanguageItem.Right);
+			info.boolPar[2] = new BoolParameter(LanguageItem.Grayscale, false);
 			info.Color1 = Color.FromArgb(32, 32, 32);//bottom color
 
 			info.colorPar[1] = new ColorParameter(Color.FromArgb(229, 4, 118), LanguageItem.DarkestColors);
