@@ -13,17 +13,17 @@ namespace PopArtLibrary
     {
         public override void Init()
         {
-            if (this.effectType == EffectType.Elvis)
+            if (this.effectType == EffectType.Elvis1)
             {
                 this.info.Initialize(this.effectType, true, false, true, new IntParameter[] { new IntParameter(LanguageItem.Gamma, 80, 10, 500, LanguageItem.NotUsed, "") }, new BoolParameter[] { new BoolParameter(LanguageItem.BlackWhite, false, LanguageItem.ColorHint) }, new ColorParameter[] { new ColorParameter(Color.FromArgb(2, 6, 5), LanguageItem.ColorRed), new ColorParameter(Color.FromArgb(90, 24, 0), LanguageItem.ColorYellow), new ColorParameter(Color.FromArgb(250, 128, 52), LanguageItem.ColorGreen), new ColorParameter(Color.FromArgb(255, 120, 90), LanguageItem.ColorBlue), new ColorParameter(Color.FromArgb(241, 154, 83), LanguageItem.ColorOrange) }, (ListParameter[])null);
                 return;
             }
-            if (this.effectType == EffectType.FalseColor)
+            if (this.effectType == EffectType.Elvis3)
             {
                 this.info.Initialize(this.effectType, true, false, true, new IntParameter[] { new IntParameter(LanguageItem.Gamma, 80, 10, 500, LanguageItem.NotUsed, "") }, new BoolParameter[] { new BoolParameter(LanguageItem.BlackWhite, false, LanguageItem.ColorHint) }, new ColorParameter[] { new ColorParameter(Color.FromArgb(0, 0, 0), LanguageItem.ColorRed), new ColorParameter(Color.FromArgb(255, 68, 23), LanguageItem.ColorYellow), new ColorParameter(Color.FromArgb(250, 120, 28), LanguageItem.ColorGreen), new ColorParameter(Color.FromArgb(245, 195, 84), LanguageItem.ColorBlue), new ColorParameter(Color.FromArgb(252, 223, 131), LanguageItem.ColorOrange) }, (ListParameter[])null);
                 return;
             }
-            if (this.effectType == EffectType.BlueMonday)
+            if (this.effectType == EffectType.Elvis5)
             {
                 this.info.Initialize(this.effectType, true, false, true, new IntParameter[] { new IntParameter(LanguageItem.Gamma, 80, 10, 500, LanguageItem.NotUsed, "") }, new BoolParameter[] { new BoolParameter(LanguageItem.BlackWhite, false, LanguageItem.ColorHint) }, new ColorParameter[] { new ColorParameter(Color.FromArgb(28, 32, 64), LanguageItem.ColorRed), new ColorParameter(Color.FromArgb(82, 122, 180), LanguageItem.ColorYellow), new ColorParameter(Color.FromArgb(80, 186, 255), LanguageItem.ColorGreen), new ColorParameter(Color.FromArgb(128, 224, 255), LanguageItem.ColorBlue), new ColorParameter(Color.FromArgb(140, 240, 255), LanguageItem.ColorOrange) }, (ListParameter[])null);
             }

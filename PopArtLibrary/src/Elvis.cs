@@ -13,7 +13,7 @@ namespace PopArtLibrary
         {
             // Only the three Elvis types set up info; any other effect type leaves it
             // uninitialised.
-            if (this.effectType == EffectType.PAPP_Elvis1)
+            if (this.effectType == EffectType.Elvis1)
             {
                 // Int1 is the gamma value (default 80, range 10 to 500). The five colours are
                 // ordered from the darkest band to the lightest.
@@ -24,7 +24,7 @@ namespace PopArtLibrary
                         new ColorParameter(Color.FromArgb(241, 154, 83), (LanguageItem)210) }, null);
 
             }
-            else if (this.effectType == EffectType.PAPP_Elvis2)
+            else if (this.effectType == EffectType.Elvis3)
             {
                 info.Initialize(effectType, true, false, true, new IntParameter[] { new IntParameter((LanguageItem)754, 80, 10, 500, (LanguageItem)1694) },
                     new BoolParameter[] { new BoolParameter((LanguageItem)720, false, (LanguageItem)159) },
@@ -33,7 +33,7 @@ namespace PopArtLibrary
                         new ColorParameter(Color.FromArgb(252, 223, 131), (LanguageItem)210) }, null);
 
             }
-            else if (this.effectType == EffectType.PAPP_Elvis3)
+            else if (this.effectType == EffectType.Elvis5)
             {
                 info.Initialize(effectType, true, false, true, new IntParameter[] { new IntParameter((LanguageItem)754, 80, 10, 500, (LanguageItem)1694) },
                     new BoolParameter[] { new BoolParameter((LanguageItem)720, false, (LanguageItem)159) },
