@@ -17,11 +17,11 @@ namespace PopArtLibrary
 			if (base.effectType == EffectType.FRAME_TEXTURE)
 			{
 				et = LP.BrushEffectTypes();
-				base.info.Initialize(base.effectType, false, true, true, new IntParameter(LanguageItem.effect, 2, 0, 3, LanguageItem.GROUP_BORDER, "", true), null, null, null, null, null, null, null, null, null, null, null, new ColorParameter(LanguageItem.color_frame, System.Drawing.Color.White, LanguageItem.color1), null, null, null, null, null, new ListParameter(LanguageItem.effect, 0, 0, 42, LanguageItem.RANDOM_FRAME, ""), new ListParameter(LanguageItem.BRUSH_COLOR, 1, LanguageItem.filter, "", et), null);
+				base.info.Initialize(base.effectType, false, true, true, new IntParameter(LanguageItem.effect, 2, 0, 3, LanguageItem.GROUP_BORDER, "", true), null, null, null, null, null, null, null, null, null, null, null, new ColorParameter(LanguageItem.color_frame, System.Drawing.Color.White, LanguageItem.color1), null, null, null, null, null, new ListParameter(LanguageItem.effect, 0, 0, 41, LanguageItem.RANDOM_FRAME, ""), new ListParameter(LanguageItem.BRUSH_COLOR, 1, LanguageItem.filter, "", et), null);
 			}
 			else
 			{
-				base.info.Initialize(base.effectType, false, true, true, new IntParameter(LanguageItem.effect, 0, 0, 3, LanguageItem.GROUP_BORDER, "", true), null, null, null, new ColorParameter(LanguageItem.color_frame, System.Drawing.Color.White, LanguageItem.color1), null, new ListParameter(LanguageItem.effect, 0, 0, 42, LanguageItem.FRAMES, ""));
+				base.info.Initialize(base.effectType, false, true, true, new IntParameter(LanguageItem.effect, 0, 0, 3, LanguageItem.GROUP_BORDER, "", true), null, null, null, new ColorParameter(LanguageItem.color_frame, System.Drawing.Color.White, LanguageItem.color1), null, new ListParameter(LanguageItem.effect, 0, 0, 41, LanguageItem.FRAMES, ""));
 			}
 			this.frameWidth = 0;
 			this.frameHeight = 0;

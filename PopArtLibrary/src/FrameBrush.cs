@@ -25,7 +25,7 @@ namespace PopArtLibrary
                     null, null, null, null, null, null,
                     new ColorParameter(LanguageItem.COLOR, Color.White, LanguageItem.OPTIONS), 
                     null, null, null, null, null, 
-                    new ListParameter(LanguageItem.MASK, 0, 0, 42, LanguageItem.SHAPE, ""),
+                    new ListParameter(LanguageItem.MASK, 0, 0, 41, LanguageItem.SHAPE, ""),
                     new ListParameter(LanguageItem.SKIN, 1, LanguageItem.RANGE, "", et), 
                     null);
             }
@@ -35,7 +35,7 @@ namespace PopArtLibrary
                     null, null, null, 
                     new ColorParameter(LanguageItem.COLOR, Color.White, LanguageItem.OPTIONS),
                     null, 
-                    new ListParameter(LanguageItem.MASK, 0, 0, 42, LanguageItem.CATEGORIE, ""));
+                    new ListParameter(LanguageItem.MASK, 0, 0, 41, LanguageItem.CATEGORIE, ""));
             }
             frameWidth = 0;
             frameHeight = 0;
