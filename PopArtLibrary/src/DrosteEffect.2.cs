@@ -16,7 +16,7 @@ namespace PopArtLibrary
             this.effectType = EffectType.DrosteEffect;
             // Int1 and Int2 are shifts per step, as a percent of the current copy size. Int3 is
             // the size ratio. Bool1 frames each copy in Color1.
-            this.info.Initialize(this.effectType, false, false, true, new IntParameter(LanguageItem.DrosteXShift, 18, 0, 100, LanguageItem.Percents, "%"), new IntParameter(LanguageItem.DrosteYShift, 18, 0, 100, LanguageItem.Percents, "%"), new IntParameter(LanguageItem.DrosteSizeShift, 60, 0, 100, LanguageItem.Percents, "%"), new IntParameter(LanguageItem.DrosteAngle, 12, 0, 180, LanguageItem.Degree, ""), new BoolParameter(LanguageItem.DrosteAntiAliasing, true, LanguageItem.ColorsAreIndependent), null, null, null, new ColorParameter(LanguageItem.Outside, Color.White, LanguageItem.ColorHint), null, null, null, null);
+            this.info.Initialize(this.effectType, false, false, true, new IntParameter(LanguageItem.DrosteXShift, 18, 0, 100, LanguageItem.Percents, "%"), new IntParameter(LanguageItem.DrosteYShift, 18, 0, 100, LanguageItem.Percents, "%"), new IntParameter(LanguageItem.DrosteSizeShift, 60, 0, 99, LanguageItem.Percents, "%"), new IntParameter(LanguageItem.DrosteAngle, 12, 0, 180, LanguageItem.Degree, ""), new BoolParameter(LanguageItem.DrosteAntiAliasing, true, LanguageItem.ColorsAreIndependent), null, null, null, new ColorParameter(LanguageItem.Outside, Color.White, LanguageItem.ColorHint), null, null, null, null);
             this.info.ExportAsLayers = true;
         }
 

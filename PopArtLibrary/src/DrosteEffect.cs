@@ -15,7 +15,7 @@ namespace PopArtLibrary {
             info.Initialize(effectType, false, false, true,
                 new IntParameter(LanguageItem.largest_circle, 18, 0, 100, LanguageItem.radiusDefinition_comment, "%"),
                 new IntParameter(LanguageItem.smallest_circle, 18, 0, 100, LanguageItem.smallestCircle_comment, "%"),
-                new IntParameter(LanguageItem.shrink_percent, 60, 0, 100, LanguageItem.percentToShrink_comment, "%"),
+                new IntParameter(LanguageItem.shrink_percent, 60, 0, 99, LanguageItem.percentToShrink_comment, "%"),
                 new IntParameter(LanguageItem.rotation_degrees, 12, 0, 180), 
                 new BoolParameter(LanguageItem.frame, true),
                 null, null, null,
