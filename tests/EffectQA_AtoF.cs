@@ -69,5 +69,42 @@ namespace Velnefen.Tests
                 Assert.Equal(20, dst.Width);
             }
         }
+
+        [Fact]
+        public void DrosteWithTheSizeSliderAtItsTopStillFinishes()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.DrosteEffect);
+            filter.info.Int3 = filter.info.intPar[2].Maximum;
+            using (Bitmap src = Sample(120, 90))
+            {
+                System.Threading.Tasks.Task<Bitmap> run = System.Threading.Tasks.Task.Run(() => filter.Apply(src));
+                Assert.True(run.Wait(20000), "no result after 20 s");
+                run.Result.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ElvisMenuEntriesPaintTheDarkPartInTheirOwnFirstColour()
+        {
+            PopArtLibrary.FilterCollection filters = new PopArtLibrary.FilterCollection();
+            EffectType[] kinds = { EffectType.Elvis1, EffectType.Elvis3, EffectType.Elvis5 };
+            Color[] darkest = { Color.FromArgb(2, 6, 5), Color.FromArgb(0, 0, 0), Color.FromArgb(28, 32, 64) };
+            for (int i = 0; i < kinds.Length; i++)
+                using (Bitmap src = Sample(30, 20))
+                using (Bitmap dst = filters.GetFilter(kinds[i]).Apply(src))
+                    Assert.Equal(darkest[i].ToArgb(), dst.GetPixel(1, 1).ToArgb());
+        }
+
+        [Fact]
+        public void FrameBrushFramesThePhotoWithTheLastFrameItOffers()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.FrameBrush1);
+            filter.info.List1 = filter.info.listPar[0].Maximum - 1;
+            using (Bitmap src = Sample(120, 90))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Assert.NotEqual(src.GetPixel(0, 0).ToArgb(), dst.GetPixel(0, 0).ToArgb());
+            }
+        }
     }
 }
