@@ -7,7 +7,7 @@ using RenleZa;
 namespace PopArtLibrary
 {
 	/// <summary>
-	/// Sand texture in Color1. MakeSand also blends the photo back in through a thresholded mask
+	/// Sand texture in Color1. ColoredSand also blends the photo back in through a thresholded mask
 	/// and embossed shading.
 	/// </summary>
 	public class Sand : Filter
@@ -29,7 +29,7 @@ namespace PopArtLibrary
 
 		public override void Init()
 		{
-			if (effectType == EffectType.MakeSand)
+			if (effectType == EffectType.ColoredSand)
 			{
 				info.Initialize(effectType, false, false, true,
 					new IntParameter[] {
@@ -58,7 +58,7 @@ namespace PopArtLibrary
 			// Hue and saturation are jittered around the default sand colour, with S held as a
 			// fraction, hence the scaling by 100.
 			info.Int1 = Utility.Rand(rand, 1, 3);
-			if (effectType == EffectType.MakeSand)
+			if (effectType == EffectType.ColoredSand)
 			{
 				ColorSpace.HSL hsl = ColorSpace.ColorSpaceConverter.RGB2HSL(Color.FromArgb(204, 180, 140));
 				hsl.H = hsl.H - 4 + Utility.Rand(rand, 9);
@@ -79,17 +79,17 @@ namespace PopArtLibrary
 
 		public override int GetParamMainIndex()
 		{
-			if (effectType == EffectType.MakeSand)
+			if (effectType == EffectType.ColoredSand)
 				return 4;
 			return 0;
 		}
 
 		public override void SetParam(int index)
 		{
-			if (effectType == EffectType.MakeSand)
+			if (effectType == EffectType.ColoredSand)
 			{
 				info.Int1 = 1;
-				// MakeSand presets vary only the threshold: index 0 gives 60, main index 4 gives
+				// ColoredSand presets vary only the threshold: index 0 gives 60, main index 4 gives
 				// 140, and index 9 gives 240, all inside 0..255.
 				info.Int2 = 60 + 20 * index;
 				return;
@@ -102,7 +102,7 @@ namespace PopArtLibrary
 		{
 			// Producing a name applies that preset to this filter as a side effect.
 			SetParam(index);
-			if (effectType == EffectType.MakeSand)
+			if (effectType == EffectType.ColoredSand)
 				return info.TextInt1(language, 2);
 			return info.TextInt1(language, 1);
 		}
@@ -136,7 +136,7 @@ namespace PopArtLibrary
 				Utility.DisposeImage(ref tmpImg1);
 				Utility.DisposeImage(ref tmpImg2);
 			}
-			if (effectType == EffectType.MakeSand)
+			if (effectType == EffectType.ColoredSand)
 			{
 				// The blurred threshold image is the per-channel blend weight between photo and
 				// sand. The red channel of the blurred emboss shades the sand.

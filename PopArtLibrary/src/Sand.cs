@@ -15,9 +15,9 @@ namespace PopArtLibrary
 		#region Custom Functions
 		public override void Init()
 		{
-			// SandMountain adds altitude, sunshine, shadow and colour settings, while plain sand
+			// ColoredSand adds altitude, sunshine, shadow and colour settings, while plain sand
 			// has only precision and colour.
-			if (effectType == EffectType.SandMountain)
+			if (effectType == EffectType.ColoredSand)
 			{
 				info.Initialize(effectType, false, false, true,
 								new IntParameter[]
@@ -44,7 +44,7 @@ namespace PopArtLibrary
 			// This overrides the precision chosen by info.RandomValues with a small value.
 			info.Int1 = Utility.Rand(rand, 1, 3);
 
-			if (effectType == EffectType.SandMountain)
+			if (effectType == EffectType.ColoredSand)
 			{
 				// The mountain colour always starts from the default sand colour and shifts hue
 				// and saturation slightly, ignoring any earlier Color1.
@@ -67,7 +67,7 @@ namespace PopArtLibrary
 
 		public override int GetParamMainIndex()
 		{
-			if (effectType == EffectType.SandMountain)
+			if (effectType == EffectType.ColoredSand)
 			{
 				return 4;
 			}
@@ -78,7 +78,7 @@ namespace PopArtLibrary
 		{
 			// Mountain variants fix precision at 1 and step altitude from 60 to 240 by 20. Plain
 			// sand variants step precision from 1 to 10.
-			if (effectType == EffectType.SandMountain)
+			if (effectType == EffectType.ColoredSand)
 			{
 				info.Int1 = 1;
 				info.Int2 = 60 + 20 * index;
@@ -92,7 +92,7 @@ namespace PopArtLibrary
 		public override string GetParamName(int language, int index)
 		{
 			SetParam(index);
-			if (effectType == EffectType.SandMountain)
+			if (effectType == EffectType.ColoredSand)
 			{
 				return info.TextInt1(language, 2);
 			}
@@ -151,7 +151,7 @@ namespace PopArtLibrary
 				Utility.DisposeImage(ref temp2);
 			}
 
-			if (effectType == EffectType.SandMountain)
+			if (effectType == EffectType.ColoredSand)
 			{
 				// 二値化した srcImg を 10px ぼかし → temp
 				Bitmap temp = new Threshold(info.Int2).Apply(srcImg);
