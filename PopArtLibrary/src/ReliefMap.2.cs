@@ -16,7 +16,7 @@ namespace PopArtLibrary
 		
 		public override void Init()
 		{
-			effectType=EffectType.Relieve;
+			effectType=EffectType.ReliefMap;
 			info.Initialize(effectType, false, false, true,
 			                new IntParameter(LanguageItem.Angle, 180, 0, 255, LanguageItem.TextAngle),
 			                new IntParameter(LanguageItem.Intensity, 5, 5, 200, LanguageItem.TextReliefIntensity),
