@@ -275,5 +275,28 @@ namespace Velnefen.Tests
                 Assert.Equal("Grayscale", filter.info.boolPar[2].Name(0));
             }
         }
+
+        [Fact]
+        public void ColoredSandKeepsTheBrightPartOfThePhoto()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.ColoredSand);
+            using (Bitmap src = new Bitmap(60, 40))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                    g.Clear(Color.White);
+                using (Bitmap dst = filter.Apply(src))
+                {
+                    Color c = dst.GetPixel(30, 20);
+                    Assert.True(c.B > 230, c.ToString());
+                }
+            }
+        }
+
+        [Fact]
+        public void ReliefMapIsNamedForItsOwnMenuEntry()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.ReliefMap);
+            Assert.Equal(LP.Name(0, EffectType.ReliefMap), filter.Name(0));
+        }
     }
 }
