@@ -275,5 +275,13 @@ namespace Velnefen.Tests
                 Assert.Equal("Grayscale", filter.info.boolPar[2].Name(0));
             }
         }
+
+        [Fact]
+        public void ThresholdLinesPresetsAreNamedForTheThresholdTheyGive()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.ThresholdLines);
+            // the dialog's preset list names a clone, and preset 19 gives the threshold 145
+            Assert.Contains("145", filter.Clone().GetParamName(0, 19));
+        }
     }
 }

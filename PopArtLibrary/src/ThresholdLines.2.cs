@@ -41,6 +41,7 @@ namespace PopArtLibrary
 
 		public override string GetParamName(int language, int index)
 		{
+			this.SetParam(index);
 			return base.info.TextInt1(language, 1);
 		}
 

@@ -52,7 +52,8 @@ namespace PopArtLibrary
         #region GetParamName
         public override string GetParamName(int language, int index)
         {
-            // This does not apply the preset, so the text shows the current threshold.
+            // Applies the preset first, so the text shows its threshold.
+            SetParam(index);
             return info.TextInt1(language, 1);
         }
         #endregion
