@@ -298,5 +298,13 @@ namespace Velnefen.Tests
             Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.ReliefMap);
             Assert.Equal(LP.Name(0, EffectType.ReliefMap), filter.Name(0));
         }
+
+        [Fact]
+        public void ThresholdLinesPresetsAreNamedForTheThresholdTheyGive()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.ThresholdLines);
+            // the dialog's preset list names a clone, and preset 19 gives the threshold 145
+            Assert.Contains("145", filter.Clone().GetParamName(0, 19));
+        }
     }
 }
