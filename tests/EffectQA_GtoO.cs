@@ -77,5 +77,13 @@ namespace Velnefen.Tests
                 }
             }
         }
+
+        [Fact]
+        public void OutsideFramePresetsAreNamedForTheBorderTheyGive()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.OutsideFrame);
+            // the dialog's preset list names a clone, and preset 11 gives a 26 px border
+            Assert.Contains("26", filter.Clone().GetParamName(0, 11));
+        }
     }
 }

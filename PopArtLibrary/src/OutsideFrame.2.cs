@@ -44,6 +44,7 @@ namespace PopArtLibrary
 
         public override string GetParamName(int language, int index)
         {
+            SetParam(index);
             return info.TextInt12(language);
         }
 

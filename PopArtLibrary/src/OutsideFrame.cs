@@ -39,6 +39,7 @@ namespace PopArtLibrary
         }
         public override string GetParamName(int language, int index)
         {
+            SetParam(index);
             return info.TextInt12(language);
         }
         #endregion

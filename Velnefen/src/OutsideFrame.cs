@@ -39,7 +39,7 @@ namespace Velnefen {
         /// 프리셋에 따라서 필터 설정값을 결정하도록 #1
         /// </summary>
         public override string GetParamName(int language, int index) {
-            // This returns text for the current Int1 and Int2 without applying the preset.
+            SetParam(index);
             return info.Text12(language);
         }
 
