@@ -275,5 +275,24 @@ namespace Velnefen.Tests
                 Assert.Equal("Grayscale", filter.info.boolPar[2].Name(0));
             }
         }
+
+        [Fact]
+        public void PhotobendBendsANegativeStrengthTheOtherWay()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Photobend);
+            filter.info.Bool2 = false;
+            filter.info.Color1 = Color.Red;
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            {
+                filter.info.Int1 = 12;
+                using (Bitmap up = filter.Apply(src))
+                {
+                    filter.info.Int1 = -12;
+                    using (Bitmap across = filter.Apply(src))
+                        Assert.NotEqual(up.Width + "x" + up.Height, across.Width + "x" + across.Height);
+                }
+                Assert.Equal("Transparency", filter.info.boolPar[0].Name(0));
+            }
+        }
     }
 }

@@ -70,7 +70,7 @@ namespace PopArtLibrary
                 // The sign of Int1 selects the bend direction and its size sets the value passed
                 // in. For example, 12 gives 9 vertical and -5 gives 16 horizontal, so a larger
                 // bend passes a smaller value.
-                BendImage bendI = new BendImage(info.Int1 < 0 ? 21 + info.Int1 : 21 - info.Int1, info.Int1 < 0 ? DirectionType.Horizontal : DirectionType.Vertical);
+                BendImage bendI = new BendImage(info.Int1 < 0 ? 21 + info.Int1 : 21 - info.Int1, info.Int1 < 0 ? DirectionType.Down : DirectionType.Right);
                 // The bend uses the no-background option whenever a shadow is drawn as well.
                 bendI.info.Bool1 = info.Bool1 || info.Bool2;
                 bendI.info.Color1 = info.Color1;

@@ -16,7 +16,7 @@ namespace PopArtLibrary
             effectType = EffectType.Photobend;
             info.Initialize(effectType, /*swap=*/false, false, true,
                 new IntParameter(LanguageItem.STRENGTH, 12, -20, 20, LanguageItem.PIXEL, ""),
-                new BoolParameter(LanguageItem.VERTICAL, false, LanguageItem.TOOLTIP_VERTICAL),
+                new BoolParameter(LanguageItem.Transparent, false, LanguageItem.Transparency),
                 new BoolParameter(LanguageItem.SHADOW, true, LanguageItem.TOOLTIP_SHADOW),
                 new ColorParameter(LanguageItem.BACKGROUND, ColorSpace.PMS.RandomColor(rand, false), LanguageItem.TOOLTIP_BACKGROUND), null);
         }
@@ -72,7 +72,7 @@ namespace PopArtLibrary
                 // 12 passes 9, −5 passes 16, and ±20 passes 1.
                 BendImage filter = new BendImage(
                     info.Int1 < 0 ? 21 + info.Int1 : 21 - info.Int1,
-                    info.Int1 < 0 ? DirectionType.Horizontal : DirectionType.Vertical);
+                    info.Int1 < 0 ? DirectionType.Down : DirectionType.Right);
                 filter.info.Bool1 = info.Bool1 || info.Bool2;
                 filter.info.Color1 = info.Color1;
                 tempImg = filter.Apply(srcImg);
