@@ -294,5 +294,23 @@ namespace Velnefen.Tests
                 Assert.Equal("Transparency", filter.info.boolPar[0].Name(0));
             }
         }
+
+        [Fact]
+        public void PhotosInTheSkyNamesItsBackgroundOptionsForWhatTheyDo()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.PhotosInTheSky);
+            filter.info.Bool1 = true;
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                int clear = 0;
+                for (int y = 0; y < dst.Height; y++)
+                    for (int x = 0; x < dst.Width; x++)
+                        if (dst.GetPixel(x, y).A == 0) clear++;
+                Assert.True(clear > 0);
+                Assert.Equal("Transparent Background", filter.info.boolPar[0].Name(0));
+                Assert.Equal("Solid Color", filter.info.boolPar[1].Name(0));
+            }
+        }
     }
 }

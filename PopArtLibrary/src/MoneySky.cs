@@ -10,7 +10,7 @@ namespace PopArtLibrary {
                     new IntParameter(LanguageItem.distortion, 40, 0, 100, LanguageItem.levelOfDistortion_comment),
                     new IntParameter(LanguageItem.bill_count, 20, 1, 100, LanguageItem.countPixels_comment) },
                 new BoolParameter[] {
-                    new BoolParameter(LanguageItem.only_largest, false, LanguageItem.onlyLargest_comment) });
+                    new BoolParameter(LanguageItem.BackgroundBecomesTransparent, false, LanguageItem.TransparentBackground) });
             info.ExportAsLayers = true;
         }
 
@@ -29,7 +29,7 @@ namespace PopArtLibrary {
             info.Int1 = 40; // distortion
             // Presets set 10 to 33 bills.
             info.Int2 = 10 + index; // layer distance
-            info.Bool1 = false; // only largest
+            info.Bool1 = false; // transparent background
         }
 
         public override string GetParamName(int language, int index) {

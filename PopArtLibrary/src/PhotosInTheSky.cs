@@ -10,8 +10,8 @@ namespace PopArtLibrary {
             effectType = EffectType.PhotosInTheSky;
             info.Initialize(effectType, false, true, false,
                 new IntParameter(LanguageItem.layer_distance, 20, 1, 100, LanguageItem.countPixels_comment), null, null, null,
-                new BoolParameter(LanguageItem.only_largest, false, LanguageItem.onlyLargest_comment),
-                new BoolParameter(LanguageItem.background_is_sources_colors, false, LanguageItem.backgroundIsSourcesColors_comment),
+                new BoolParameter(LanguageItem.BackgroundBecomesTransparent, false, LanguageItem.TransparentBackground),
+                new BoolParameter(LanguageItem.BackgroundColor, false, LanguageItem.SolidColor),
                 new BoolParameter(LanguageItem.frame, true), null,
                 new ColorParameter(LanguageItem.black_color, clouds.Color1, LanguageItem.black_color_color_comment),
                 new ColorParameter(LanguageItem.mean_color, clouds.Color2, LanguageItem.mean_color_comment),
@@ -33,7 +33,7 @@ namespace PopArtLibrary {
 
         public override void SetParam(int index) {
             info.Int1 = 10 + index; // layer distance
-            info.Bool1 = false; // only largest
+            info.Bool1 = false; // transparent background
         }
 
         public override string GetParamName(int language, int index) {
