@@ -312,5 +312,15 @@ namespace Velnefen.Tests
                 Assert.Equal("Solid Color", filter.info.boolPar[1].Name(0));
             }
         }
+
+        [Fact]
+        public void PhotoMosaicWithMoreTilesThanRowsKeepsThePhotoHeight()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.MosaicSimple);
+            filter.info.Int1 = 60;
+            using (Bitmap src = EffectQA_AtoF.Sample(64, 48))
+            using (Bitmap dst = filter.Apply(src))
+                Assert.Equal(48, dst.Height);
+        }
     }
 }

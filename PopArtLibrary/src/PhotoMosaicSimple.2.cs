@@ -37,7 +37,7 @@ namespace PopArtLibrary {
 		}
 
 		public override Bitmap Apply(Bitmap srcImg) {
-			int count = info.Int1;
+			int count = System.Math.Min(info.Int1, System.Math.Min(srcImg.Width, srcImg.Height));
 
 			info.Opacity = info.Int2;
 

@@ -60,12 +60,12 @@ namespace PopArtLibrary
 
         public override System.Drawing.Bitmap Apply(System.Drawing.Bitmap srcImg)
         {
-            int n = info.Int1;
+            int n = System.Math.Min(info.Int1, System.Math.Min(srcImg.Width, srcImg.Height));
             // The opacity setting is stored before ApplyBrush runs at the end.
             info.Opacity = info.Int2;
 
             // Integer division. For example, 1000x750 with n = 20 gives 50x37 tiles over a
-            // 1000x740 area. An n larger than a side gives 0 there.
+            // 1000x740 area. n is at most the shorter side, so a tile is never 0 wide.
             int w = srcImg.Width / n;
             int h = srcImg.Height / n;
 

@@ -43,7 +43,7 @@ namespace Velnefen
 
 		public override Bitmap Apply(Bitmap srcImg)
 		{
-			int numBlocks = info.Int1;
+			int numBlocks = System.Math.Min(info.Int1, System.Math.Min(srcImg.Width, srcImg.Height));
 			// Int2 is the opacity percentage (0..100) used when the mosaic is blended over the
 			// original.
 			info.Opacity = info.Int2;
