@@ -306,5 +306,52 @@ namespace Velnefen.Tests
             // the dialog's preset list names a clone, and preset 19 gives the threshold 145
             Assert.Contains("145", filter.Clone().GetParamName(0, 19));
         }
+
+        [Fact]
+        public void PhotobendBendsANegativeStrengthTheOtherWay()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Photobend);
+            filter.info.Bool2 = false;
+            filter.info.Color1 = Color.Red;
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            {
+                filter.info.Int1 = 12;
+                using (Bitmap up = filter.Apply(src))
+                {
+                    filter.info.Int1 = -12;
+                    using (Bitmap across = filter.Apply(src))
+                        Assert.NotEqual(up.Width + "x" + up.Height, across.Width + "x" + across.Height);
+                }
+                Assert.Equal("Transparency", filter.info.boolPar[0].Name(0));
+            }
+        }
+
+        [Fact]
+        public void PhotosInTheSkyNamesItsBackgroundOptionsForWhatTheyDo()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.PhotosInTheSky);
+            filter.info.Bool1 = true;
+            using (Bitmap src = EffectQA_AtoF.Sample(60, 40))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                int clear = 0;
+                for (int y = 0; y < dst.Height; y++)
+                    for (int x = 0; x < dst.Width; x++)
+                        if (dst.GetPixel(x, y).A == 0) clear++;
+                Assert.True(clear > 0);
+                Assert.Equal("Transparent Background", filter.info.boolPar[0].Name(0));
+                Assert.Equal("Solid Color", filter.info.boolPar[1].Name(0));
+            }
+        }
+
+        [Fact]
+        public void PhotoMosaicWithMoreTilesThanRowsKeepsThePhotoHeight()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.MosaicSimple);
+            filter.info.Int1 = 60;
+            using (Bitmap src = EffectQA_AtoF.Sample(64, 48))
+            using (Bitmap dst = filter.Apply(src))
+                Assert.Equal(48, dst.Height);
+        }
     }
 }
