@@ -60,6 +60,26 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void InsideCirclesPresetsAreNamedForTheRingsTheyGive()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.InsideCircles);
+            // the dialog's preset list names a clone, and preset 10 gives 14 rings of 3 px
+            Assert.Contains("14", filter.Clone().GetParamName(0, 10));
+        }
+
+        [Fact]
+        public void MartiniDrawsItsRingsOnTheSquareWithoutEnlargingIt()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.Martini);
+            using (Bitmap src = EffectQA_AtoF.Sample(120, 90))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                // a 135 px square (1.5 x 90) with 16 rings of 4 px inside it and a 4 px frame
+                Assert.Equal(143, dst.Width);
+            }
+        }
+
+        [Fact]
         public void MovieWithTheHotOptionWarmsAGreyPhoto()
         {
             Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Movie);

@@ -12,7 +12,7 @@ namespace PopArtLibrary
 	{
 		public override void Init()
 		{
-			base.info.Initialize(this.effectType, true, true, true, new IntParameter(LanguageItem.count, 8, 1, 100, LanguageItem.quantity, ""), new IntParameter(LanguageItem.width, 10, 1, 200, LanguageItem.RING_WIDTH, "px"), new BoolParameter(LanguageItem.effect, this.effectType == EffectType.RING_SIMPLE, LanguageItem.SIMPLE), null, new ColorParameter(System.Drawing.Color.Black, LanguageItem.color1), new ColorParameter(System.Drawing.Color.White, LanguageItem.color2));
+			base.info.Initialize(this.effectType, true, true, true, new IntParameter(LanguageItem.count, 8, 1, 100, LanguageItem.quantity, ""), new IntParameter(LanguageItem.width, 10, 1, 200, LanguageItem.RING_WIDTH, "px"), new BoolParameter(LanguageItem.effect, this.effectType == EffectType.InsideCircles, LanguageItem.SIMPLE), null, new ColorParameter(System.Drawing.Color.Black, LanguageItem.color1), new ColorParameter(System.Drawing.Color.White, LanguageItem.color2));
 		}
 
 		public override void RandomValues()
@@ -56,6 +56,7 @@ namespace PopArtLibrary
 
 		public override string GetParamName(int language, int index)
 		{
+			this.SetParam(index);
 			return base.info.TextInt12(language);
 		}
 

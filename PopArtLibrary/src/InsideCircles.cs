@@ -17,7 +17,7 @@ namespace PopArtLibrary
             info.Initialize(effectType, true,true,true,
                 new IntParameter(LanguageItem.Count, 8, 1, 100, LanguageItem.Times, ""),
                 new IntParameter(LanguageItem.Thickness, 10, 1, 200, LanguageItem.Pixel, "px"),
-                new BoolParameter(LanguageItem.Type, effectType == EffectType.CircularEllipseFrame, LanguageItem.Ellipse),
+                new BoolParameter(LanguageItem.Type, effectType == EffectType.InsideCircles, LanguageItem.Ellipse),
                 null,
                 new ColorParameter(Color.Black, LanguageItem.LineColor),
                 new ColorParameter(Color.White, LanguageItem.LineColor2));
@@ -56,6 +56,7 @@ namespace PopArtLibrary
         }
         public override string GetParamName(int language, int index)
         {
+            SetParam(index);
             return info.TextInt12(language);
         }
         #endregion
