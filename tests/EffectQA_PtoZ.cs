@@ -353,5 +353,23 @@ namespace Velnefen.Tests
             using (Bitmap dst = filter.Apply(src))
                 Assert.Equal(48, dst.Height);
         }
+
+        [Fact]
+        public void WindPickedAsLeftInItsListStreaksLeftOnTheTopRowToo()
+        {
+            Filter filter = (Filter)new PopArtLibrary.FilterCollection().GetFilter(EffectType.Wind);
+            filter.info.List1 = System.Array.IndexOf(filter.info.listPar[0].Items, LanguageItem.Left);
+            using (Bitmap src = new Bitmap(60, 40))
+            {
+                using (Graphics g = Graphics.FromImage(src))
+                {
+                    g.Clear(Color.White);
+                    g.FillRectangle(Brushes.Black, 0, 0, 30, 40);
+                }
+                // the white side's edge streaks white into the black to its left, on every row
+                using (Bitmap dst = filter.Apply(src))
+                    Assert.True(dst.GetPixel(25, 0).R > 128);
+            }
+        }
     }
 }

@@ -34,7 +34,7 @@ namespace PopArtLibrary {
                 null,
                 null,
                 new ListParameter(LanguageItem.Direction, 2, LanguageItem.DirectionTip, "", false,
-                    new LanguageItem[] {LanguageItem.Left, LanguageItem.Right, LanguageItem.Up, LanguageItem.Down}),
+                    new LanguageItem[] {LanguageItem.Up, LanguageItem.Down, LanguageItem.Left, LanguageItem.Right}),
                 null,
                 null);
         }
@@ -114,7 +114,7 @@ namespace PopArtLibrary {
 
                             // Points outside the image are skipped, not clamped, so streaks stop
                             // at the border.
-                            if (newx < 0 || newx >= width || newy <= 0 || newy >= height) continue;
+                            if (newx < 0 || newx >= width || newy < 0 || newy >= height) continue;
                             byte* dest3 = dest2 + destData.Stride*newy + newx*4;
 
                             // With range 40, i=1 gives the source weight 0.975 and i=39 gives
