@@ -43,6 +43,22 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void WaterDropIsARoundDropThatLeavesTheTopAndBottomOfItsSquareAlone()
+        {
+            IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.WaterDrop);
+            ((Filter)filter).info.Bool2 = true;
+            // A 100 px drop on 200 x 200 covers the square 50..150; a round drop with its
+            // shadow stays well inside it, while a cylinder would run past its top and bottom.
+            using (Bitmap src = EffectQA_AtoF.Sample(200, 200))
+            using (Bitmap dst = filter.Apply(src))
+            {
+                Assert.NotEqual(src.GetPixel(100, 100).ToArgb(), dst.GetPixel(100, 100).ToArgb());
+                Assert.Equal(src.GetPixel(100, 53).ToArgb(), dst.GetPixel(100, 53).ToArgb());
+                Assert.Equal(src.GetPixel(100, 146).ToArgb(), dst.GetPixel(100, 146).ToArgb());
+            }
+        }
+
+        [Fact]
         public void WaterReflectionOfSizeZeroLeavesThePhotoAsItIs()
         {
             IFilter filter = new PopArtLibrary.FilterCollection().GetFilter(EffectType.WaterReflection);

@@ -12,7 +12,7 @@ namespace PopArtLibrary
 	/// </summary>
 	public class WaterDrop : Filter
 	{
-		private MapImage mapImage = new MapImage(EffectType.MapImageEffect);
+		private MapImage mapImage = new MapImage(EffectType.PopArt_Sphere);
 		GammaCorrection gammaCorrection = new GammaCorrection(110);
 		AddNoise addNoise = new AddNoise();
 		DropShadow dropShadow = new DropShadow();
