@@ -387,5 +387,14 @@ namespace Velnefen.Tests
                     Assert.True(dst.GetPixel(25, 0).R > 128);
             }
         }
+
+        [Fact]
+        public void RandomImageBackgroundDrawsItsRingsAtThePictureSize()
+        {
+            // the background of the threshold effects' random-image kind
+            using (Bitmap src = EffectQA_AtoF.Sample(80, 60))
+            using (Bitmap dst = new PopArtLibrary.RandomImage().Apply(src))
+                Assert.Equal(80, dst.Width);
+        }
     }
 }

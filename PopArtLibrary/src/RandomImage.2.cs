@@ -65,10 +65,10 @@ namespace PopArtLibrary
 				// The value is half the diagonal, at most 2000, divided by x. For 800x600 (diagonal
 				// 1000) and x = 5, the result is 100.
 				int y = (int)Math.Floor(Math.Min(MyMath.Pythagoras(w, h) / 2, 2000) / x);
-				insideCircles1 = new InsideCircles(EffectType.InsideCircles1, x, y, c1, c2);
+				insideCircles1 = new InsideCircles(EffectType.InsideCircles, x, y, c1, c2);
 
 				x = Utility.Rand(rand, 9);
-				insideCircles2 = new InsideCircles(EffectType.InsideCircles1, x, y, ColorSpace.PMS.RandomColor(rand, false), ColorSpace.PMS.RandomColor(rand, false));
+				insideCircles2 = new InsideCircles(EffectType.InsideCircles, x, y, ColorSpace.PMS.RandomColor(rand, false), ColorSpace.PMS.RandomColor(rand, false));
 			}
 			else
 			{

@@ -60,9 +60,9 @@ namespace PopArtLibrary
                 // Half the diagonal, at most 2000, divided by the count, e.g. 800x600 has diagonal
                 // 1000 and a count of 4 gives 125.
                 int pos2 = (int)Math.Floor((double)(Math.Min(MyMath.Pythagoras(width, height) / 2, 2000) / pos1));
-                insideCircles1 = new InsideCircles(EffectType.EFFECT_INSIDE_CIRCLES, pos1, pos2, col1, col2);
+                insideCircles1 = new InsideCircles(EffectType.InsideCircles, pos1, pos2, col1, col2);
                 pos1 = Utility.Rand(rand, 9);
-                insideCircles2 = new InsideCircles(EffectType.EFFECT_INSIDE_CIRCLES, pos1, pos2, ColorSpace.PMS.RandomColor(rand, false), ColorSpace.PMS.RandomColor(rand, false));
+                insideCircles2 = new InsideCircles(EffectType.InsideCircles, pos1, pos2, ColorSpace.PMS.RandomColor(rand, false), ColorSpace.PMS.RandomColor(rand, false));
             }
             else
             {
